@@ -1,0 +1,15 @@
+namespace Assets.Script.Data
+{
+    public class NewsPopup : BaseNews
+    {
+        public NewsPopup()
+        {
+
+        }
+
+        public override void Initialize()
+        {
+            NeedShowPanel = true;
+        }
+    }
+}

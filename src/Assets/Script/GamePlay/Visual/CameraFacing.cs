@@ -1,0 +1,11 @@
+namespace Assets.Script.GamePlay.Visual
+{
+    enum ECameraType
+    {
+        EARTH,
+        SKY,
+        UI,
+        OVERLAY,
+        EARTH_UI,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Script.Manager
+{
+    public enum GameDifficulty
+    {
+        NONE,
+        EASY,
+        NORMAL,
+        HARD
+    }
+}

@@ -1,0 +1,11 @@
+namespace Assets.Script.Notifications
+{
+	public enum RepeatUnit
+	{
+		None,
+		Month,
+		Day,
+		Hour,
+		Minute,
+	}
+}

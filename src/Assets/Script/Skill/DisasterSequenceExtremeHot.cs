@@ -1,0 +1,24 @@
+using Assets.Script.Data;
+using Assets.Script.GamePlay.Visual;
+using Assets.Script.Manager;
+using Assets.Script.Manager.General;
+using Assets.Script.Plugin.Models;
+using Assets.Script.Plugin.StaticSync;
+using Assets.Script.Plugin.Utilities;
+using Assets.Script.UI;
+using Assets.Script.Utilities;
+using UnityEngine;
+
+namespace Assets.Script.Skill
+{
+    /// <summary>
+    /// 极端高温的次生灾害序列
+    /// </summary>
+    public class DisasterSequenceExtremeHot: DisasterSequenceBase
+    {
+        public DisasterSequenceExtremeHot()
+        {
+        }
+
+    }
+}

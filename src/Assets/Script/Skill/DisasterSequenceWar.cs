@@ -1,0 +1,23 @@
+using Assets.Script.Data;
+using Assets.Script.GamePlay.Visual;
+using Assets.Script.Manager;
+using Assets.Script.Manager.General;
+using Assets.Script.Plugin.Models;
+using Assets.Script.Plugin.StaticSync;
+using Assets.Script.UI;
+using Assets.Script.Utilities;
+using UnityEngine;
+
+namespace Assets.Script.Skill
+{
+    /// <summary>
+    /// 战争的次生灾害序列
+    /// </summary>
+    public class DisasterSequenceWar: DisasterSequenceBase
+    {
+        public DisasterSequenceWar()
+        {
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Script.UI
+{
+    public enum ESkillIconStatus
+    {
+        NORMAL,
+        AVAILABLE,
+        DISABLED,
+    }
+}

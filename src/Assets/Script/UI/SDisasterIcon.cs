@@ -1,0 +1,13 @@
+using System;
+using Assets.Script.Skill;
+using UnityEngine;
+
+namespace Assets.Script.UI
+{
+    [Serializable]
+    public struct SDisasterIcon
+    {
+        public EDisasterType type;
+        public Sprite sprite;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Script.UI
+{
+    public enum UIBillboardType
+    {
+        None,
+        Max,
+    }
+}

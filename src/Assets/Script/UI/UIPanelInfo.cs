@@ -1,0 +1,11 @@
+using System;
+
+namespace Assets.Script.UI
+{
+    [Serializable]
+    public struct UIPanelInfo
+    {
+        public UIPanelType type;
+        public string path;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Assets.Script.SaveLoad
+{
+    public class PlayerData : MonoBehaviour
+    {
+    }
+}

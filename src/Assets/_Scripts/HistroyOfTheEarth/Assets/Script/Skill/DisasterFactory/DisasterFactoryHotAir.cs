@@ -1,0 +1,23 @@
+namespace Assets.Script.Skill.DisasterFactory
+{
+    using UnityEngine;
+    using Utilities;
+    using Plugin.Utilities;
+    using Plugin.StaticSync;
+    using Plugin.Models;
+
+    public class DisasterFactoryHotAir : AbstractDisasterFactory
+    {
+        public override DisasterBase OnCreateDisaster(int stage, Vector3 pos, Vector3 dir)
+        {
+            // creat a certain type of Prefgabs
+            var type = EDisasterType.HOTAIR;
+            var prefabInstance = SimpleObjectPool.Instance.SpawnObject(EPoolObjectType.DISASTER_HOTAIR);
+            var disaster = prefabInstance.GetComponent<DisasterBase>();
+
+            OnInitCreation(type, disaster, stage, pos, dir);
+
+            return disaster;
+        }
+    }
+}

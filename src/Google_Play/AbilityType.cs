@@ -1,0 +1,9 @@
+namespace Assets.Script.Data
+{
+	public enum AbilityType
+	{
+		NONE,
+		BEHAVIOUR,
+		INFLUENCE
+	}
+}

@@ -1,0 +1,11 @@
+namespace Assets.Script.Data
+{
+	public enum DisasterAffectType
+	{
+		NONE,
+		REDUCE_DISASTER_BAR_VALUE,
+		REDUCE_DISASTER_COST,
+		INCREASE_DISASTER_DURATION,
+		INCREASE_DISASTER_KILLPOWER
+	}
+}

@@ -1,0 +1,6 @@
+public enum EActionState
+{
+	eIdle,
+	eExecuting,
+	eFinished
+}

@@ -1,0 +1,7 @@
+public enum EActionType
+{
+	eNone,
+	eModifyRes,
+	eModifyItem,
+	eMakeChoice
+}

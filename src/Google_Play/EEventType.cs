@@ -1,0 +1,6 @@
+public enum EEventType
+{
+	journal,
+	option,
+	popup
+}

@@ -1,0 +1,10 @@
+namespace Assets.Script.Data
+{
+	public enum EFogType
+	{
+		FOG_ESSENTIAL,
+		FOG_HINT,
+		FOG_HIGHLIGTH,
+		MAXNUMBER
+	}
+}

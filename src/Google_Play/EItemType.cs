@@ -1,0 +1,7 @@
+public enum EItemType
+{
+	None,
+	supply,
+	equipment,
+	special
+}

@@ -1,0 +1,12 @@
+namespace Assets.Script.Data
+{
+	public enum ELandscapeChangeType
+	{
+		NONE = -1,
+		DESERT,
+		SEA,
+		NORMAL,
+		DESTROY,
+		SUM
+	}
+}

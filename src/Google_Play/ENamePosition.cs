@@ -1,0 +1,10 @@
+namespace Assets.Script.Data
+{
+	public enum ENamePosition
+	{
+		NONE,
+		FRONT,
+		MIDDLE,
+		BEHIND
+	}
+}

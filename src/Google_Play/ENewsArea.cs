@@ -1,0 +1,10 @@
+namespace Assets.Script.Data
+{
+	public enum ENewsArea
+	{
+		NONE,
+		REGION,
+		WORLD,
+		BOTH
+	}
+}

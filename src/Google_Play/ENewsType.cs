@@ -1,0 +1,11 @@
+namespace Assets.Script.Data
+{
+	public enum ENewsType
+	{
+		NONE,
+		A,
+		B,
+		C,
+		D
+	}
+}

@@ -1,0 +1,5 @@
+public enum EObjectiveType
+{
+	none,
+	eArrivedBlock
+}

@@ -1,0 +1,6 @@
+public enum EPanelType
+{
+	None,
+	loot,
+	inventory
+}

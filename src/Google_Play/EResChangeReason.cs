@@ -1,0 +1,7 @@
+public enum EResChangeReason
+{
+	none,
+	travelCost,
+	travelReward,
+	blockEvent
+}

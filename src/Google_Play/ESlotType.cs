@@ -1,0 +1,6 @@
+public enum ESlotType
+{
+	None,
+	loot,
+	inventory
+}

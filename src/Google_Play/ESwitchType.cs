@@ -1,0 +1,8 @@
+public enum ESwitchType
+{
+	None,
+	loot_loot,
+	loot_inventory,
+	inventory_loot,
+	inventory_inventory
+}

@@ -1,0 +1,7 @@
+public enum ETravelState
+{
+	eIdle,
+	eToTravel,
+	eToTavelConsidering,
+	eTraveling
+}

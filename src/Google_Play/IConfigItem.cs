@@ -1,0 +1,4 @@
+public interface IConfigItem
+{
+	void Read(CsvReaderAdapter csvReader, int nLineNumber);
+}

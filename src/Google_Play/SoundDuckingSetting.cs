@@ -1,0 +1,7 @@
+public enum SoundDuckingSetting
+{
+	DoNotDuck,
+	OnlyDuckSFX,
+	OnlyDuckMusic,
+	DuckAll
+}

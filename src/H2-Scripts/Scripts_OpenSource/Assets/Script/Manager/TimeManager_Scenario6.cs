@@ -1,0 +1,11 @@
+using UnityEngine;
+using Assets.Script.Manager;
+using Assets.Script.Manager.General;
+using Assets.Script.Manager.StoryLine;
+
+public class TimeManager_Scenario6 : TimeManager {
+	protected override void AddTime()
+	{
+		GameTime = GameTime.AddDays(1);
+	}
+}

@@ -1,0 +1,9 @@
+namespace Assets.Script.Data
+{
+    public class DisasterRandom : BaseDisaster
+    {
+        public override void Initialize()
+        {
+        }
+    }
+}

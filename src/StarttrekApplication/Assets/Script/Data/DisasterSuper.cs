@@ -1,0 +1,9 @@
+namespace Assets.Script.Data
+{
+    public class DisasterSuper : BaseDisaster
+    {
+        public override void Initialize()
+        {
+        }
+    }
+}

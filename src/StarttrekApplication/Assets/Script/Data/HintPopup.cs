@@ -1,0 +1,12 @@
+using Assets.Script.UI.Panels;
+
+namespace Assets.Script.Data
+{
+	public class HintPopup : BaseNews
+	{
+		public override void Initialize()
+		{
+			NeedShowPanel = true;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using Assets.Script.Manager;
+using UnityEngine;
+
+namespace Assets.Script.Skill
+{
+    public class DisasterDebrisFlow : DisasterBase
+    {
+        public override void OnStart()
+        {
+            base.OnStart();
+        }
+
+        public void Update()
+        {
+            if (TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_PAUSE) {
+                return;
+            }
+            if (_isZoomIn) {
+                OnZoomIn();
+            } else if (_isZoomOut) {
+                OnZoomOut();
+            }
+        }
+    }
+}
