@@ -9,6 +9,7 @@ using Assets.Script.Plugin.Utilities;
 using Assets.Script.UI;
 using Assets.Script.Manager.General;
 using SevenZip.Compression.LZMA;
+using Decoder = SevenZip.Compression.LZMA.Decoder;
 using System.Text;
 using Assets.Script.Localization;
 

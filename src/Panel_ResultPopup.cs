@@ -4,15 +4,11 @@ namespace Assets.Script.UI
     using Assets.Script.Data;
     using Assets.Script.Localization;
     using Assets.Script.Manager;
-    using Assets.Script.Manager.Event;
     using Assets.Script.Manager.General;
-    using Assets.Script.Manager.MultipleLanguage;
     using Assets.Script.Plugin.Utilities;
     using Assets.Script.SaveLoad;
-    using Assets.Script.UI.In_Game;
     using Assets.ServiceSocial;
     using DataTrack;
-    using LogicResAttr;
     using System;
     using System.Collections;
     using System.Collections.Generic;

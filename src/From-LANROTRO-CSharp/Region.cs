@@ -37,6 +37,17 @@ namespace Assets.Script.Data
       , DEAD    = 3
     }
 
+    // regionId of each continent: its blocks' neighbours are in BlockMatrixStatic_<id>
+    public enum Continents
+    {
+      Asia      = 1
+      , America = 2
+      , Africa  = 3
+      , Europe  = 4
+      , Arctic  = 5
+      , Oceania = 6
+    }
+
     #endregion
 
     #region Fields

@@ -3,5 +3,6 @@ public enum ETravelState
 	eIdle,
 	eToTravel,
 	eToTavelConsidering,
-	eTraveling
+	eTraveling,
+	Stay = eIdle
 }

@@ -1,4 +1,3 @@
-using Assets.Script.Constant;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.SaveLoad;
 using Assets.Script.Manager.General;

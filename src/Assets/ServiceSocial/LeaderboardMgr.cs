@@ -5,6 +5,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace Assets.ServiceSocial
 {
+#if ZERO_BASED_LEADERBOARD_TYPE // left out: ELeaderboardType.cs holds the copy whose values the callers compute
     public enum ELeaderboardType
     {
         SCENARIO1_EASY = 0,
@@ -27,6 +28,7 @@ namespace Assets.ServiceSocial
         SCENARIO5_NORMAL,
         SCENARIO5_HARD,
     }
+#endif
 
     public class LeaderboardMgr
     {

@@ -1,5 +1,4 @@
 using Assets.Script.Cameras;
-using Assets.Script.Character;
 using Assets.Script.Data;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
@@ -9,7 +8,6 @@ using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.Skill;
-using Assets.Script.Table;
 using Assets.Script.Utilities;
 using Facebook.Unity;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Assets.Script.Utilities;
-using Assets.Script.ActParameter;
 using DataTrack;
 
 namespace Assets.Script.Manager

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Script.UI;
-using Assets.Script.ActParameter;
 using Assets.Script.Manager;
 using Assets.Script.SaveLoad;
 using Assets.Script.Manager.General;

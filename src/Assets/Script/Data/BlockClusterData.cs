@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.Plugin.Models;
+using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Manager;
 using Assets.Script.Skill;
 using Assets.Script.Utilities;

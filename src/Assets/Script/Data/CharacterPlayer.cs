@@ -11,7 +11,6 @@ using Assets.Script.Cameras;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.UI;
-using Assets.Script.Controllers;
 using Assets.Script.SaveLoad;
 
 namespace Assets.Script.Data

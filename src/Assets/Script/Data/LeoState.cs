@@ -8,5 +8,6 @@ namespace Assets.Script.Data
         AGAINST = 3,        //抵制玩家(依然碎念)
         DRIVE_AWAY = 4,     //驅逐玩家(依然碎念)
         DISABLE = 5,        //消失(被玩家驅逐)
+        HIDE = NONE,        //not on the map (ActiveState 0)
     }
 }

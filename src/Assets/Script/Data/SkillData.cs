@@ -11,6 +11,7 @@ namespace Assets.Script.Data
         AWARENESS_PREVENT_DISASTER = 6,  // 輿論防止災害
         AWARENESS_REDUCE = 7,  // 輿論降低
         SHELTER_MODIFY = 8,  // 救災效率
+        EVOLUTION = 9,  // unlocked once one of its UnlockConditions is learnt
         UNLOCK_KEYBLOCK = 11,  //解鎖關鍵方塊
 		SECONDARY_DISASTER = 12,  // 次生災害
         COMMON_DISASTER = 13,  // 一般災害

@@ -13,7 +13,6 @@ using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 using Assets.Script.SaveLoad;
 using Assets.Script.Utilities;
-using Assets.Script.SaveLoad.SerializeItem;
 using Assets.Script.UI;
 using Assets.Script.GamePlay.Visual;
 using Assets.Script;

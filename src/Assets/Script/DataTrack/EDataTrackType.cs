@@ -158,6 +158,8 @@ namespace DataTrack
         Scenario3_Game_Flow = 1903,
         Scenario4_Game_Flow = 1904,
         Scenario5_Game_Flow = 1905,
+        DT_1900 = ScenarioBeging_Game_Flow,
+        ScenarioMission_1 = ScenarioBeging_Game_Flow,
 
         // ScenarioDifficulty
         ScenarioDifficulty = 1906,
@@ -200,6 +202,7 @@ namespace DataTrack
         Slot3 = 2407, //邊緣之星
         Slot4 = 2408, //乾枯競速
         Slot5 = 2409, //捨死取義
+        slot_skillName_1 = Slot1,
 
         Objective = 2500,
         Objective_Title = 2501,

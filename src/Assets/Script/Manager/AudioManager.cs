@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Audio;
-using Assets.Script.Character;
 
 namespace Assets.Script.Manager
 {

@@ -6,8 +6,6 @@ using DataTrack;
 using UnityEngine;
 using Assets.Script.Data;
 using Assets.Script.Cameras;
-using Assets.Script.TutorialEngine.Extension;
-using Assets.Script.Animation;
 using Assets.Script.Manager.General;
 using Assets.Script.SaveLoad;
 using Assets.Script.Utilities;

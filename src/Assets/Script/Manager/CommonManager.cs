@@ -5,8 +5,6 @@ using Assets.Script.Data;
 using Assets.Script.UI;
 using Assets.Script.Cameras;
 using Assets.Script.Manager;
-using Assets.Script.Animation;
-using Assets.Script.TutorialEngine.Extension;
 
 namespace Assets.Script.Manager
 {

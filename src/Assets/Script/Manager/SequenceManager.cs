@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using Assets.Script.Controller;
 using Assets.Script.Data;
 using Assets.Script.GamePlay.Visual;
 using Assets.Script.Plugin.Models;
-using Assets.Script.Plugin.Proto;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.Skill;

@@ -3089,7 +3089,7 @@ namespace Assets.Script.Manager
                     float clickTime = Time.realtimeSinceStartup;
                     if (_lastClickObject == clickObject && clickTime - _lastClickTime < 0.5f)
                     {
-                        if (null == TravelManager.Instance || TravelManager.EGameState.TravelOff == TravelManager.Instance.CurrentTravelState)
+                        if (null == TravelManager.Instance || ETravelState.eIdle == TravelManager.Instance.CurrentTravelState)
                         {
                             if (!CameraControl.Instance.SetCameraLookEarthPosition(region.linkPointObject.transform.position, GameDBViewer.Instance.Debug_Camera_Focus_Size))
                             {

@@ -8,7 +8,6 @@ using Assets.Script.UI;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 using Assets.Script.Plugin.Utilities;
-using Assets.Script.Common;
 using Assets.Script.Notifications;
 
 namespace Assets.Script.SaveLoad
@@ -86,7 +85,7 @@ namespace Assets.Script.SaveLoad
             return result;
         }
 
-        public void New(bool isScenarioData)
+        public void New(bool isScenarioData = false)
         {
             Dictionary<string, object> filedata = new Dictionary<string, object>();
 

@@ -1,6 +1,5 @@
 using Assets.Script.Cameras;
 using Assets.Script.Data;
-using Assets.Script.GamePlay.Action;
 using Assets.Script.GamePlay.Visual;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;

@@ -36,5 +36,15 @@ namespace Assets.Script.UI
         DESTROY_CITY_RETRIEVE   = 206,          //摧毀城市回收
         PESTILENCE_SPREAD_OUT_REGION = 207,     //瘟疫可擴散至鄰近地區
         COOL_DOWN_TIME     = 208,               //總施放間隔
+
+        // the names SkillMapManager reads them by
+        TOKENRECOVERYPHASE3    = AUTO_CHARGE_TOKEN,
+        CARBONBUBBLE           = CARBON_BUBBLE_INCREASE,
+        WARUNLOCK              = UNLOCK_WAR,
+        WARCOSTCLEAN           = REMOVE_WAR_COST,
+        WARDISASTERMODIFY      = MODIFY_WAR_TRIGGER,
+        TOKENRETRIEVEPROB      = DESTROY_CITY_RETRIEVE,
+        CAN_SPREAD_TO_NEIGHBOR = PESTILENCE_SPREAD_OUT_REGION,
+        COOLDOWNTIME           = COOL_DOWN_TIME,
     }
 }

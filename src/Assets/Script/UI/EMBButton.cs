@@ -8,6 +8,7 @@ namespace Assets.Script.UI
         NOTNOW = 0x08,
         NOW = 0x10,
 
-        DEFAULT = 3
+        DEFAULT = 3,
+        YES_NO = NOW | NOTNOW
     }
 }

@@ -7,7 +7,6 @@ using Assets.Script.Localization;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Models;
-using Assets.Script.Core;
 using DataTrack;
 using System.Collections.Generic;
 using UnityEngine.UI;

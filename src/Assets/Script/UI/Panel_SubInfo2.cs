@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
-using MEC;
 
 namespace Assets.Script.UI
 {

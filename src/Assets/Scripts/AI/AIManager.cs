@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Behaviac.Design;
-using Behaviac.Design.Nodes;
 using Assets.Script.Utilities;
 using Assets.Script.SaveLoad;
 

@@ -1,16 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Script.GameEvent;
 using Assets.Script.Data;
 using Assets.Script.UI;
 using Assets.Script.Localization;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;
-using Assets.Script.Plugin.Managers;
 using Assets.Script.SaveLoad;
 using Assets.Script.Utilities;
-using Assets.Script.Battle;
 
 namespace Assets.Script.Manager
 {

@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
-using Assets.Script.Data.TableStatic;
 using Assets.Script.UI;
-using Assets.Script.Constant;
 using Assets.Script.Localization;
 using System.Collections.Generic;
 using Assets.Script.Data;
@@ -95,7 +93,7 @@ namespace Assets.Script.UI
         {
             Reset();
 
-            if (ScenarioManager.Instance.CurrentScenarioType == ScenarioType.TUTORIAL)
+            if (ScenarioManager.Instance.CurrentScenarioType == EScenarioType.TUTORIAL)
             {
                 isTutorial = true;
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Script.Localization;
-using Assets.Script.Data.TableStatic;
 using Assets.Script.Manager;
 
 using Assets.Script.UI;

@@ -10,9 +10,6 @@ using Assets.Script.Manager;
 using Assets.Script.Localization;
 using Assets.Script.Utilities;
 using Assets.Script.Skill;
-using Assets.Script.User;
-using Assets.Script.Global;
-using Assets.Script.Controllers;
 
 
 namespace Assets.Script.UI

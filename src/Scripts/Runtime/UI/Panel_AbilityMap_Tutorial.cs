@@ -7,7 +7,6 @@ using Assets.Script.Localization;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Models;
-using Assets.Script.Core;
 using DataTrack;
 
 using System.Collections.Generic;
@@ -231,12 +230,12 @@ namespace Assets.Script.UI
         protected override void InitialButtonState()
         {
 
-            this.FirstSelected.SetActive(false);
-            this.SecondSelected.SetActive(false);
-            this.ThirdSelected.SetActive(false);
-            this.FourthSelected.SetActive(false);
-            this.FifthSelected.SetActive(false);
-            this.SixthSelected.SetActive(false);
+            this.FirstSelected.gameObject.SetActive(false);
+            this.SecondSelected.gameObject.SetActive(false);
+            this.ThirdSelected.gameObject.SetActive(false);
+            this.FourthSelected.gameObject.SetActive(false);
+            this.FifthSelected.gameObject.SetActive(false);
+            this.SixthSelected.gameObject.SetActive(false);
             this.ButtonText_First.color = Color.gray;
             this.ButtonText_Second.color = Color.gray;
             this.ButtonText_Third.color = Color.gray;

@@ -4,7 +4,6 @@ using Assets.Script.Localization;
 using Assets.Script.SaveLoad;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
-using Assets.Script.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Script.Plugin.Utilities;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Assets.Script.Utilities;
-using Assets.Script.Utilities.Helper;
 /////////
 /// Test
 public class Test_CWDictionary

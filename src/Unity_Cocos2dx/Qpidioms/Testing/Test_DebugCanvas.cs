@@ -1,8 +1,5 @@
 using UnityEngine;
-using Assets.Script.MapObject;
-using Assets.Script.Timeline;
 using Assets.Script.Utilities;
-using Assets.Script.GameEvent;
 
 namespace Assets.Script.TestScripts
 {

@@ -1,5 +1,4 @@
 using Assets.Script.Cameras;
-using Assets.Script.Common;
 using Assets.Script.Data;
 using Assets.Script.Manager;
 using Assets.Script.SaveLoad;

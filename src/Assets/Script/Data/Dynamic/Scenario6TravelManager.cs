@@ -10,7 +10,6 @@ using Assets.Script.Localization;
 using Assets.Script.SaveLoad;
 using Assets.Script.Utilities;
 using Assets.Script.Cameras;
-using Assets.Script.GameStates;
 
 public class TravelManager : MonoBehaviour
 {
@@ -306,7 +305,7 @@ public class TravelManager : MonoBehaviour
             panelLowResource.Show(LocalizationManager.Instance.GetText("LOC_Message_Box_General_Warning"),
                 LocalizationManager.Instance.GetText("LOC_Scenario6_Warning_LowResource"),
                 LocalizationManager.Instance.GetText("LOC_Scenario6_Warning_LowResource_CheckInve"),
-                LocalizationManager.Instance.GetText("LOC_Scenario6_Warning_LowResource_GiveUp"));
+                LocalizationManager.Instance.GetText("LOC_Scenario6_Warning_LowResource_GiveUp"), 1, 0);
             panelLowResource.Button_Left.onClick.AddListener(() =>
                 {
                     // Button SFX

@@ -15,5 +15,7 @@ namespace Assets.Script.Manager.General
         SCENARIO6,
         SCENARIO7,
         LOADING = 255,
+        NONE = -1,
+        START = TITLE_SCREEN,
     };
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Script.EmpowerStatic;
 using Assets.Script.Manager.General;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;

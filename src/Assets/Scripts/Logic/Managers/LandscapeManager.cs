@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Xml;
 using Assets.Script.Data;
 using System.Collections.Generic;
-using Assets.Utilities;
 using System.Xml.Serialization;
 using Assets.Script.SaveLoad;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Script.Utilities;
 using Assets.Script.Plugin;
+using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.SaveLoad;

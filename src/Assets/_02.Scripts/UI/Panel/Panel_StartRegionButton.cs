@@ -5,8 +5,6 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Assets.Script.Cameras;
 using Assets.Script.Data;
-using Assets.Script.Event;
-using Assets.Script.Game;
 using Assets.Script.Manager;
 using Assets.Script.UI;
 

@@ -60,7 +60,7 @@ namespace Assets.Script.UI
                     continue;
                 }
                 EScenarioType type = (EScenarioType)item.UnlockScenario;
-                if (EScenarioType.Tutorial == type)
+                if (EScenarioType.TUTORIAL == type)
                 {
                     SkillMapManager.Instance.UnlockedSlots.Add(nslotId);
                     needsave = true;

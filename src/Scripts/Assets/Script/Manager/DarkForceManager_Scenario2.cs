@@ -1,13 +1,10 @@
 using UnityEngine;
 
-using GameTable;
 
 using Assets.Script;
 using Assets.Script.UI;
 using Assets.Script.Data;
-using Assets.Script.Utility;
 using Assets.Script.Cameras;
-using Assets.Script.Character;
 
 
 namespace Assets.Script.Manager

@@ -5,11 +5,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 
-using Assets.Script.Common;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 using Assets.Script.Cameras;
-using Assets.Script.Misc;
 
 
 namespace Assets.Script.UI

@@ -1,4 +1,3 @@
-using Assets.Script.Common;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 using UnityEngine;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using Assets.Script.Manager;
 using Assets.Script.Localization;
-using Assets.Script.Common;
 
 public class SourceContainer : MonoBehaviour 
 {

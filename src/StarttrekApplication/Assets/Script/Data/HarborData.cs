@@ -9,7 +9,6 @@ using Assets.Script.Manager;
 using Assets.Script.Utilities;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.GamePlay.Visual;
-using Assets.Script.Common;
 
 namespace Assets.Script.Data
 {

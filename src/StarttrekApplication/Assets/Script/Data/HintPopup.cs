@@ -1,4 +1,3 @@
-using Assets.Script.UI.Panels;
 
 namespace Assets.Script.Data
 {

@@ -3,8 +3,6 @@ using Assets.Script.Cameras;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
-using Assets.Script.UI.Component;
-using MovementEffects;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Script.Data;

@@ -6,7 +6,6 @@ using Assets.Script.Data;
 using Assets.Script.Manager;
 using Assets.Script.Cameras;
 using Assets.Script.Localization;
-using Assets.Script.Common;
 
 namespace Assets.Script.UI
 {

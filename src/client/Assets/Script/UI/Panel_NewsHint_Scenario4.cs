@@ -2,14 +2,10 @@
 
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Script.Bean;
 using Assets.Script.Cameras;
-using Assets.Script.Const;
 using Assets.Script.Data;
-using Assets.Script.Gets;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
-using Assets.Script.UIAnimation;
 using UnityEngine;
 using UnityEngine.UI;
 

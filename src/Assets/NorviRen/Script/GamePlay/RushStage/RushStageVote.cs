@@ -1,10 +1,8 @@
 using UnityEngine;
-using Assets.Script.Flow;
 using System.Collections.Generic;
 using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Manager;
 using Assets.Script.Data;
-using Assets.Actions;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.UI;
 using Assets.Script.Cameras;

@@ -6,7 +6,6 @@ using Assets.Script.Plugin.StaticSync;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.SaveLoad;
 using Assets.Script.UI;
-using HighlightingSystem;
 using UnityEngine;
 
 namespace Assets.Script.GamePlay.Simulator

@@ -5,7 +5,6 @@ using Assets.Script.Data;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 using Assets.Script.Plugin.Models;
-using Assets.Script.UI.Components.Button;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Script.Plugin.Utilities;

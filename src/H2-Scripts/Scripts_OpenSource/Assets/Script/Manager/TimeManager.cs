@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Script.Manager.General;
 using UnityEngine;
-using PlayMaker.Actions;
-using Assets.Script.Plugin.SceneManagementSkill;
 using Assets.Script.Plugin.Utilities;
 using Assets.Script.SaveLoad;
 using Assets.Script.Utilities;

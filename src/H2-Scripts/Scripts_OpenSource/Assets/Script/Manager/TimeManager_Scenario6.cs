@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
-using Assets.Script.Manager.StoryLine;
 
 public class TimeManager_Scenario6 : TimeManager {
 	protected override void AddTime()

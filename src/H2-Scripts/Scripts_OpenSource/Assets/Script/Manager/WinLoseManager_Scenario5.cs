@@ -2,7 +2,6 @@ using Assets.Script.Localization;
 using UnityEngine;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
-using Assets.Script.Manager.StoryLine;
 using Assets.ServiceSocial;
 using Assets.Script.UI;
 

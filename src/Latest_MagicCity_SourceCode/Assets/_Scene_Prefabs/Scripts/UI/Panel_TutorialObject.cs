@@ -115,7 +115,7 @@ namespace Assets.Script.UI
 					"delay", 0.6f));
 			}
 
-			if(WorldManager.Instance.CurrentGamePhase >= EGamePhase.GAME_PHASE_3 && tick2.color.a == 0.0f)
+			if(WorldManager.Instance.CurrentGamePhase >= GamePhase.Phase3 && tick2.color.a == 0.0f)
 			{
 				StartCoroutine(ChangeColor(tick2));
 			}
@@ -254,7 +254,7 @@ namespace Assets.Script.UI
 				tick4.color = tickColor;
 			}
 
-			if(WorldManager.Instance.CurrentGamePhase >= EGamePhase.GAME_PHASE_3)
+			if(WorldManager.Instance.CurrentGamePhase >= GamePhase.Phase3)
 			{
 				tick2.color = tickColor;
 			}

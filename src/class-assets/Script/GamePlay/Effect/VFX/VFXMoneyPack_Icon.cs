@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Script.Event;
 using Assets.Script.Utilities;
 using Assets.Script.Manager;
 using Assets.Script.SaveLoad;

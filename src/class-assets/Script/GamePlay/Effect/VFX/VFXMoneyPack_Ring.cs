@@ -1,4 +1,3 @@
-using Assets.Script.Event;
 using Assets.Script.Manager;
 using Assets.Script.SaveLoad;
 using Assets.Script.Utilities;

@@ -1,4 +1,3 @@
-using Assets.Script.Core;
 using Assets.Script.Data;
 using Assets.Script.Plugin.Models;
 using Assets.Script.Plugin.StaticSync;

@@ -4,7 +4,6 @@ using Assets.Script.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Script.Cameras;
-using Assets.Script.Util;
 using Assets.Script.Manager;
 using Assets.Script.Localization;
 
