@@ -1,0 +1,418 @@
+// Stand-in for UnityEngine.UI, UnityEngine.EventSystems and UnityEngine.Events: widgets hold their values, events call their listeners, a click can be delivered through the pointer handlers; no layout or drawing.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		internal List<Delegate> m_calls = new List<Delegate>();
+
+		public void RemoveAllListeners() { m_calls.Clear(); }
+
+		// For Instantiate: listeners on objects of the copied tree are bound to their copies.
+		internal UnityEventBase CloneFor(Dictionary<object, object> map)
+		{
+			UnityEventBase e = (UnityEventBase)MemberwiseClone();
+			e.m_calls = m_calls.ConvertAll(d =>
+			{
+				object target;
+				return d.Target != null && !d.Method.IsStatic && map.TryGetValue(d.Target, out target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
+			});
+			return e;
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { m_calls.Add(call); }
+		public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
+
+		public void Invoke()
+		{
+			foreach (Delegate d in m_calls.ToArray())
+			{
+				((UnityAction)d)();
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { m_calls.Remove(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (Delegate d in m_calls.ToArray())
+			{
+				((UnityAction<T0>)d)(arg0);
+			}
+		}
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class UIBehaviour : MonoBehaviour
+	{
+	}
+
+	public class BaseEventData
+	{
+		public BaseEventData(EventSystem eventSystem)
+		{
+		}
+	}
+
+	public struct RaycastResult
+	{
+		public GameObject gameObject { get; set; }
+		public float distance;
+		public Vector3 worldPosition;
+		public Vector2 screenPosition;
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+		{
+		}
+
+		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
+		public GameObject pointerPress { get; set; }
+		public RaycastResult pointerCurrentRaycast { get; set; }
+		public RaycastResult pointerPressRaycast { get; set; }
+		public bool dragging { get; set; }
+		public Camera pressEventCamera { get; set; }
+	}
+
+	public interface IEventSystemHandler
+	{
+	}
+
+	public interface IPointerClickHandler : IEventSystemHandler
+	{
+		void OnPointerClick(PointerEventData eventData);
+	}
+
+	public interface IPointerDownHandler : IEventSystemHandler
+	{
+		void OnPointerDown(PointerEventData eventData);
+	}
+
+	public interface IPointerUpHandler : IEventSystemHandler
+	{
+		void OnPointerUp(PointerEventData eventData);
+	}
+
+	public interface IBeginDragHandler : IEventSystemHandler
+	{
+		void OnBeginDrag(PointerEventData eventData);
+	}
+
+	public interface IDragHandler : IEventSystemHandler
+	{
+		void OnDrag(PointerEventData eventData);
+	}
+
+	public interface IEndDragHandler : IEventSystemHandler
+	{
+		void OnEndDrag(PointerEventData eventData);
+	}
+
+	// Each frame the input module on the same object processes input, as Unity's.
+	public class EventSystem : UIBehaviour
+	{
+		BaseInputModule m_module;
+
+		public static EventSystem current { get; set; }
+		public BaseInputModule currentInputModule { get { return m_module; } }
+
+		protected virtual void OnEnable()
+		{
+			if (current == null)
+			{
+				current = this;
+			}
+		}
+
+		protected virtual void OnDisable()
+		{
+			if (current == this)
+			{
+				current = null;
+			}
+		}
+
+		protected virtual void Update()
+		{
+			if (current != this)
+			{
+				return;
+			}
+			m_module = null;
+			foreach (BaseInputModule m in GetComponents<BaseInputModule>())
+			{
+				if (m.isActiveAndEnabled)
+				{
+					m_module = m;
+					break;
+				}
+			}
+			m_module?.Process();
+		}
+
+		// Nothing is drawn, so no UI is under any position.
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+		{
+			raycastResults.Clear();
+		}
+	}
+
+	public class BaseInputModule : UIBehaviour
+	{
+		protected EventSystem eventSystem { get { return GetComponent<EventSystem>(); } }
+
+		public virtual void Process()
+		{
+		}
+	}
+
+	public class PointerInputModule : BaseInputModule
+	{
+	}
+
+	public class BaseRaycaster : UIBehaviour
+	{
+	}
+
+	public class PhysicsRaycaster : BaseRaycaster
+	{
+	}
+
+	public class Physics2DRaycaster : PhysicsRaycaster
+	{
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public abstract class Graphic : UIBehaviour, IRectComponent
+	{
+		public Color color { get; set; } = Color.white;
+		public Material material { get; set; }
+		public bool raycastTarget { get; set; } = true;
+		public RectTransform rectTransform { get { return transform as RectTransform; } }
+	}
+
+	public abstract class MaskableGraphic : Graphic
+	{
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public enum Type
+		{
+			Simple,
+			Sliced,
+			Tiled,
+			Filled
+		}
+
+		public Sprite sprite { get; set; }
+		public Type type { get; set; }
+		public float fillAmount { get; set; } = 1f;
+	}
+
+	public class RawImage : MaskableGraphic
+	{
+		public Texture texture { get; set; }
+	}
+
+	public enum HorizontalWrapMode
+	{
+		Wrap,
+		Overflow
+	}
+
+	public enum VerticalWrapMode
+	{
+		Truncate,
+		Overflow
+	}
+
+	public class Text : MaskableGraphic
+	{
+		public Text()
+		{
+			color = new Color(0.196f, 0.196f, 0.196f, 1f);
+		}
+
+		public string text { get; set; } = "";
+		public Font font { get; set; }
+		public int fontSize { get; set; } = 14;
+		public FontStyle fontStyle { get; set; }
+		public TextAnchor alignment { get; set; }
+		public HorizontalWrapMode horizontalOverflow { get; set; }
+		public VerticalWrapMode verticalOverflow { get; set; }
+
+		// No font metrics: half the font size per character.
+		public float preferredWidth { get { return (text ?? "").Length * fontSize * 0.5f; } }
+	}
+
+	public class Selectable : UIBehaviour, IRectComponent
+	{
+		public bool interactable { get; set; } = true;
+		public Graphic targetGraphic { get; set; }
+		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+	}
+
+	public class Button : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ButtonClickedEvent : UnityEvent
+		{
+		}
+
+		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+		// A click calls the listeners when the button is active and interactable.
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (isActiveAndEnabled && interactable)
+			{
+				m_OnClick.Invoke();
+			}
+		}
+	}
+
+	public class Toggle : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
+		bool m_isOn;
+
+		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+		public bool isOn
+		{
+			get { return m_isOn; }
+			set
+			{
+				if (m_isOn != value)
+				{
+					m_isOn = value;
+					onValueChanged.Invoke(value);
+				}
+			}
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (isActiveAndEnabled && interactable)
+			{
+				isOn = !isOn;
+			}
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float>
+		{
+		}
+
+		float m_value;
+
+		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+		public float minValue { get; set; }
+		public float maxValue { get; set; } = 1f;
+
+		public float value
+		{
+			get { return m_value; }
+			set
+			{
+				float v = Mathf.Clamp(value, minValue, maxValue);
+				if (m_value != v)
+				{
+					m_value = v;
+					onValueChanged.Invoke(v);
+				}
+			}
+		}
+	}
+
+	public class ScrollRect : UIBehaviour, IRectComponent
+	{
+		[Serializable]
+		public class ScrollRectEvent : UnityEvent<Vector2>
+		{
+		}
+
+		public RectTransform content { get; set; }
+		public bool horizontal { get; set; } = true;
+		public bool vertical { get; set; } = true;
+		public bool inertia { get; set; } = true;
+		public Vector2 normalizedPosition { get; set; }
+		public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition = new Vector2(value, normalizedPosition.y); } }
+		public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
+		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+	}
+
+	public class CanvasScaler : UIBehaviour, IRectComponent
+	{
+		public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
+	}
+
+	public abstract class LayoutGroup : UIBehaviour, IRectComponent
+	{
+	}
+
+	public class GridLayoutGroup : LayoutGroup
+	{
+		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
+		public Vector2 spacing { get; set; }
+	}
+
+	public abstract class BaseMeshEffect : UIBehaviour
+	{
+	}
+
+	public class Shadow : BaseMeshEffect
+	{
+	}
+}
+
+namespace UnityEngine
+{
+	public enum TextAnchor
+	{
+		UpperLeft,
+		UpperCenter,
+		UpperRight,
+		MiddleLeft,
+		MiddleCenter,
+		MiddleRight,
+		LowerLeft,
+		LowerCenter,
+		LowerRight
+	}
+}
