@@ -69,11 +69,11 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { Console.Out.WriteLine(message); }
+		public static void Log(object message) { Console.Out.WriteLine(message ?? "Null"); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
+		public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + (message ?? "Null")); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-		public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
+		public static void LogError(object message) { Console.Out.WriteLine("Error: " + (message ?? "Null")); }
 		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Console.Out.WriteLine("Error: " + exception); }
 	}

@@ -655,6 +655,7 @@ namespace UnityEngine
 					if (c.m_stack.Count == 0)
 					{
 						c.m_done = true;
+						ResumeWaiters(c);
 						return;
 					}
 					continue;
@@ -673,6 +674,19 @@ namespace UnityEngine
 					c.m_resumeAt = s_time + w.m_Seconds;
 				}
 				return;
+			}
+		}
+
+		// Coroutines that yielded this one go on at once, as Unity's.
+		static void ResumeWaiters(Coroutine done)
+		{
+			foreach (Coroutine w in s_coroutines.ToArray())
+			{
+				if (!w.m_done && ReferenceEquals(w.m_wait, done) && !w.m_owner.m_destroyed && w.m_owner.m_go.activeInHierarchy)
+				{
+					w.m_wait = null;
+					Advance(w);
+				}
 			}
 		}
 

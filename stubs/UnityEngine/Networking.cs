@@ -83,8 +83,9 @@ namespace UnityEngine.Networking
 			{
 				response = s_client.SendAsync(request, cancel);
 			}
+			// completes in every case: cancelled when the response failed
 			body = response.ContinueWith(t => t.Result.Content.ReadAsByteArrayAsync(cancel), TaskContinuationOptions.OnlyOnRanToCompletion).Unwrap();
-			return Task.WhenAny(body, response.ContinueWith(t => { }, TaskContinuationOptions.NotOnRanToCompletion));
+			return body;
 		}
 
 		internal static string Describe(Exception e)
