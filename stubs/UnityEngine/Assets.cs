@@ -12,8 +12,16 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> s_registered = new Dictionary<string, Object>();
 		static readonly Dictionary<(string, Type), Object> s_loaded = new Dictionary<(string, Type), Object>();
 
-		// Stand-in only: the asset Resources.Load(path) answers (e.g. a prefab the host built); a GameObject is returned as is.
-		public static void Register(string path, Object asset) { s_registered[path] = asset; }
+		// Stand-in only: the asset Resources.Load(path) answers. A GameObject becomes a prefab: out of the scene (no lifecycle, not found,
+		// kept across scene loads), returned as is for the game to Instantiate; build it inside EngineLoop.Deferred so that it never wakes.
+		public static void Register(string path, Object asset)
+		{
+			if (asset is GameObject go)
+			{
+				EngineLoop.MakePrefab(go);
+			}
+			s_registered[path] = asset;
+		}
 
 		internal static void Clear()
 		{

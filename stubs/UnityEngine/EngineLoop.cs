@@ -334,6 +334,28 @@ namespace UnityEngine
 			return list;
 		}
 
+		// Takes the object's tree out of the scene: a prefab asset, whose copies live.
+		internal static void MakePrefab(GameObject go)
+		{
+			if (go.m_asset)
+			{
+				return;
+			}
+			if (go.activeInHierarchy)
+			{
+				Deactivate(go);
+			}
+			go.m_asset = true;
+			go.m_transform.SetParent(null, false);
+			foreach (MonoBehaviour b in Behaviours(go, false))
+			{
+				CancelInvoke(b, null);
+				s_deferred.RemoveAll(x => ReferenceEquals(x, b));
+			}
+			s_deferred.RemoveAll(o => o is GameObject g && g.m_transform.IsChildOf(go.m_transform));
+			s_objects.RemoveAll(o => o.m_transform.IsChildOf(go.m_transform));
+		}
+
 		// The object has become active in hierarchy: Awake (first time) and OnEnable down its tree.
 		internal static void Activate(GameObject go)
 		{
@@ -534,7 +556,7 @@ namespace UnityEngine
 					Kill(new List<MonoBehaviour> { b });
 				}
 				c.m_destroyed = true;
-				c.m_go.m_components.Remove(c);
+				c.m_go.m_components.RemoveAll(x => ReferenceEquals(x, c));
 			}
 			else
 			{
@@ -542,7 +564,7 @@ namespace UnityEngine
 			}
 		}
 
-		static readonly HashSet<GameObject> s_dying = new HashSet<GameObject>();
+		static readonly HashSet<object> s_dying = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
 		static void DestroyObject(GameObject go)
 		{
@@ -566,7 +588,7 @@ namespace UnityEngine
 						c.m_destroyed = true;
 					}
 				}
-				go.m_transform.m_parent?.m_children.Remove(go.m_transform);
+				go.m_transform.m_parent?.m_children.RemoveAll(x => ReferenceEquals(x, go.m_transform));
 				go.m_transform.m_parent = null;
 			}
 			finally

@@ -111,6 +111,7 @@ namespace UnityEngine
 		[NonSerialized] internal readonly List<Component> m_components = new List<Component>();
 		[NonSerialized] internal bool m_activeSelf = true;
 		[NonSerialized] internal bool m_dontDestroy;
+		[NonSerialized] internal bool m_asset;
 		[NonSerialized] internal Transform m_transform;
 		string m_tag = "Untagged";
 
@@ -152,7 +153,7 @@ namespace UnityEngine
 			{
 				for (Transform t = m_transform; (object)t != null; t = t.m_parent)
 				{
-					if (!t.m_go.m_activeSelf)
+					if (!t.m_go.m_activeSelf || t.m_go.m_asset)
 					{
 						return false;
 					}

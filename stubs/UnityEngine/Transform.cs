@@ -131,7 +131,7 @@ namespace UnityEngine
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
 			bool wasActive = m_go.activeInHierarchy;
-			m_parent?.m_children.Remove(this);
+			m_parent?.m_children.RemoveAll(x => ReferenceEquals(x, this));
 			m_parent = parent;
 			parent?.m_children.Add(this);
 			if (worldPositionStays)
@@ -197,7 +197,7 @@ namespace UnityEngine
 			{
 				return;
 			}
-			s.Remove(this);
+			s.RemoveAll(x => ReferenceEquals(x, this));
 			s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
 		}
 
