@@ -153,7 +153,7 @@ namespace UnityEngine
 					DestroyNow(go);
 				}
 			}
-			foreach (IRequest r in s_requests)
+			foreach (IRequest r in s_requests.ToArray())
 			{
 				(r as IDisposable)?.Dispose();
 			}
@@ -937,10 +937,10 @@ namespace UnityEngine
 				copy.m_transform.m_parent = parent;
 				parent.m_children.Add(copy.m_transform);
 			}
-			if (pose)
+			if (pose || (object)parent == null)
 			{
-				copy.m_transform.position = position;
-				copy.m_transform.rotation = rotation;
+				copy.m_transform.position = pose ? position : root.m_transform.position;
+				copy.m_transform.rotation = pose ? rotation : root.m_transform.rotation;
 			}
 			foreach (Component old in olds)
 			{

@@ -52,7 +52,7 @@ namespace UnityEngine
 			{
 				return "";
 			}
-			if (ft.IsArray)
+			if (ft.IsArray && ft.GetArrayRank() == 1)
 			{
 				return Array.CreateInstance(ft.GetElementType(), 0);
 			}
