@@ -65,6 +65,25 @@ namespace UnityEngine.EventSystems
 {
 	public class UIBehaviour : MonoBehaviour
 	{
+		protected virtual void Awake()
+		{
+		}
+
+		protected virtual void OnEnable()
+		{
+		}
+
+		protected virtual void Start()
+		{
+		}
+
+		protected virtual void OnDisable()
+		{
+		}
+
+		protected virtual void OnDestroy()
+		{
+		}
 	}
 
 	public class BaseEventData
@@ -139,7 +158,7 @@ namespace UnityEngine.EventSystems
 		public static EventSystem current { get; set; }
 		public BaseInputModule currentInputModule { get { return m_module; } }
 
-		protected virtual void OnEnable()
+		protected override void OnEnable()
 		{
 			if (current == null)
 			{
@@ -147,7 +166,7 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		protected virtual void OnDisable()
+		protected override void OnDisable()
 		{
 			if (current == this)
 			{
