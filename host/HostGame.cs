@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Assets.Script.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+	/// <summary>
+	/// Plays Unity's part for the game's scripts: registers the scene builders, loads the first scene,
+	/// runs the frames and delivers the player's typed commands (click, wait, frames, show, quit).
+	/// </summary>
+	public class HostGame
+	{
+		public const string FirstScene = "LoadingScene";
+		public const float BootSeconds = 6f;
+
+		readonly TextWriter m_out;
+		bool m_quit;
+
+		public HostGame(TextWriter output = null)
+		{
+			m_out = output ?? Console.Out;
+		}
+
+		public bool HasQuit { get { return m_quit; } }
+
+		/// <summary>Starts the game as Unity would: the first scene, then the frames of the start sequence.</summary>
+		public void Start()
+		{
+			EngineLoop.Reset();
+			Scenes.Register();
+			Application.quitting += () => m_quit = true;
+			UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
+			EngineLoop.Step();
+			EngineLoop.RunSeconds(BootSeconds);
+		}
+
+		/// <summary>Runs one typed command; false once the game has quit.</summary>
+		public bool Execute(string line)
+		{
+			string[] words = Split(line);
+			if (words.Length == 0)
+			{
+				return !m_quit;
+			}
+			switch (words[0].ToLowerInvariant())
+			{
+				case "click":
+					if (words.Length < 3)
+					{
+						m_out.WriteLine("usage: click <Component>[@<object>] <method> [args]");
+						break;
+					}
+					Click(words[1], words[2], words.Skip(3).ToArray());
+					EngineLoop.Step();
+					break;
+				case "wait":
+					EngineLoop.RunSeconds(float.Parse(words[1], CultureInfo.InvariantCulture));
+					break;
+				case "frames":
+					EngineLoop.RunFrames(int.Parse(words[1], CultureInfo.InvariantCulture));
+					break;
+				case "show":
+					m_out.Write(Show());
+					break;
+				case "quit":
+					m_quit = true;
+					break;
+				default:
+					m_out.WriteLine("unknown command: " + words[0]);
+					break;
+			}
+			return !m_quit;
+		}
+
+		/// <summary>Calls a public handler on the active component of that type, as a Button's persistent listener does.</summary>
+		public object Click(string target, string method, params string[] args)
+		{
+			string typeName = target, objectName = null;
+			int at = target.IndexOf('@');
+			if (at >= 0)
+			{
+				typeName = target.Substring(0, at);
+				objectName = target.Substring(at + 1);
+			}
+			Component component = FindComponent(typeName, objectName);
+			if (component == null)
+			{
+				m_out.WriteLine("no active " + target);
+				return null;
+			}
+			MethodInfo handler = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+				.Where(m => m.Name == method && m.GetParameters().Length == args.Length)
+				.OrderBy(m => m.GetParameters().Any(p => p.ParameterType == typeof(string)) ? 1 : 0)
+				.FirstOrDefault();
+			if (handler == null)
+			{
+				m_out.WriteLine("no handler " + typeName + "." + method + " taking " + args.Length + " argument(s)");
+				return null;
+			}
+			ParameterInfo[] parameters = handler.GetParameters();
+			object[] values = new object[args.Length];
+			for (int i = 0; i < args.Length; i++)
+			{
+				values[i] = Convert(args[i], parameters[i].ParameterType);
+			}
+			try
+			{
+				return handler.Invoke(component, values);
+			}
+			catch (TargetInvocationException e)
+			{
+				UnityEngine.Debug.LogException(e.InnerException);
+				return null;
+			}
+		}
+
+		/// <summary>The active component of that type name (on the object of that name, where given).</summary>
+		public static Component FindComponent(string typeName, string objectName = null)
+		{
+			return Object.FindObjectsOfType<Component>()
+				.Where(c => c.GetType().Name == typeName && c.gameObject.activeInHierarchy)
+				.Where(c => !(c is Behaviour) || ((Behaviour)c).enabled)
+				.FirstOrDefault(c => objectName == null || c.gameObject.name == objectName);
+		}
+
+		/// <summary>The active panels and the texts they display.</summary>
+		public static string Show()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (UIPanelBase panel in Object.FindObjectsOfType<UIPanelBase>().Where(p => p.gameObject.activeInHierarchy))
+			{
+				sb.Append('[').Append(panel.GetPanelType()).Append("] ").Append(panel.GetType().Name).AppendLine();
+				foreach (Text text in panel.GetComponentsInChildren<Text>())
+				{
+					if (!string.IsNullOrEmpty(text.text))
+					{
+						sb.Append("  ").Append(text.gameObject.name).Append(": ").Append(text.text.Replace("\n", " / ")).AppendLine();
+					}
+				}
+			}
+			if (sb.Length == 0)
+			{
+				sb.AppendLine("(no panel shown)");
+			}
+			return sb.ToString();
+		}
+
+		static object Convert(string value, Type type)
+		{
+			if (type == typeof(string))
+			{
+				return value;
+			}
+			if (type.IsEnum)
+			{
+				return int.TryParse(value, out int n) ? Enum.ToObject(type, n) : Enum.Parse(type, value, true);
+			}
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				return FindComponent(type.Name, value);
+			}
+			if (type == typeof(GameObject))
+			{
+				return GameObject.Find(value);
+			}
+			return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+		}
+
+		static string[] Split(string line)
+		{
+			List<string> words = new List<string>();
+			StringBuilder word = null;
+			bool quoted = false;
+			foreach (char c in line ?? string.Empty)
+			{
+				if (c == '"')
+				{
+					quoted = !quoted;
+					word = word ?? new StringBuilder();
+				}
+				else if (char.IsWhiteSpace(c) && !quoted)
+				{
+					if (word != null)
+					{
+						words.Add(word.ToString());
+						word = null;
+					}
+				}
+				else
+				{
+					(word = word ?? new StringBuilder()).Append(c);
+				}
+			}
+			if (word != null)
+			{
+				words.Add(word.ToString());
+			}
+			return words.ToArray();
+		}
+	}
+}
