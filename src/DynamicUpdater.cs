@@ -18,7 +18,8 @@ public class DynamicUpdater : Singleton<DynamicUpdater>
 	public static string	s_platform	= "android";
 	public static string	s_versionType	= "live";
 
-	private string	m_updateAddress	= string.Format("https://updates.example/{0}/{1}", s_versionType, s_platform);
+	// the update server: a setting (CW_UPDATE_ADDRESS) whose default is the live address
+	private string	m_updateAddress	= Environment.GetEnvironmentVariable("CW_UPDATE_ADDRESS") ?? string.Format("https://updates.example/{0}/{1}", s_versionType, s_platform);
 
 
 	public AppDescription	AppDesc;
