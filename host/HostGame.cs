@@ -20,6 +20,8 @@ namespace Host
 	{
 		public const string FirstScene = "LoadingScene";
 		public const float BootSeconds = 6f;
+		/// <summary>Where the host points the data update check: this machine.</summary>
+		public const string UpdateAddress = "http://127.0.0.1:47811/live/android";
 
 		readonly TextWriter m_out;
 		bool m_quit;
@@ -35,11 +37,46 @@ namespace Host
 		public void Start()
 		{
 			EngineLoop.Reset();
+			ResetStatics();
+			if (Environment.GetEnvironmentVariable("CW_UPDATE_ADDRESS") == null)
+			{
+				Environment.SetEnvironmentVariable("CW_UPDATE_ADDRESS", UpdateAddress);
+			}
 			Scenes.Register();
 			Application.quitting += () => m_quit = true;
 			UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
 			EngineLoop.Step();
 			EngineLoop.RunSeconds(BootSeconds);
+		}
+
+		/// <summary>
+		/// A new process starts with fresh statics: the game's (singletons, managers' Instance, static settings)
+		/// and the outside stand-ins' are set back to what their initializers give.
+		/// </summary>
+		static void ResetStatics()
+		{
+			Assembly game = typeof(UIPanelBase).Assembly, stubs = typeof(Object).Assembly;
+			Func<Type, bool> fresh = t => !t.ContainsGenericParameters && (t.Assembly == game
+				|| t.Assembly == stubs && !(t.Namespace ?? "").StartsWith("UnityEngine") || (t.Namespace ?? "").StartsWith("UnityEngine.Purchasing"));
+			HashSet<Type> done = new HashSet<Type>();
+			foreach (Type type in game.GetTypes().Concat(stubs.GetTypes()))
+			{
+				for (Type t = type; t != null && fresh(t); t = t.BaseType)
+				{
+					if (!done.Add(t))
+					{
+						continue;
+					}
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!f.IsLiteral && !f.IsInitOnly)
+						{
+							f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+						}
+					}
+					t.TypeInitializer?.Invoke(null, null);
+				}
+			}
 		}
 
 		/// <summary>Runs one typed command; false once the game has quit.</summary>
