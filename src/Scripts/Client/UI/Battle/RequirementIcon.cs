@@ -413,7 +413,7 @@ namespace Assets.Script.UI
 			}
 		}
 
-		private void _UpdatePopupPanel()
+		protected virtual void _UpdatePopupPanel()
 		{		
 			if ( this.wData == null )
 				return;
