@@ -136,6 +136,7 @@ namespace Assets.Script.Manager
 				SoundManager.PlayConnection(UIManager.Instance.GetSoundConnection, false);
 			}
 			SceneManager.Instance.OnScenarioInitialized();
+			if (AI.AIManager.Instance != null) AI.AIManager.Instance.Initialize();
 
 			if (ScenarioManager.Instance.CurrentScenarioType == EScenarioType.SCENARIO6)
 			{
