@@ -1,0 +1,241 @@
+// What each panel class's code looks up in its prefab: named children, their components, and the serialized fields set by hand.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Script.Skill;
+using Assets.Script.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static partial class PanelPrefabs
+	{
+		// Per class (a subclass also gets its bases' specs, base first); panels missing here need only the root and the stand-in's placeholders.
+		static readonly Dictionary<Type, Action<Component>> s_specs = new Dictionary<Type, Action<Component>>
+		{
+			[typeof(Panel_AbilityMap)] = p =>
+			{
+				Renew(p, "ActiveButton");
+				Link(p, "ActiveButton", "ActiveButton:UIActiveButton");
+				C(p, "ActiveButton/nerfObj", "MediaWarningText:Text", "ButtonText_{First,Second,Third,Fourth,Fifth,Sixth}:Shadow",
+					"RightContainer/BarContainer/img_bg_{red,blue,blue2}", "RightContainer/BarContainer/Bar_{1-8}/{barValue,barPValue,barValueCondition}:Image",
+					"RightContainer/BarContainer/Bar_{1-8}/{nerfObj,WdReaction,COP,flashBar}",
+					"RightContainer/BarContainer/Bar_{1-8}/prgsbar_stop_awa_gray:CanvasGroup,Animator",
+					"RightContainer/BarContainer/Bar_{1-8}/prgsbar_stop_awa_gray/{barValue,ico_awa_gray}:Image");
+				Link(p, "tab_center_points", "MainPanel/TabCenter{1-6}");
+				Link(p, "ContinentSprites", "Continent{1-6}");
+				Link(p, "IconTrans", "IconTrans/{0-9}");
+				Field(typeof(Panel_AbilityMap), "PanelPositions").SetValue(p, Enumerable.Range(0, 6).Select(i => new Vector3(-1280f * i, 0f, 0f)).ToList());
+				foreach (int id in p is Panel_AbilityMap_Scenario2 ? Scenario2AbilityIds : AbilityIds)
+				{
+					C(p, "IconNode!/" + id + "/text:Text").GetComponent<Text>().text = id.ToString();
+				}
+				AbilitySamples(p);
+			},
+			[typeof(Panel_Leo)] = p =>
+			{
+				C(p, "ActiveButton/{CostText,Cost}:Text", "ActiveButton/DarkForceIcon:Image");
+				Link(p, "IconTrans", "BehaviourPanel/Position{0-9}");
+				AbilitySamples(p);
+			},
+			[typeof(Panel_NewsHint)] = p =>
+			{
+				C(p, "{RedPanel,BluePanel,HintPanel}:Animation", "{RedPanel,BluePanel}/img_mask/{titleImage/TitleText,DescriptionText}:Text",
+					"{RedPanel,BluePanel}/img_mask/{outlineImage/NewsImage,img_char/img_face}:Image", "{RedPanel,BluePanel}/{ButtonNext,ButtonClose}:Button",
+					"DisasterPanel:Canvas", "DisasterPanel/{CenterMask,BackImage}");
+				Link(p, "backImages", "NewsPicture{0-15}");
+				Link(p, "expressionImages", "HostExpression{0-5}");
+			},
+			[typeof(Panel_NewsHint_Tutorial)] = p => ((Panel_NewsHint_Tutorial)p).FocusFogCity = FocusFogCities.ToList(),
+			[typeof(Panel_NewsSmall)] = p => Link(p, "backImages", "NewsPicture{0-15}"),
+			[typeof(Panel_InGameHUD)] = p =>
+			{
+				C(p, "awareness_panel/Icon/{WdReaction,COP,DeadRegion}", "awareness_panel/{Bar/FillAmount_condition,Icon/IconGray/ico_awa_gray}:Image",
+					"CCS_panel:Animator,Canvas", "AbilityHint/arrow", "themometerTrans:Canvas", "themometerTrans/{ShinningAnim2C,ShinningAnim4C,ShinningAnim6C,Arrow}",
+					"themometerMaskTrans:Image", "RightContainer/AbilityButton:Button", "{Number_DarkForcePoints,breakingNewsObj}:CanvasGroup", "FlashAnimation:Animator",
+					"startRegionObj/{Title,Subtitle,Description}/Text:Text", "startRegionObj/ContentBar/{CarbonEmission,Awareness,Profit}/Text:Text",
+					"startRegionObj/ContentBar/{CarbonEmission,Awareness,Profit}/FillAmount:Image", "News/news_mask_r");
+				Link(p, "Text_NewsContent", "News/Mask/Text_NewsContent");
+				Link(p, "Text_NewsContent_2", "News/Mask/Text_NewsContent_2");
+				Link(p, "_uiDisaterCreator", "UIDisasterCreator:Canvas");
+				Link(p, "_darkForcePointScale", "DarkForcePointScale");
+				Link(p, "_darkForcePointFloatManager", "DarkForcePointFloat");
+				Link(p, "_disasterPointFloatManager", "DisasterPointFloat");
+				foreach (string list in new[] { "", "_tutorial", "_scenario3", "_scenario4" })
+				{
+					Link(p, "temperaturePanelList" + list, "descriptionTemperaturePanel/Phase" + list + "{1-4}");
+				}
+				Link(p, "stablePhaseTagList", "phaseTagTrans/Phase{1-4}");
+				C(p, "phaseTagTrans/Phase{1-4}/Text:Text");
+				// ShowHideForGameStart activates every child of the HUD: the template sits one level deeper, under an inactive object.
+				Link(p, "scenario2PhaseChangeCoinEffect", "Samples!/Off!/PhaseChangeCoin:DarkForcePoint_PhaseChange");
+				Link(p, "scenario2PhaseChangeCoinEffectStartTran", "CoinEffectStart{0-2}");
+				((Panel_InGameHUD)p).descriptionCCPList = Enumerable.Range(1, 6).Select(r => new DescriptionPanelCCP
+				{
+					regionId = r,
+					regionName = C(p, "descriptionCCPPanel/Region" + r + "/Name:Text").GetComponent<Text>(),
+					barBackground = C(p, "descriptionCCPPanel/Region" + r + "/Background:Image").GetComponent<Image>(),
+					barForeground = C(p, "descriptionCCPPanel/Region" + r + "/Foreground:Image").GetComponent<Image>(),
+					labCount = C(p, "descriptionCCPPanel/Region" + r + "/LabCount:Text").GetComponent<Text>(),
+				}).ToList();
+			},
+			[typeof(Panel_Hud_Scenario6)] = p => C(p, "{RewardCover,ExploreButtonBG}:Animator", "go_reward/{Water,Food,Fuel}", "{go_obj1,go_obj2}/Text:Text", "{go_obj1,go_obj2}/Check"),
+			[typeof(Panel_ResultPopup)] = p =>
+			{
+				foreach (string side in new[] { "win", "lose" })
+				{
+					Link(p, side + "BG", side + "BG{0-1}");
+					Link(p, side + "_title_box_list", side + "Layout/Box{0-2}/Title:Text");
+					Link(p, side + "_content_box_list", side + "Layout/Box{0-2}/Content:Text");
+				}
+			},
+			[typeof(Panel_PopupDescription)] = p =>
+			{
+				string layouts = "{_withButton,_withoutButton,_withoutButtonBar,_cityInfoDialogue,_copInfoDialogue}/Layout{1-4}";
+				C(p, layouts + ":CanvasGroup", layouts + "/{Title,Subtitle,Description,Button}/Text:Text", layouts + "/ContentBar/Habit_Top{1-3}/Text:Text",
+					layouts + "/ContentBar/Habit_Top{1-3}/FillAmount:Image", layouts + "/Panel/TitleImage:Image", layouts + "/Panel/{Title,Subtitle1,Subtitle2,Description}/Text:Text",
+					layouts + "/Panel/Subtitle2/SubtitleImages/{0-4}:Image", layouts + "/Panel/Description/DesImages/{0-4}/icon:Image");
+				System.Reflection.FieldInfo f = Field(p.GetType(), "disasterIconArray");
+				Type iconType = f.FieldType.GetElementType();
+				Array icons = Array.CreateInstance(iconType, Enum.GetValues(typeof(EDisasterType)).Length);
+				foreach (EDisasterType type in Enum.GetValues(typeof(EDisasterType)))
+				{
+					object icon = Activator.CreateInstance(iconType, true);
+					iconType.GetField("type").SetValue(icon, type);
+					iconType.GetField("sprite").SetValue(icon, Resources.Load<Sprite>("DisasterIcon_" + type));
+					icons.SetValue(icon, (int)type);
+				}
+				f.SetValue(p, icons);
+			},
+			[typeof(Panel_SourceBillboard)] = p =>
+			{
+				C(Link(p, "SourceIconPrefab", "Samples!/SourceIcon:CanvasGroup,Animator"), "{iconContainer,buttonContainer,populationAnim}:CanvasGroup", "copObj:Animator",
+					"buttonContainer2/Button:Button", "buttonContainer2/costText:Text", "hp_bg:Image", "damageVfxContainer");
+				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
+				C(Link(p, "RequirementIconPrefab", "Samples!/RequirementIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
+				Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup");
+				Link(p, "HarborIconPrefab", "Samples!/HarborIcon:CanvasGroup");
+			},
+			[typeof(Panel_SkillMap)] = p =>
+			{
+				foreach (int id in SkillMapIds)
+				{
+					C(p, "SkillMapLayout/Icons/Icon" + id + ":Image,InputListener,SkillMapIcon").GetComponent<SkillMapIcon>().ID = id;
+				}
+				foreach (int[] l in SkillMapLines)
+				{
+					SkillMapLine line = C(p, "SkillMapLayout/Lines/Line" + l[0] + ":SkillMapLine").GetComponent<SkillMapLine>();
+					line.lineID = l[0];
+					line.iconID_1 = l[1];
+					line.iconID_2 = l[2];
+				}
+				C(p, "{btn_invest,btn_equip}:Button");
+				Link(p, "equipVFXList", "SkillMapLayout/EquipVFX{1-5}");
+			},
+			[typeof(Panel_SlotReward)] = p =>
+			{
+				Link(p, "SlotAnimators", "Slots/Slot{1-5}:Animator");
+				C(p, "Slots/Slot{1-5}/{slot_red/slot_new,slot_grey}", "Slots/Slot{1-5}/skill_icon:Image");
+			},
+			[typeof(Panel_ScenarioSelect)] = p =>
+			{
+				Link(p, "scenarioButtonList", "Scenarios/Scenario{0-7}:Button");
+				C(p, "Scenarios/Scenario{0-7}/scenario_image:Image", "Scenarios/Scenario{0-7}/{img_complete,Image_bg,ComeSoon}",
+					"Scenarios/Scenario{0-7}/{Text_Description,Text_title}:Text", "LockSample!:Animator", "LockSample/ico_star/need_count:Text",
+					"LockSample/Btn_UnlockNow:Button", "UnLockPopup/{Description,Text_title}:Text", "UnLockPopup/Image:Image");
+			},
+			[typeof(Panel_DifficultySelect)] = p =>
+			{
+				Link(p, "DifficultyButtonList", "Difficulty{1-3}:Button");
+				C(p, "Difficulty{1-3}/lockAbout/{Image_destroyed,lockPic}", "Difficulty{1-3}/lockAbout/icoAbout/ico_star_count:Text", "Difficulty{1-3}/img_bg:Image");
+			},
+			[typeof(Panel_DisasterPowerSelect)] = p =>
+			{
+				Link(p, "NodeTrans", "Nodes/Node{1-5}");
+				C(p, "LightSample:Button", "LightSample/icon:Image", "{AddSample,GraySample}:Button,Animator");
+			},
+			[typeof(Panel_Info)] = p =>
+			{
+				Link(p, "btn_tabs", "Tabs/Tab{0-7}:Button");
+				C(p, "Tabs/Tab{0-7}/{Text_selected,Selected_A}", "bottomContainer/{0-3}");
+				for (int n = 1; n <= 3; n++)
+				{
+					Component sub = Link(p, "panel" + n, "contentTran/SubInfo" + n);
+					Field(sub.GetType(), "parentPanel").SetValue(sub, p);
+					Apply(sub);
+				}
+			},
+			[typeof(Panel_SubInfo1)] = s =>
+			{
+				string speeds = "{regionTempSpeed,worldTempSpeed,regionAwsSpeed,worldAwsSpeed,regionBar_aws/AwsSpeed,regionBar_lab/AwsSpeed}";
+				C(s, "{worldRed,worldBlue}/Text:Text", "{worldRed,worldBlue}/{Title,Bar}", "{worldRed,worldBlue}/Region{1-6}/Text:Text",
+					"{worldRed,worldBlue}/Region{1-6}/{Value,bg_prgsbar}:Image", "localRed/Text:Text", "localBlue/RegionBar_aws/Text:Text",
+					"{regionBar_ems,regionBar_aws}/{Value,bg_prgsbar}:Image", "regionBar_lab/{Title,Bar}", "regionBar_lab/Lab{1-3}:Text", speeds + "/Text:Text",
+					speeds + "/{TextUnit,TextNA}", "scrollView:ScrollRect", "newsListObj/News{1-7}/{Text_blue,Text_red,Date/Text}:Text", "newsListObj/News{1-7}/Date/Image:Image");
+				Link(s, "newsCards", "newsListObj/News{1-7}");
+			},
+			[typeof(Panel_SubInfo2)] = s =>
+			{
+				string panels = "{typeLocal,typeWorld}/{panelCity/{City Numbers,Populations},panelCCP/{CCP Progress,Awareness,Research},panelTemperature/{Temperature Increase,Carbon Emission},panelProfit/Coin}";
+				C(s, "{typeLocal,typeWorld}/{panelCity,panelCCP,panelTemperature}/Text:Text", panels + "/ico_tick", panels + "/Selected/text_selected:Text", "axis/{0-11}:Text");
+				Field(s.GetType(), "graphColor").SetValue(s, Enumerable.Repeat(Color.white, Enum.GetValues(typeof(EGraphType)).Length).ToArray());
+			},
+			[typeof(Panel_SubInfo3)] = s =>
+			{
+				string card = "cityContainer/City{1-8}", region = "regionContainer/Region{1-6}";
+				C(s, card + ":Button", card + "/{Text,CityName,DestroyedBy}:Text", card + "/{BottomContainer,selected A}", card + "/Population_{normal,destroyed}/{1-16}",
+					card + "/EventContainer/{1-5}:Image", card + "/{iconBack,icon,City_lab}:Image", region + "/{CityName,Text_selected}:Text", region + "/{BottomContainer,Title}",
+					region + "/City{1-8}:Button", region + "/City{1-8}/{iconBack,icon,City_lab}:Image", region + "/City{1-8}/selected A");
+				Link(s, "newSourceIconImg", "CityIcon{0-12}");
+				Link(s, "eventImg", "CityEvent{0-" + (Enum.GetValues(typeof(CityEventType)).Length - 1) + "}");
+			},
+			[typeof(Panel_Inventory)] = p => C(Link(p, "itemSlotPrefab", "Samples!/ItemSlot:Button"), "Icon:Image", "Highlight", "Shine:Animator"),
+			[typeof(Panel_ExploreSelect)] = p =>
+			{
+				Link(p, "Option_Arr", "Options/Option{1-3}");
+				foreach (ExploreSelectOption option in ((Panel_ExploreSelect)p).Option_Arr)
+				{
+					Link(option, "Text_GainItemName_Arr", "Gain{1-3}/Text:Text");
+				}
+			},
+			[typeof(Panel_UserManual)] = p =>
+			{
+				Component page = Link(p, "PageSample", "ContentTran/PageSample");
+				Link(page, "Item_Tran", "Item{1-3}");
+				Link(page, "Item_Icon", "Item{1-3}/Icon:Image");
+				Link(page, "Item_Descrition", "Item{1-3}/Text:Text");
+			},
+			[typeof(Panel_Tutorial)] = p => C(p, "Layout{1-6}/ButtonOK:Button", "Layout{1-6}/{ButtonOK/Text,TextContent,TextTitle,NewsText}:Text", "Layout{1-6}/HintImage:Image",
+				"backImage:Image,InputListener"),
+			[typeof(Panel_PopUpMessageBoxBlue)] = p => Link(p, "btnSprites", "MessageBoxButton{0-1}"),
+			[typeof(Panel_RedPlanet_Shop)] = p => C(p, "ItemSample!:Button", "ItemSample/{Text_description,Text_price}:Text", "ItemSample/icon_token:Image"),
+			[typeof(Panel_EventResult)] = p => C(p, "IconSample!/Icon:Image", "IconSample/Text:Text"),
+			[typeof(Panel_Event)] = p =>
+			{
+				Link(p, "layoutGroup", "Layout{1-3}");
+				C(p, "{opt1Cost,opt2Cost}/{Fuel,Health,Jeep}");
+			},
+			[typeof(Panel_RatingPanel)] = p => C(p, "ratingPanel/img_star_{1-5}/img_red_star", "confirmPanel_type{1-2}"),
+			[typeof(Panel_TutorialHint)] = p => ((Panel_TutorialHint)p).layoutPath = "UI/TutorialHint",
+			[typeof(Panel_Settings)] = p =>
+			{
+				((Panel_Settings)p).mailTo = "mailto:";
+				((Panel_Settings)p).url = "support@studio.example";
+			},
+			[typeof(Panel_LoadingPage)] = p => C(p, ":Animator", "text_progress:LetterSpacing"),
+			[typeof(Panel_DisasterPrecast)] = p => C(p, ":CanvasScaler"),
+			[typeof(Panel_DisasterInfo)] = p => C(p, "_imgBg:InputListener"),
+			[typeof(Panel_DynamicUpdate)] = p => C(p, "AskAppUpdate:Text"),
+			[typeof(Panel_StartRegionButton)] = p => C(p, "_buttonObj:CanvasGroup"),
+			[typeof(Panel_Jeep)] = p => C(p, "jeep:Animator"),
+		};
+
+		// The ability icon and line templates the ability maps instantiate.
+		static void AbilitySamples(Component p)
+		{
+			C(Link(p, "PrefabIcon", "Samples!/AbilityIcon:Button"), "iconImg:CanvasGroup", "comboObj:Animation");
+			C(Link(p, "PrefabLine", "Samples!/AbilityLine"), "line{1-3}:CanvasGroup");
+		}
+	}
+}
