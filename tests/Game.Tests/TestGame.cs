@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Starts the game the way the host does, on a persistent folder of its own (fresh unless given),
+	/// and drives it with the host's commands; what the game logs is kept in <see cref="Log"/>.
+	/// </summary>
+	public sealed class TestGame : IDisposable
+	{
+		public readonly string Folder;
+		public readonly HostGame Host;
+		public readonly StringWriter Log = new StringWriter();
+		readonly bool m_ownFolder;
+		readonly TextWriter m_console = Console.Out;
+
+		public TestGame(string folder = null)
+		{
+			m_ownFolder = folder == null;
+			Folder = folder ?? Path.Combine(Path.GetTempPath(), "cw-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Folder);
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
+			Console.SetOut(Log);
+			Host = new HostGame(Log);
+			Host.Start();
+		}
+
+		/// <summary>Runs the host's commands, one a line.</summary>
+		public TestGame Run(params string[] commands)
+		{
+			foreach (string command in commands)
+			{
+				Host.Execute(command);
+			}
+			return this;
+		}
+
+		/// <summary>The active component of that type (on the object of that name, where given).</summary>
+		public T Get<T>(string objectName = null) where T : Component
+		{
+			return (T)HostGame.FindComponent(typeof(T).Name, objectName);
+		}
+
+		public string Show()
+		{
+			return HostGame.Show();
+		}
+
+		/// <summary>The same player's folder, started anew (a restart of the host).</summary>
+		public TestGame Restart()
+		{
+			Console.SetOut(m_console);
+			return new TestGame(Folder);
+		}
+
+		public void Dispose()
+		{
+			Console.SetOut(m_console);
+			EngineLoop.Reset();
+			if (m_ownFolder)
+			{
+				try { Directory.Delete(Folder, true); } catch (IOException) { }
+			}
+		}
+	}
+}
