@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using Assets.Script.UI;
 using UnityEngine;
@@ -74,7 +75,15 @@ namespace Host
 							f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 						}
 					}
-					t.TypeInitializer?.Invoke(null, null);
+					if (t.TypeInitializer != null)
+					{
+						// Reflection's Invoke of a type initializer only makes sure it has run once: call its body again.
+						DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+						ILGenerator il = rerun.GetILGenerator();
+						il.Emit(OpCodes.Call, t.TypeInitializer);
+						il.Emit(OpCodes.Ret);
+						rerun.Invoke(null, null);
+					}
 				}
 			}
 		}

@@ -66,6 +66,7 @@ namespace Host
 				{
 					Link(p, "temperaturePanelList" + list, "descriptionTemperaturePanel/Phase" + list + "{1-4}");
 				}
+				((Panel_InGameHUD)p).AbilityHintAnim.clip = Resources.Load<AnimationClip>("AbilityHint");
 				Link(p, "stablePhaseTagList", "phaseTagTrans/Phase{1-4}");
 				C(p, "phaseTagTrans/Phase{1-4}/Text:Text");
 				// ShowHideForGameStart activates every child of the HUD: the template sits one level deeper, under an inactive object.
@@ -110,8 +111,11 @@ namespace Host
 			},
 			[typeof(Panel_SourceBillboard)] = p =>
 			{
-				C(Link(p, "SourceIconPrefab", "Samples!/SourceIcon:CanvasGroup,Animator"), "{iconContainer,buttonContainer,populationAnim}:CanvasGroup", "copObj:Animator",
-					"buttonContainer2/Button:Button", "buttonContainer2/costText:Text", "hp_bg:Image", "damageVfxContainer");
+				Component sourceIcon = Link(p, "SourceIconPrefab", "Samples!/SourceIcon:CanvasGroup,Animator");
+				Link(sourceIcon, "newSourceIconImg", "CityIcon{0-12}");
+				C(sourceIcon, "{iconContainer,buttonContainer,populationAnim}:CanvasGroup", "copObj:Animator",
+					"buttonContainer2/Button:Button", "buttonContainer2/costText:Text", "hp_bg:Image", "damageVfxContainer", "_shelterObj/shelterVfx",
+					"_shelterObj/shelterImg/Foreground:Image");
 				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
 				C(Link(p, "RequirementIconPrefab", "Samples!/RequirementIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
 				Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup");
