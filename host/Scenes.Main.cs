@@ -22,15 +22,26 @@ using Object = UnityEngine.Object;
 
 namespace Host
 {
-	/// <summary>What a scenario scene is made of besides the common parts: its .INFO, the classes of its managers and panels.</summary>
+	/// <summary>
+	/// What a scenario scene has of its own (Scenes.BuildGameScene makes the rest): its .INFO, the classes of its managers and
+	/// panels, the managers and panels only it has, its serialized values.
+	/// </summary>
 	public class GameScene
 	{
 		/// <summary>GameManager.resourcePath: the scenario's .INFO without the difficulty postfix.</summary>
 		public string ResourcePath;
 		/// <summary>The scene's class for a manager or panel class where it differs (e.g. WorldManager → WorldManager_Tutorial).</summary>
 		public Dictionary<Type, Type> Classes = new Dictionary<Type, Type>();
+		/// <summary>Managers only this scene has (e.g. scenario 6's ObjectiveManager), each on an object of its own.</summary>
+		public List<Type> Managers = new List<Type>();
+		/// <summary>Panels only this scene's UIManager shows (e.g. Hud_Scenario6).</summary>
+		public List<(UIPanelType, Type)> Panels = new List<(UIPanelType, Type)>();
 		/// <summary>Leo's AI (AIManager with its BehaviorSystem) in the scene.</summary>
 		public bool Leo = true;
+		/// <summary>CharacterManager.LeoPhase1Temp..3: the world temperatures of Leo's phases.</summary>
+		public float[] LeoPhaseTemperatures = { 17.5f, 18.5f, 19.5f };
+		/// <summary>Runs last (Awake is held back while a scene builds: find the scene's components with Object.FindObjectOfType).</summary>
+		public Action Extend;
 		/// <summary>The .INFO the scene's GameManager loads (set by the builder: ResourcePath and the difficulty's postfix).</summary>
 		internal string InfoPath;
 
@@ -110,23 +121,22 @@ namespace Host
 			landscapes.m_block_desert_list = new List<Material> { Resources.Load<Material>("m_block_desert_01") };
 			BuildWorldManager(Manager<WorldManager>(scene), scene);
 			BuildDisasterManager(Manager<DisasterManager>(scene));
-			BuildCharacterManager(Manager<CharacterManager>(scene));
+			BuildCharacterManager(Manager<CharacterManager>(scene), scene);
 			if (scene.Leo)
 			{
-				GameObject ai = new GameObject("AIManager");
-				ai.AddComponent<BehaviorSystem>();
-				ai.AddComponent<AIManager>();
+				Manager<AIManager>(scene).gameObject.AddComponent<BehaviorSystem>();
 			}
+			scene.Managers.ForEach(type => new GameObject(type.Name).AddComponent(type));
 
 			BuildUI(scene, BuildCameras());
 			// Last, so that it is destroyed after the managers that unsubscribe from it in OnDestroy.
 			Manager<EventManager>(scene);
+			scene.Extend?.Invoke();
 		}
 
 		static T Manager<T>(GameScene scene) where T : Component
 		{
-			Type type = scene.Of(typeof(T));
-			return (T)new GameObject(typeof(T).Name).AddComponent(type);
+			return (T)new GameObject(typeof(T).Name).AddComponent(scene.Of(typeof(T)));
 		}
 
 		// ---- the world ----
@@ -176,15 +186,14 @@ namespace Host
 			world.color_icon_learned = Enumerable.Repeat(Color.red, IconCount).ToList();
 			world.color_icon_unlearned_hasMoney = Enumerable.Repeat(Color.yellow, IconCount).ToList();
 			world.color_icon_flash = Enumerable.Repeat(Color.white, IconCount).ToList();
-			foreach (int harbor in Harbors(scene))
+			// The link lines of the import/export abilities: Resources "Mesh/Bidirection/mesh_<Affect_Link>".
+			foreach (string link in ImportExport(scene).Select(a => int.Parse(a["Affect_Link"]).ToString("00")).Distinct())
 			{
-				// Link-line meshes of the import/export abilities (Affect_Link).
-				string path = "Mesh/Bidirection/mesh_" + (harbor % 100).ToString("00");
-				if (Resources.Load<GameObject>(path) == null)
+				if (Resources.Load<GameObject>("Mesh/Bidirection/mesh_" + link) == null)
 				{
-					GameObject line = new GameObject("mesh_" + (harbor % 100).ToString("00"));
+					GameObject line = new GameObject("mesh_" + link);
 					line.AddComponent<MeshRenderer>();
-					Resources.Register(path, line);
+					Resources.Register("Mesh/Bidirection/mesh_" + link, line);
 				}
 			}
 		}
@@ -204,8 +213,11 @@ namespace Host
 				.Select(t => new SDisasterVFXBg { type = t, highlightColor = Color.red, hintIcon = Resources.Load<Sprite>("DisasterHint_" + t) }).ToList();
 		}
 
-		static void BuildCharacterManager(CharacterManager characters)
+		static void BuildCharacterManager(CharacterManager characters, GameScene scene)
 		{
+			characters.LeoPhase1Temp = scene.LeoPhaseTemperatures[0];
+			characters.LeoPhase2Temp = scene.LeoPhaseTemperatures[1];
+			characters.LeoPhase3Temp = scene.LeoPhaseTemperatures[2];
 			characters.LeoPrefab = Prefab("Leo", () =>
 			{
 				GameObject go = new GameObject("Leo");
@@ -272,11 +284,15 @@ namespace Host
 			});
 		}
 
+		static IEnumerable<Dictionary<string, string>> ImportExport(GameScene scene)
+		{
+			return Table(scene, "ability_collection_table").Where(a => a["Skill_Type"] == ((int)SkillType.IMPORT_EXPORT).ToString());
+		}
+
 		/// <summary>The harbor ids the scenario's import/export abilities use: region * 100 + Affect_Link, at both ends.</summary>
 		static IEnumerable<int> Harbors(GameScene scene)
 		{
-			return Table(scene, "ability_collection_table").Where(a => a["Skill_Type"] == "2")
-				.SelectMany(a => new[] { a["Belong_Region"], a["Import_Region"] }.Select(r => int.Parse(r) * 100 + int.Parse(a["Affect_Link"])))
+			return ImportExport(scene).SelectMany(a => new[] { a["Belong_Region"], a["Import_Region"] }.Select(r => int.Parse(r) * 100 + int.Parse(a["Affect_Link"])))
 				.Distinct().OrderBy(h => h);
 		}
 
@@ -296,14 +312,18 @@ namespace Host
 			return go;
 		}
 
-		/// <summary>The rows of a table of the scenario (found through its .INFO for the current difficulty), as column → value.</summary>
+		/// <summary>The rows of a table of the scenario (found through its .INFO for the current difficulty; none if it lists no such table), as column → value.</summary>
 		static List<Dictionary<string, string>> Table(GameScene scene, string name)
 		{
 			string line = Singleton<ConfigLoader>.Instance.LoadConfig(scene.InfoPath).Split('\n').Skip(1)
-				.Select(l => l.Trim()).First(l => Path.GetFileName(l.Split(';')[0]) == name);
-			string[] parts = line.Split(';');
-			CsvReaderAdapter csv = new CsvReaderAdapter(Singleton<ConfigLoader>.Instance.LoadConfig(parts[0] + "." + parts[1]), false);
-			string[] headers = Singleton<ConfigLoader>.Instance.LoadConfig(parts[0] + "." + parts[1]).Split('\n')[0].Trim().Split(',');
+				.Select(l => l.Trim()).FirstOrDefault(l => Path.GetFileName(l.Split(';')[0]) == name);
+			if (line == null)
+			{
+				return new List<Dictionary<string, string>>();
+			}
+			string text = Singleton<ConfigLoader>.Instance.LoadConfig(line.Replace(';', '.'));
+			CsvReaderAdapter csv = new CsvReaderAdapter(text, false);
+			string[] headers = text.Split('\n')[0].Trim().Split(',');
 			return Enumerable.Range(0, csv.BodyLineCount).Select(row => headers.ToDictionary(h => h, h => csv.GetString(h, row))).ToList();
 		}
 
@@ -398,7 +418,7 @@ namespace Host
 			UIManager manager = ui.AddComponent<UIManager>();
 			manager.UICamera.gameObject.name = "UICamera";
 			cameras.uiCamera = manager.UICamera;
-			AddPanels(manager, InGamePanels.Select(p => (p.Item1, scene.Of(p.Item2))).ToArray());
+			AddPanels(manager, InGamePanels.Select(p => (p.Item1, scene.Of(p.Item2))).Concat(scene.Panels).ToArray());
 			GameObject news = new GameObject("NewsList", typeof(RectTransform));
 			news.transform.SetParent(ui.transform, false);
 			news.AddComponent<NewsList>().itemPrefab = Prefab("NewsListItem", () =>
