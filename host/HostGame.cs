@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using Assets.Script.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -133,8 +134,10 @@ namespace Host
 				m_out.WriteLine("no active " + target);
 				return null;
 			}
+			// A handler taking the pointer's event (IPointerClickHandler.OnPointerClick, an InputListener's) gets a click on the object.
+			Func<MethodInfo, bool> pointer = m => args.Length == 0 && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(PointerEventData);
 			MethodInfo handler = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-				.Where(m => m.Name == method && m.GetParameters().Length == args.Length)
+				.Where(m => m.Name == method && (m.GetParameters().Length == args.Length || pointer(m)))
 				.OrderBy(m => m.GetParameters().Any(p => p.ParameterType == typeof(string)) ? 1 : 0)
 				.FirstOrDefault();
 			if (handler == null)
@@ -143,7 +146,12 @@ namespace Host
 				return null;
 			}
 			ParameterInfo[] parameters = handler.GetParameters();
-			object[] values = new object[args.Length];
+			object[] values = new object[parameters.Length];
+			if (pointer(handler))
+			{
+				GameObject go = component.gameObject;
+				values[0] = new PointerEventData(EventSystem.current) { pointerPress = go, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
+			}
 			for (int i = 0; i < args.Length; i++)
 			{
 				values[i] = Convert(args[i], parameters[i].ParameterType);

@@ -17,10 +17,11 @@ namespace Host
 		public static readonly int[] AbilityIds = Enumerable.Range(1, 6).SelectMany(r => new[] { 101, 102, 201, 301, 401 }.Select(n => r * 1000 + n)).ToArray();
 		/// <summary>Ability ids of the scenario 2 map (21100 + 100 * (skill type - 11) + n: unlock key block, secondary, common, war).</summary>
 		public static readonly int[] Scenario2AbilityIds = { 21101, 21201, 21301, 21302, 21401 };
-		/// <summary>Skill map (empower ability) ids; 71/72/73 are the code's DOOM_CORE/SCALE/GLASS.</summary>
-		public static readonly int[] SkillMapIds = { 11, 12, 13, 21, 22, 71, 72, 73 };
-		/// <summary>Skill map lines {lineID, iconID_1, iconID_2}: every skill id lies on one.</summary>
-		public static readonly int[][] SkillMapLines = { new[] { 1, 11, 12 }, new[] { 2, 12, 13 }, new[] { 3, 21, 22 }, new[] { 4, 71, 72 }, new[] { 5, 71, 73 } };
+		/// <summary>Skill map (empower ability) ids, those of empower_ui_table.csv; 71/72/73 are the code's DOOM_CORE/SCALE/GLASS.</summary>
+		public static readonly int[] SkillMapIds = { 11, 12, 13, 21, 22, 23, 31, 32, 33, 71, 72, 73 };
+		/// <summary>Skill map lines {lineID, iconID_1, iconID_2}, from each skill to those it needs: every skill id lies on one.</summary>
+		public static readonly int[][] SkillMapLines = { new[] { 1, 11, 12 }, new[] { 2, 12, 13 }, new[] { 3, 21, 22 }, new[] { 4, 71, 72 }, new[] { 5, 71, 73 },
+			new[] { 6, 22, 23 }, new[] { 7, 31, 32 }, new[] { 8, 32, 33 }, new[] { 9, 13, 71 }, new[] { 10, 22, 71 } };
 		/// <summary>The tutorial news panel's city per region id (index 0 unused): the region's first city, region * 100 + 1.</summary>
 		public static readonly int[] FocusFogCities = { 0, 101, 201, 301, 401, 501, 601 };
 

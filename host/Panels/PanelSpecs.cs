@@ -119,9 +119,18 @@ namespace Host
 			},
 			[typeof(Panel_SkillMap)] = p =>
 			{
+				// Each status picture carries its meaning as a text (what the player sees on the icon).
+				string[] status = { "normal", "available", "diabled" }, meaning = { "bought", "available", "locked" };
 				foreach (int id in SkillMapIds)
 				{
-					C(p, "SkillMapLayout/Icons/Icon" + id + ":Image,InputListener,SkillMapIcon").GetComponent<SkillMapIcon>().ID = id;
+					SkillMapIcon icon = C(p, "SkillMapLayout/Icons/Icon" + id + ":Image,InputListener,SkillMapIcon").GetComponent<SkillMapIcon>();
+					icon.ID = id;
+					Image[] images = { icon.normalImage, icon.availableImage, icon.disabledImage };
+					for (int i = 0; i < 3; i++)
+					{
+						images[i].sprite = Resources.Load<Sprite>("UI_Image/Page_EmpowerAbility/SkillTree/Icon_DisasterPower_" + id.ToString("000") + "_" + status[i]);
+						C(images[i], "state:Text").GetComponent<Text>().text = id + " " + meaning[i];
+					}
 				}
 				foreach (int[] l in SkillMapLines)
 				{
@@ -130,7 +139,21 @@ namespace Host
 					line.iconID_1 = l[1];
 					line.iconID_2 = l[2];
 				}
-				C(p, "{btn_invest,btn_equip}:Button");
+				foreach (string field in new[] { "bottom_icon", "bottom_title", "bottom_description", "bottom_warning", "bottom_hint_equipped", "bottom_hint_unlockPrev", "btn_invest", "btn_equip", "btn_dequip" })
+				{
+					Link(p, field, "bottomBlock/" + field);
+				}
+				Link(p, "invest_cost", "bottomBlock/btn_invest/invest_cost");
+				C(p, "bottomBlock/{btn_invest,btn_equip,btn_dequip}:Button");
+				Link(p, "PowerNotEnough", "popup_shop!/PowerNotEnough");
+				Link(p, "Text_CostAll", "Btn_UnLockAll/Text_CostAll");
+				string[][] labels = { new[] { "tipText", "Choose a power." }, new[] { "bottomBlock/bottom_warning", "Equip the Doom Core in another slot first." },
+					new[] { "bottomBlock/bottom_hint_equipped", "Equipped in another slot." }, new[] { "bottomBlock/bottom_hint_unlockPrev", "Buy the powers before it first." },
+					new[] { "bottomBlock/btn_equip/Text", "Equip" }, new[] { "bottomBlock/btn_dequip/Text", "Unequip" }, new[] { "Btn_UnLockAll/Text", "Buy all" } };
+				foreach (string[] label in labels)
+				{
+					C(p, label[0] + ":Text").GetComponent<Text>().text = label[1];
+				}
 				Link(p, "equipVFXList", "SkillMapLayout/EquipVFX{1-5}");
 			},
 			[typeof(Panel_SlotReward)] = p =>
@@ -143,7 +166,18 @@ namespace Host
 				Link(p, "scenarioButtonList", "Scenarios/Scenario{0-7}:Button");
 				C(p, "Scenarios/Scenario{0-7}/scenario_image:Image", "Scenarios/Scenario{0-7}/{img_complete,Image_bg,ComeSoon}",
 					"Scenarios/Scenario{0-7}/{Text_Description,Text_title}:Text", "LockSample!:Animator", "LockSample/ico_star/need_count:Text",
-					"LockSample/Btn_UnlockNow:Button", "UnLockPopup/{Description,Text_title}:Text", "UnLockPopup/Image:Image");
+					"LockSample/Btn_UnlockNow:Button", "UnLockPopup!/{Description,Text_title}:Text", "UnLockPopup/Image:Image");
+				for (int i = 0; i < 8; i++)
+				{
+					C(p, "Scenarios/Scenario" + i + "/Text_title:Text").GetComponent<Text>().text = i == 0 ? "Tutorial" : "Scenario " + i;
+					C(p, "Scenarios/Scenario" + i + "/ComeSoon/Text:Text").GetComponent<Text>().text = "Coming soon";
+				}
+				Link(p, "UnLockPopupConsumeBtn", "UnLockPopup/ConsumeBtn");
+				Link(p, "UnLockPopupShopBtn", "UnLockPopup/ShopBtn");
+				Link(p, "UnLockPopupCancelBtn", "UnLockPopup/CancelBtn");
+				C(p, "UnLockPopup/ShopBtn/Text:Text").GetComponent<Text>().text = "Shop";
+				C(p, "UnLockPopup/CancelBtn/Text:Text").GetComponent<Text>().text = "Cancel";
+				((Panel_ScenarioSelect)p).RPGetEffectSpeed = 2000f;
 			},
 			[typeof(Panel_DifficultySelect)] = p =>
 			{
@@ -154,6 +188,12 @@ namespace Host
 			{
 				Link(p, "NodeTrans", "Nodes/Node{1-5}");
 				C(p, "LightSample:Button", "LightSample/icon:Image", "{AddSample,GraySample}:Button,Animator");
+				C(p, "LightSample/slot:Text").GetComponent<Text>().text = "power equipped";
+				C(p, "AddSample/slot:Text").GetComponent<Text>().text = "empty";
+				C(p, "GraySample/slot:Text").GetComponent<Text>().text = "locked";
+				Link(p, "UnlockDesc", "UnLockPopup/UnlockDesc");
+				Link(p, "ShopButton", "UnLockPopup/ShopButton");
+				Link(p, "ConfirmButton", "UnLockPopup/ConfirmButton");
 			},
 			[typeof(Panel_Info)] = p =>
 			{
@@ -209,7 +249,11 @@ namespace Host
 			[typeof(Panel_Tutorial)] = p => C(p, "Layout{1-6}/ButtonOK:Button", "Layout{1-6}/{ButtonOK/Text,TextContent,TextTitle,NewsText}:Text", "Layout{1-6}/HintImage:Image",
 				"backImage:Image,InputListener"),
 			[typeof(Panel_PopUpMessageBoxBlue)] = p => Link(p, "btnSprites", "MessageBoxButton{0-1}"),
-			[typeof(Panel_RedPlanet_Shop)] = p => C(p, "ItemSample!:Button", "ItemSample/{Text_description,Text_price}:Text", "ItemSample/icon_token:Image"),
+			[typeof(Panel_RedPlanet_Shop)] = p =>
+			{
+				C(p, "ItemSample!:Button", "ItemSample/{Text_description,Text_price}:Text", "ItemSample/icon_token:Image");
+				Link(p, "text_progress", "ClickAvoid/text_progress");
+			},
 			[typeof(Panel_EventResult)] = p => C(p, "IconSample!/Icon:Image", "IconSample/Text:Text"),
 			[typeof(Panel_Event)] = p =>
 			{
