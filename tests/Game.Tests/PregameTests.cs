@@ -187,7 +187,8 @@ namespace Game.Tests
 			Scenario.CurrentRedPlanetsNum = 45;
 			game.Run("click Panel_SkillMap OnHideShopPopup", "click Panel_SkillMap OnClickInvestAll", Ok);
 			Assert.Equal(45 - 40, Scenario.CurrentRedPlanetsNum);
-			Assert.True(Skills.IsAllActived);
+			Assert.Equal(Skills.SkillMapIconDic.Keys.OrderBy(id => id),
+				map.GetComponentsInChildren<SkillMapIcon>().Where(i => i.normalImage.gameObject.activeSelf).Select(i => i.ID).OrderBy(id => id));
 			Assert.False(map.Btn_UnLockAll.interactable);
 		}
 
