@@ -10,6 +10,10 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
+			// CW_UPDATE_SERVE=<folder>: the update server stand-in serves that folder at the updater's address.
+			string serve = Environment.GetEnvironmentVariable("CW_UPDATE_SERVE");
+			using UpdateServer.FolderServer server = serve == null ? null
+				: new UpdateServer.FolderServer(serve, Environment.GetEnvironmentVariable("CW_UPDATE_ADDRESS") ?? HostGame.UpdateAddress);
 			HostGame game = new HostGame();
 			game.Start();
 			string line;

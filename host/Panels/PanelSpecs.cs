@@ -226,7 +226,16 @@ namespace Host
 			[typeof(Panel_LoadingPage)] = p => C(p, ":Animator", "text_progress:LetterSpacing"),
 			[typeof(Panel_DisasterPrecast)] = p => C(p, ":CanvasScaler"),
 			[typeof(Panel_DisasterInfo)] = p => C(p, "_imgBg:InputListener"),
-			[typeof(Panel_DynamicUpdate)] = p => C(p, "AskAppUpdate:Text"),
+			[typeof(Panel_DynamicUpdate)] = p =>
+			{
+				C(p, "AskAppUpdate:Text");
+				C(p, "CheckingUpdate:Text").GetComponent<Text>().text = "Checking for updates...";
+				C(p, "Updating:Text").GetComponent<Text>().text = "Downloading...";
+				C(p, "AskRetry:Text").GetComponent<Text>().text = "The update failed. Try again?";
+				Link(p, "FileSize", "AskUpdate/FileSize");
+				Link(p, "UpdatingProgress", "Updating/UpdatingProgress");
+				Link(p, "UpdatingAmount", "Updating/UpdatingAmount");
+			},
 			[typeof(Panel_StartRegionButton)] = p => C(p, "_buttonObj:CanvasGroup"),
 			[typeof(Panel_Jeep)] = p => C(p, "jeep:Animator"),
 		};
