@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using Assets.Script.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -33,8 +34,8 @@ namespace Host
 
 		public bool HasQuit { get { return m_quit; } }
 
-		/// <summary>Starts the game as Unity would: the first scene, then the frames of the start sequence.</summary>
-		public void Start()
+		/// <summary>Starts the game as Unity would: the first scene, then the frames of the start sequence (or the first seconds of it).</summary>
+		public void Start(float bootSeconds = BootSeconds)
 		{
 			EngineLoop.Reset();
 			ResetStatics();
@@ -46,7 +47,7 @@ namespace Host
 			Application.quitting += () => m_quit = true;
 			UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
 			EngineLoop.Step();
-			EngineLoop.RunSeconds(BootSeconds);
+			EngineLoop.RunSeconds(bootSeconds);
 		}
 
 		/// <summary>
@@ -133,8 +134,10 @@ namespace Host
 				m_out.WriteLine("no active " + target);
 				return null;
 			}
+			// A pointer handler (Button.OnPointerClick) gets the event data of a tap, as the event system gives it.
+			Func<ParameterInfo, bool> pointer = p => typeof(BaseEventData).IsAssignableFrom(p.ParameterType);
 			MethodInfo handler = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-				.Where(m => m.Name == method && m.GetParameters().Length == args.Length)
+				.Where(m => m.Name == method && m.GetParameters().Count(p => !pointer(p)) == args.Length)
 				.OrderBy(m => m.GetParameters().Any(p => p.ParameterType == typeof(string)) ? 1 : 0)
 				.FirstOrDefault();
 			if (handler == null)
@@ -143,10 +146,11 @@ namespace Host
 				return null;
 			}
 			ParameterInfo[] parameters = handler.GetParameters();
-			object[] values = new object[args.Length];
-			for (int i = 0; i < args.Length; i++)
+			object[] values = new object[parameters.Length];
+			for (int i = 0, a = 0; i < parameters.Length; i++)
 			{
-				values[i] = Convert(args[i], parameters[i].ParameterType);
+				values[i] = pointer(parameters[i]) ? new PointerEventData(EventSystem.current)
+					: Convert(args[a++], parameters[i].ParameterType);
 			}
 			try
 			{

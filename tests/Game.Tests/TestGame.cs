@@ -10,7 +10,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Starts the game the way the host does, on a persistent folder of its own (fresh unless given),
-	/// and drives it with the host's commands; what the game logs is kept in <see cref="Log"/>.
+	/// and drives it with the host's commands (after the whole start sequence, or its first seconds); what the game logs is kept in <see cref="Log"/>.
 	/// </summary>
 	public sealed class TestGame : IDisposable
 	{
@@ -20,7 +20,7 @@ namespace Game.Tests
 		readonly bool m_ownFolder;
 		readonly TextWriter m_console = Console.Out;
 
-		public TestGame(string folder = null)
+		public TestGame(string folder = null, float bootSeconds = HostGame.BootSeconds)
 		{
 			m_ownFolder = folder == null;
 			Folder = folder ?? Path.Combine(Path.GetTempPath(), "cw-test-" + Guid.NewGuid().ToString("N"));
@@ -28,7 +28,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
 			Console.SetOut(Log);
 			Host = new HostGame(Log);
-			Host.Start();
+			Host.Start(bootSeconds);
 		}
 
 		/// <summary>Runs the host's commands, one a line.</summary>
