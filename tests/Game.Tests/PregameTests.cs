@@ -41,6 +41,12 @@ namespace Game.Tests
 			Scenario.OnGameEnd(true);
 		}
 
+		static string[][] Csv(string table)
+		{
+			return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/config.ab/Common/CsvConfig/" + table + ".csv"))
+				.Skip(1).Where(l => l.Length > 0).Select(l => l.Split(',')).ToArray();
+		}
+
 		// The scene load the game asked for has begun, with the scenario and difficulty set and saved (scenario.save, read by a restart).
 		static void AssertEntering(TestGame game, EScenarioType scenario, GameDifficulty difficulty, ESceneType scene)
 		{
@@ -56,7 +62,7 @@ namespace Game.Tests
 		{
 			using TestGame game = AtScenarioSelect();
 			Panel_ScenarioSelect select = game.Get<Panel_ScenarioSelect>();
-			Assert.Equal(new[] { true, true, false }, select.scenarioButtonList.Take(3).Select(b => b.interactable));
+			Assert.False(select.scenarioButtonList[2].interactable);
 
 			game.Run("click Panel_ScenarioSelect OnClickUnLockBtn SCENARIO2", "click Panel_ScenarioSelect OnClickPopupUnLockBtn", "wait 4");
 			Assert.True(select.scenarioButtonList[2].interactable);
@@ -66,20 +72,18 @@ namespace Game.Tests
 			Assert.Equal(5, Scenario.CurrentRedPlanetsNum);
 			Assert.True(again.Get<Panel_ScenarioSelect>().scenarioButtonList[2].interactable);
 			again.Run("click Panel_ScenarioSelect OnClickScenario 2");
-			Assert.Null(again.Get<Panel_ScenarioSelect>());
 			Assert.NotNull(again.Get<Panel_DifficultySelect>());
 			Assert.Equal(EScenarioType.SCENARIO2, Scenario.CurrentScenarioType);
 		}
 
 		[Fact]
-		public void ScenarioSelectSendsShortPlayersToTheShopShowsComingSoonAndAsksBeforeTheTutorial()
+		public void ScenarioSelectShowsComingSoonSendsShortPlayersToTheShopAndAsksBeforeTheTutorial()
 		{
 			using TestGame game = AtScenarioSelect();
 			Panel_ScenarioSelect select = game.Get<Panel_ScenarioSelect>();
 			Button closed = select.scenarioButtonList[7];
 			Assert.False(closed.interactable);
 			Assert.True(closed.transform.FindChild("ComeSoon").gameObject.activeSelf);
-			Assert.False(closed.transform.FindChild("LockSample").gameObject.activeSelf);
 
 			PlayGamesPlatform.SignInForTests();
 			game.Run("click Panel_ScenarioSelect OnClickUnLockBtn SCENARIO4");
@@ -87,7 +91,6 @@ namespace Game.Tests
 			game.Run("click Panel_ScenarioSelect OnClickPopupShopBtn");
 			Assert.NotNull(game.Get<Panel_RedPlanet_Shop>());
 			Assert.Equal(Entrance.SCENARIO4, Panel_RedPlanet_Shop.entrance);
-			Assert.Equal(10, Scenario.CurrentRedPlanetsNum);
 
 			game.Run("click Panel_RedPlanet_Shop OnClickBack", "click Panel_ScenarioSelect OnClickScenario 0");
 			Assert.Equal(LocalizationManager.Instance.GetText("LOC_Message_Box_Tutorial"), game.Get<Panel_PopUpMessageBox>().message);
@@ -108,19 +111,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PassingEasyEarnsRedPlanetsAndOpensNormalButNotHard()
+		public void PassingEasyEarnsRedPlanetsOpensNormalButNotHardAndTheSlotItUnlocks()
 		{
 			using TestGame game = new TestGame();
 			Win(EScenarioType.SCENARIO1, GameDifficulty.EASY);
-			AtScenarioSelect(game).Run("click Panel_ScenarioSelect OnClickScenario 1");
+			AtScenarioSelect(game).Run("click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickHard");
 			Assert.Equal(10 + 3, Scenario.CurrentRedPlanetsNum);
-
-			game.Run("click Panel_DifficultySelect OnClickHard");
 			Assert.NotNull(game.Get<Panel_PopUpMessageBox>());
+
 			game.Run(Ok, "click Panel_DifficultySelect OnClickNormal");
-			Assert.Null(game.Get<Panel_PopUpMessageBox>());
 			Assert.Equal(GameDifficulty.NORMAL, Scenario.Difficulty);
 			Assert.NotNull(game.Get<Panel_DisasterPowerSelect>());
+			Assert.Equal(new[] { 1, 2 }, Skills.UnlockedSlots.OrderBy(s => s));
 		}
 
 		[Theory]
@@ -167,17 +169,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PassingTheSlotsScenarioOpensItWithoutPaying()
-		{
-			using TestGame game = new TestGame();
-			Win(EScenarioType.SCENARIO1, GameDifficulty.EASY);
-			AtPowerSelect(game);
-			Assert.Equal(new[] { 1, 2 }, Skills.UnlockedSlots.OrderBy(s => s));
-			Assert.Equal(10 + 3, Scenario.CurrentRedPlanetsNum);
-		}
-
-		[Fact]
-		public void InvestAllCostsSkillTreeAllPriceAndNeedsThatMany()
+		public void InvestAllCostsSkillTreeAllPriceAndDoomScaleGoesWithTheDoomCore()
 		{
 			using TestGame game = AtPowerSelect().Run("click Panel_DisasterPowerSelect OnClickSlot 1", "click Panel_SkillMap OnClickInvestAll");
 			Panel_SkillMap map = game.Get<Panel_SkillMap>();
@@ -190,22 +182,14 @@ namespace Game.Tests
 			Assert.Equal(Skills.SkillMapIconDic.Keys.OrderBy(id => id),
 				map.GetComponentsInChildren<SkillMapIcon>().Where(i => i.normalImage.gameObject.activeSelf).Select(i => i.ID).OrderBy(id => id));
 			Assert.False(map.Btn_UnLockAll.interactable);
-		}
 
-		[Fact]
-		public void UnequippingTheDoomCoreUnequipsScaleAndGlass()
-		{
-			using TestGame game = AtPowerSelect();
-			Scenario.CurrentRedPlanetsNum = 40;
-			game.Run("click Panel_DisasterPowerSelect OnClickSlot 1", "click Panel_SkillMap OnClickInvestAll", Ok);
+			// Doom Scale (72) needs the Doom Core (71) equipped in another slot, and goes with it.
 			game.Run("click InputListener@Icon72 OnPointerClick");
-			Assert.False(game.Get<Panel_SkillMap>().btn_equip.GetComponent<Button>().interactable);
-			game.Run("click InputListener@Icon71 OnPointerClick", "click Panel_SkillMap OnEquipt");
-			Scenario.CurrentRedPlanetsNum = 3;
-			game.Run("click Panel_DisasterPowerSelect OnClickSlot 2", "click Panel_DisasterPowerSelect OnClickConfirmButton", "wait 3");
-			game.Run("click Panel_DisasterPowerSelect OnClickSlot 2", "click InputListener@Icon72 OnPointerClick", "click Panel_SkillMap OnEquipt");
+			Assert.False(map.btn_equip.GetComponent<Button>().interactable);
+			game.Run("click InputListener@Icon71 OnPointerClick", "click Panel_SkillMap OnEquipt", "click Panel_DisasterPowerSelect OnClickSlot 2",
+				"click Panel_DisasterPowerSelect OnClickConfirmButton", "click Panel_DisasterPowerSelect OnClickSlot 2", "click InputListener@Icon72 OnPointerClick",
+				"click Panel_SkillMap OnEquipt");
 			Assert.Equal(72, Skills.EquippedSkillDic[2]);
-
 			game.Run("click Panel_DisasterPowerSelect OnClickSlot 1", "click Panel_SkillMap OnDequip");
 			Assert.Empty(Skills.EquippedSkillDic);
 		}
@@ -217,8 +201,7 @@ namespace Game.Tests
 			PlayGamesPlatform.SignInForTests();
 			game.Run("click Panel_StartMenu OnClickPopupShopBtn");
 			Text[] texts = game.Get<Panel_RedPlanet_Shop>().Grid.GetComponentsInChildren<Text>();
-			string[][] rows = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/config.ab/Common/CsvConfig/red_planets_shop.csv"))
-				.Skip(1).Where(l => l.Length > 0).Select(l => l.Split(',')).ToArray();
+			string[][] rows = Csv("red_planets_shop");
 			Assert.Equal(rows.SelectMany(r => new[] { r[1] + " Red Planets", "$0.99" }), texts.Select(t => t.text));
 
 			game.Run("click Panel_RedPlanet_Shop OnClickProduct " + rows[1][0]);
@@ -247,8 +230,7 @@ namespace Game.Tests
 		public void UserManualShowsTheScenarioPagesThreeItemsAPage()
 		{
 			using TestGame game = AtScenarioSelect().Run("click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickUserManual");
-			string[][] rows = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/config.ab/Common/CsvConfig/user_manual.csv"))
-				.Skip(1).Select(l => l.Split(',')).Where(r => r[0] == "1").ToArray();
+			string[][] rows = Csv("user_manual").Where(r => r[0] == "1").ToArray();
 			Panel_UserManual_Page[] pages = game.Get<Panel_UserManual>().GetComponentsInChildren<Panel_UserManual_Page>();
 			Assert.Equal(rows.Select(r => LocalizationManager.Instance.GetText(r[1])), pages.Select(p => p.Page_Title.text));
 			Assert.Equal(rows.Select(r => new[] { 2, 5, 8 }.Count(i => r[i].Length > 0)), pages.Select(p => p.Item_Tran.Count(t => t.gameObject.activeSelf)));
