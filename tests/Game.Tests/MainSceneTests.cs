@@ -45,9 +45,9 @@ namespace Game.Tests
 			Assert.True(done());
 		}
 
-		static List<string> Ids(string table, Func<string[], bool> where = null)
+		static List<string> Ids(string table)
 		{
-			return File.ReadAllLines(Tables + table).Skip(1).Select(l => l.Split(',')).Where(where ?? (c => true)).Select(c => c[0]).ToList();
+			return File.ReadAllLines(Tables + table).Skip(1).Select(l => l.Split(',')[0]).ToList();
 		}
 
 		[Theory]
@@ -66,8 +66,8 @@ namespace Game.Tests
 			Assert.Equal(int.Parse(global[1][Array.IndexOf(global[0], "initial_dark_force_value")]), DarkForceManager.Instance.DarkForcePoints);
 			// Every block and city of the tables stands in the world, on its region.
 			Assert.Equal(Ids("block_list_table.csv"), WorldManager.Instance.GetBlockDictionary().Keys.Select(k => k.ToString()).OrderBy(k => k));
-			Assert.Equal(Ids("city_list_table.csv"), WorldManager.Instance.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values)
-				.Where(c => c.GetBelongRegionId() == c.m_sourceId / 100).Select(c => c.m_sourceId.ToString()).OrderBy(k => k));
+			Assert.Equal(Ids("city_list_table.csv"), WorldManager.Instance.GetRegionDictionary().SelectMany(r => r.Value.sourceNodeDictionary.Values
+				.Where(c => c.GetBelongRegionId() == r.Key)).Select(c => c.m_sourceId.ToString()).OrderBy(k => k));
 		}
 
 		[Fact]
