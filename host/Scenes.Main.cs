@@ -18,7 +18,6 @@ using Assets.Script.Utilities;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -346,7 +345,12 @@ namespace Host
 			// Coins on the globe: tapped (collider) or collected with their region.
 			foreach (EPoolObjectType coin in new[] { EPoolObjectType.COIN, EPoolObjectType.COMBO_COIN })
 			{
-				pooled(coin, p => p.AddComponent<BoxCollider>().gameObject.AddComponent<Animator>().gameObject.AddComponent<CurrencyCoin>());
+				pooled(coin, p =>
+				{
+					p.AddComponent<BoxCollider>();
+					p.AddComponent<Animator>();
+					p.AddComponent<CurrencyCoin>();
+				});
 			}
 			foreach (EPoolObjectType flight in new[] { EPoolObjectType.COIN_COLLECT_NORMAL, EPoolObjectType.COIN_COLLECT_COMBO, EPoolObjectType.COIN_COLLECT_RED,
 				EPoolObjectType.DISASTER_BG, EPoolObjectType.DISASTER_POINT, EPoolObjectType.DARKFORCE_POINT_NEW, EPoolObjectType.DARKFORCE_POINT_SCENARIO_2_NEW })
@@ -415,8 +419,8 @@ namespace Host
 		{
 			GameObject ui = new GameObject("UI", typeof(RectTransform));
 			ui.AddComponent<Canvas>();
+			// Its UICamera placeholder is the object "UI/UICamera" the code finds by name and path.
 			UIManager manager = ui.AddComponent<UIManager>();
-			manager.UICamera.gameObject.name = "UICamera";
 			cameras.uiCamera = manager.UICamera;
 			AddPanels(manager, InGamePanels.Select(p => (p.Item1, scene.Of(p.Item2))).Concat(scene.Panels).ToArray());
 			GameObject news = new GameObject("NewsList", typeof(RectTransform));
