@@ -16,7 +16,7 @@ namespace Host
 {
 	/// <summary>
 	/// Plays Unity's part for the game's scripts: registers the scene builders, loads the first scene,
-	/// runs the frames and delivers the player's typed commands (click, wait, frames, show, quit).
+	/// runs the frames and delivers the player's typed commands (click, wait, frames, pause, resume, show, quit).
 	/// </summary>
 	public class HostGame
 	{
@@ -113,6 +113,12 @@ namespace Host
 					break;
 				case "frames":
 					EngineLoop.RunFrames(int.Parse(words[1], CultureInfo.InvariantCulture));
+					break;
+				case "pause":
+				case "resume":
+					// The player leaves the application (home button) or comes back to it.
+					EngineLoop.ApplicationPause(words[0].ToLowerInvariant() == "pause");
+					EngineLoop.Step();
 					break;
 				case "show":
 					m_out.Write(Show());

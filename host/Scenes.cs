@@ -55,6 +55,7 @@ namespace Host
 			common.AddComponent<SkillMapManager>();
 			common.AddComponent<SocialManager>();
 			common.AddComponent<SoundManager>();
+			common.AddComponent<LocalNotificationController>();
 			AddPanels(common.AddComponent<UIGeneralManager>(), GeneralPanels);
 		}
 

@@ -84,12 +84,19 @@ namespace Host
 			[typeof(Panel_Hud_Scenario6)] = p => C(p, "{RewardCover,ExploreButtonBG}:Animator", "go_reward/{Water,Food,Fuel}", "{go_obj1,go_obj2}/Text:Text", "{go_obj1,go_obj2}/Check"),
 			[typeof(Panel_ResultPopup)] = p =>
 			{
+				// The result shows once the end sequence is over (panel on): layouts, texts and buttons under it.
 				foreach (string side in new[] { "win", "lose" })
 				{
 					Link(p, side + "BG", side + "BG{0-1}");
-					Link(p, side + "_title_box_list", side + "Layout/Box{0-2}/Title:Text");
-					Link(p, side + "_content_box_list", side + "Layout/Box{0-2}/Content:Text");
+					Link(p, side + "Layout", "panel/" + side + "Layout");
+					Link(p, side + "DescriptionText", "panel/" + side + "DescriptionText");
+					Link(p, side + "TitleText", "panel/" + side + "TitleText");
+					Link(p, side + "_title_box_list", "panel/" + side + "Layout/Box{0-2}/Title:Text");
+					Link(p, side + "_content_box_list", "panel/" + side + "Layout/Box{0-2}/Content:Text");
 				}
+				Link(p, "btn_close", "panel/btn_close");
+				Link(p, "ButtonGameCenter", "panel/ButtonGameCenter");
+				Link(p, "btn_data", "panel/btn_data");
 			},
 			[typeof(Panel_PopupDescription)] = p =>
 			{

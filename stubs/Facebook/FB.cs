@@ -1,4 +1,4 @@
-// Stands in for Facebook.Unity (Facebook SDK for Unity): no one is signed in unless a test signs in; callbacks are synchronous.
+// Stands in for Facebook.Unity (Facebook SDK for Unity): no one is signed in unless a test signs in; callbacks are synchronous; FeedShare logs what it would post.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -108,6 +108,7 @@ namespace Facebook.Unity
 
 		public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
 		{
+			Debug.Log("FB.FeedShare link=" + link + " picture=" + picture + " description=" + linkDescription);
 			if (callback != null)
 			{
 				callback(Post());

@@ -258,6 +258,26 @@ namespace UnityEngine
 			}
 		}
 
+		// The application goes to the background (true) or comes back (false): OnApplicationPause(bool) on every active MonoBehaviour, as Unity sends it.
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (MonoBehaviour b in s_behaviours.ToArray())
+			{
+				MethodInfo m = FindMethod(b.GetType(), "OnApplicationPause", 1);
+				if (m != null && !b.m_destroyed && b.m_awoken && b.isActiveAndEnabled)
+				{
+					try
+					{
+						Call(m, b, new object[] { paused });
+					}
+					catch (Exception e)
+					{
+						Debug.LogException(e);
+					}
+				}
+			}
+		}
+
 		internal static void BroadcastQuit()
 		{
 			foreach (MonoBehaviour b in s_behaviours.ToArray())

@@ -34,6 +34,11 @@ namespace Assets.Script.UI
 		public UIPanelBase ShowPanel(UIPanelType panelType, bool isShow, bool destroyCurPanel = true)
 		{
 			UIPanelBase panel = GetPanel(panelType);
+			// A panel that closes itself again from its own OnHidePanel (Panel_share) is already closing.
+			if (panel != null && panel == m_hidingPanel)
+			{
+				return panel;
+			}
 			if (panel != null && panel.gameObject.activeSelf)
 			{
 				if (isShow && !destroyCurPanel)

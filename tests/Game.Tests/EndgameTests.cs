@@ -1,0 +1,259 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Script.Data;
+using Assets.Script.Manager;
+using Assets.Script.Manager.General;
+using Assets.Script.Skill;
+using Assets.Script.UI;
+using Facebook.Unity;
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Issue 10: end of a game (win and lose, result popup, slot reward, Red Planets; achievements, leaderboards, share; notifications).
+	public class EndgameTests
+	{
+		static ScenarioManager Scenario { get { return ScenarioManager.Instance; } }
+
+		// A running scenario 1 game (tutorial done; these difficulties passed before).
+		static TestGame Playing(GameDifficulty difficulty = GameDifficulty.EASY, TestGame game = null, params GameDifficulty[] passed)
+		{
+			game = game ?? new TestGame();
+			Scenario.IsTutorialFinished = true;
+			Scenario.ScenarioPassRecord[EScenarioType.SCENARIO1] = passed.Length > 0 ? passed.ToList() : Enumerable.Range(1, (int)difficulty - 1).Cast<GameDifficulty>().ToList();
+			return game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickDifficuLty " + difficulty,
+				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
+		}
+
+		// Disasters hit these cities harder than their health (SourceNode.ApplyDisasterDamage, as a disaster's hit does); the next turn destroys them.
+		static TestGame Strike(TestGame game, Func<SourceNode, bool> which)
+		{
+			foreach (SourceNode city in UnityEngine.Object.FindObjectsOfType<SourceNode>().Where(which))
+			{
+				city.ApplyDisasterDamage(city.CityHealthPoint * 2, EDisasterType.HURRICANE);
+			}
+			for (int turn = TimeManager.Instance.PassTurns, i = 0; i < 20 && TimeManager.Instance.PassTurns == turn; i++)
+			{
+				game.Run("frames 15").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
+			}
+			return game;
+		}
+
+		static TestGame Won(TestGame game)
+		{
+			return Strike(game, c => true).Run("wait 12");
+		}
+
+		// Plays on (fast) until the CCS shield is complete, answering the news popups that stop the time.
+		static TestGame Lost(TestGame game)
+		{
+			game.Run("click Panel_InGameHUD OnClickTimeAccelerate");
+			for (int i = 0; i < 100 && TimeManager.Instance.GetGameState() != TimeManager.EGameState.GAME_END; i++)
+			{
+				game.Run("wait 3").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
+			}
+			return game.Run("wait 12");
+		}
+
+		static string Text(string key)
+		{
+			return Assets.Script.Localization.LocalizationManager.Instance.GetText(key);
+		}
+
+		// Signs in to Google Play Games (the test's call) through the start menu's achievements button.
+		static TestGame SignIn(TestGame game)
+		{
+			PlayGamesPlatform.SignInForTests();
+			return game.Run("click Panel_StartMenu OnClickAchievement");
+		}
+
+		static string[] Achievements()
+		{
+			string[] ids = null;
+			Social.LoadAchievements(a => ids = a.Select(x => x.id).OrderBy(x => x).ToArray());
+			return ids;
+		}
+
+		[Fact]
+		public void WinningShowsTheResultDeletesTheSaveGivesTheSlotAndRedPlanetsAndOpensScenarioSelect()
+		{
+			using TestGame game = Playing();
+			Assert.True(File.Exists(Path.Combine(game.Folder, "game.save")));
+
+			// One city standing: the game goes on; the last one falls: every region is destroyed, the player wins.
+			Strike(game, c => c.m_sourceId != 602);
+			Assert.NotEqual(TimeManager.EGameState.GAME_END, TimeManager.Instance.GetGameState());
+			Won(game);
+			string show = game.Show();
+			Assert.Contains("winTitleText: " + Text("LOC_ResultPage_Title_Win"), show);
+			Assert.Contains("winDescriptionText: " + Text("LOC_ResultPage_Content_Win"), show);
+			Assert.Contains("Title: " + Text("LOC_ResultPage_KillCount"), show);
+			Assert.Contains("Title: " + Text("LOC_ResultPage_TemperatureRaise"), show);
+			Assert.Contains("Content: " + Text("LOC_ResultPage_Year") + " 0 / " + Text("LOC_ResultPage_Month") + " 2", show);
+			Assert.False(File.Exists(Path.Combine(game.Folder, "game.save")));
+			Assert.Equal(new[] { GameDifficulty.EASY }, Scenario.PrevPassedScenario[EScenarioType.SCENARIO1]);
+
+			// Scenario 1 EASY unlocks slot 2 (empower_slot_config); then the title opens scenario select, where the pass earns 3 Red Planets.
+			game.Run("click Panel_ResultPopup OnClickClose");
+			Assert.Contains("[SlotReward]", game.Show());
+			Assert.Contains(2, SkillMapManager.Instance.UnlockedSlots);
+			game.Run("click Panel_SlotReward OnClickOk", "wait 8");
+			show = game.Show();
+			Assert.Contains("[PopUp_Scenario_Select]", show);
+			Assert.Contains("RPNumber: 13", show);
+			Assert.Contains(GameDifficulty.EASY, Scenario.ScenarioPassRecord[EScenarioType.SCENARIO1]);
+			using TestGame again = game.Restart();
+			Assert.Equal(13, Scenario.CurrentRedPlanetsNum);
+			Assert.Contains(2, SkillMapManager.Instance.UnlockedSlots);
+			Assert.False(again.Get<Panel_StartMenu>().LoadButton.interactable);
+		}
+
+		[Fact]
+		public void LosingWhenTheCcsShieldCompletesShowsTheLossAndReturnsWithoutReward()
+		{
+			using TestGame game = Lost(Playing());
+
+			Assert.Equal(WorldManager.Instance.MaxBioCCSResearchPoints, WorldManager.Instance.BioCCSResearchPoints);
+			string show = game.Show();
+			Assert.Contains("loseTitleText: " + Text("LOC_ResultPage_Title_Lose"), show);
+			Assert.Contains("loseDescriptionText: " + Text("LOC_ResultPage_Content_Lose"), show);
+			Assert.Contains("Title: " + Text("LOC_ResultPage_CityRemain") + Environment.NewLine + "  Content: 11", show);
+			Assert.DoesNotContain("winTitleText", show);
+			Assert.False(File.Exists(Path.Combine(game.Folder, "game.save")));
+
+			game.Run("click Panel_ResultPopup OnClickClose", "wait 8");
+			show = game.Show();
+			Assert.DoesNotContain("[SlotReward]", show);
+			Assert.Contains("[PopUp_Scenario_Select]", show);
+			Assert.Contains("RPNumber: 10", show);
+			Assert.DoesNotContain(2, SkillMapManager.Instance.UnlockedSlots);
+		}
+
+		// A pass earns scenario_red_planets' Earn_… the first time, Repeat_… after; the slot of that scenario and difficulty comes once.
+		[Theory]
+		[InlineData(GameDifficulty.NORMAL, new GameDifficulty[0], 5, 3)]
+		[InlineData(GameDifficulty.EASY, new[] { GameDifficulty.EASY }, 1, 0)]
+		public void APassEarnsRedPlanetsAndTheSlotOnlyTheFirstTime(GameDifficulty difficulty, GameDifficulty[] passedBefore, int earned, int slot)
+		{
+			using TestGame game = Won(Playing(difficulty, null, passedBefore.Length > 0 ? passedBefore : new[] { GameDifficulty.EASY }));
+			game.Run("click Panel_ResultPopup OnClickClose");
+			Assert.Equal(slot > 0, game.Show().Contains("[SlotReward]"));
+			game.Run(slot > 0 ? "click Panel_SlotReward OnClickOk" : "", "wait 8");
+			Assert.Contains("RPNumber: " + (10 + earned), game.Show());
+			Assert.Equal(slot > 0 ? new[] { 1, 2, slot } : new[] { 1, 2 }, SkillMapManager.Instance.UnlockedSlots.OrderBy(s => s));
+		}
+
+		[Fact]
+		public void SignInIsRefusedUntilTheTestSignsInThenAWinReportsAchievementsAndScore()
+		{
+			using TestGame game = new TestGame();
+			game.Run("click Panel_StartMenu OnClickLeaderboard");
+			Assert.Contains(Text("LOC_Facebook_Error"), game.Show());
+			Assert.DoesNotContain("PlayGamesPlatform: leaderboard UI", game.Log.ToString());
+
+			SignIn(game.Run("click Button@_btnOk OnPointerClick")).Run("click Panel_StartMenu OnClickLeaderboard");
+			Assert.Contains("PlayGamesPlatform: achievements UI", game.Log.ToString());
+			Assert.Contains("PlayGamesPlatform: leaderboard UI", game.Log.ToString());
+			Assert.DoesNotContain("[PopUp_MessageBox]", game.Show());
+			Assert.Empty(Achievements());
+
+			// A win in 2 turns at +2.05°C: the scenario 1 achievements for a win, a short game and a cool one; not the Africa one (no 3101 and 3102).
+			Won(Playing(GameDifficulty.EASY, game));
+			Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_01", "YOUR_ACHIEVEMENT_ID_03", "YOUR_ACHIEVEMENT_ID_04" }, Achievements());
+			ILeaderboard board = Social.CreateLeaderboard();
+			board.id = "YOUR_LEADERBOARD_ID_01";
+			board.LoadScores(ok => { });
+			Assert.Equal("YOUR_LEADERBOARD_ID_01: " + TimeManager.Instance.PassTurns, board.scores.Single().ToString());
+			game.Run("click Panel_ResultPopup OnClickAchievement", "click Panel_ResultPopup OnClickLeaderboard");
+			Assert.Equal(2, game.Log.ToString().Split("PlayGamesPlatform: leaderboard UI").Length - 1);
+		}
+
+		// The triggers of achievement_list: the Africa one wants 3101 and 3102 learnt, the short one fewer than 60 turns; a loss earns none.
+		[Theory]
+		[InlineData(true, new[] { "YOUR_ACHIEVEMENT_ID_01", "YOUR_ACHIEVEMENT_ID_02", "YOUR_ACHIEVEMENT_ID_04" })]
+		[InlineData(false, new string[0])]
+		public void AchievementTriggersFollowTheResultTurnsAndAbilities(bool win, string[] earned)
+		{
+			using TestGame game = Playing(GameDifficulty.EASY, SignIn(new TestGame()));
+			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_3101", "click Panel_AbilityMap OnClickActiveButton",
+				"click Panel_AbilityMap OnSelectAbility AbilityIcon_3102", "click Panel_AbilityMap OnClickActiveButton", "click Panel_AbilityMap OnClickClose",
+				"click Panel_InGameHUD OnClickTimeAccelerate");
+			for (int i = 0; i < 40 && TimeManager.Instance.PassTurns < 60; i++)
+			{
+				game.Run("wait 3").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
+			}
+			if (win)
+			{
+				Won(game);
+			}
+			else
+			{
+				Lost(game);
+			}
+			Assert.Equal(earned, Achievements());
+		}
+
+		[Fact]
+		public void ShareAsksToLogInToFacebookThenPostsTheGamesLink()
+		{
+			using TestGame game = Won(Playing());
+			game.Run("click Panel_ResultPopup OnClickShare");
+			Assert.Contains("[SocialShare]", game.Show());
+
+			// The player closes Facebook's login: nothing is posted.
+			game.Run("click Panel_share OnClickShare");
+			Assert.DoesNotContain("[SocialShare]", game.Show());
+			Assert.DoesNotContain("FB.FeedShare", game.Log.ToString());
+
+			FB.SignInForTests("player-1");
+			game.Run("click Panel_ResultPopup OnClickShare", "click Panel_share OnClickShare");
+			string url = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/config.ab/Common/CsvConfig/global_value.csv"))
+				.Single(l => l.StartsWith("facebookUrl,")).Split(',')[1];
+			Assert.Contains("FB.FeedShare link=" + url, game.Log.ToString());
+			Assert.True(FB.IsLoggedIn);
+
+			// Logged in, share posts at once.
+			game.Run("click Panel_ResultPopup OnClickShare");
+			Assert.DoesNotContain("[SocialShare]", game.Show());
+			Assert.Equal(2, game.Log.ToString().Split("FB.FeedShare link=" + url).Length - 1);
+		}
+
+		[Fact]
+		public void PausingSchedulesTheRemindersOnlyWithTheOptInAndResumingCancelsThem()
+		{
+			const string set = "UnityNotificationManager.SetNotification(", cancel = "UnityNotificationManager.CancelNotification(";
+			using TestGame game = new TestGame();
+			game.Run("pause", "resume");
+			Assert.DoesNotContain(set, game.Log.ToString());
+
+			game.Run("click Panel_StartMenu OnClickAllowNotify", "pause");
+			string[] scheduled = game.Log.ToString().Split('\n').Where(l => l.Contains(set)).ToArray();
+			Assert.Equal(6, scheduled.Length);
+			// Fire times in ms from now: 1 hour, then 1, 2, 3, 6 and 14 days (less the moment it took).
+			Assert.Matches(", 3(599|600)000, Carbon Warfare, " + Text("LOC_Notification_Tutorial_Unfinished") + ", ", scheduled[0]);
+			Assert.All(scheduled.Skip(1), l => Assert.Matches(", Carbon Warfare, (" + string.Join("|", Enumerable.Range(1, 4).Select(n => Text("LOC_Notification_Retention_" + n))) + "), ", l));
+			Assert.Matches(@"\(6, 120959[09]000,", scheduled[5]);
+
+			game.Run("resume");
+			Assert.Equal(6, game.Log.ToString().Split(cancel).Length - 1);
+		}
+
+		// The opt-in is kept in scenario.save; in a scenario 1 game the reminder is scenario 1's, 12 hours on; the game is saved too.
+		[Fact]
+		public void TheOptInIsKeptAndAScenarioGameRemindsOfItsScenario()
+		{
+			using TestGame first = new TestGame();
+			first.Run("click Panel_StartMenu OnClickAllowNotify");
+			using TestGame game = Playing(GameDifficulty.EASY, first.Restart());
+			File.Delete(Path.Combine(game.Folder, "game.save"));
+			game.Run("pause");
+			Assert.Matches(", 43(199|200)000, Carbon Warfare, " + Text("LOC_Notification_Gamplay_Scenario1") + ", ", game.Log.ToString());
+			Assert.True(File.Exists(Path.Combine(game.Folder, "game.save")));
+		}
+	}
+}
