@@ -22,11 +22,17 @@ namespace Assets.Script.Utilities
 
 		public static string Decrypt(string data, string key)
 		{
-			byte[] bytes = Convert.FromBase64String(data);
-			if (bytes.Length == 0)
+			byte[] bytes = new byte[data.Length];
+			int count;
+			if (!Convert.TryFromBase64String(data, bytes, out count))
+			{
+				return null;	// not cipher text (a damaged or plain file)
+			}
+			if (count == 0)
 			{
 				return string.Empty;
 			}
+			Array.Resize(ref bytes, count);
 			uint[] v = ToUInts(bytes, false);
 			Code(v, ToKey(key), false);
 			int length = (int)v[v.Length - 1];

@@ -1,0 +1,116 @@
+using System;
+using System.Globalization;
+using System.IO;
+using Assets.Script.Manager;
+using Assets.Script.Manager.General;
+using Assets.Script.Plugin.StaticSync;
+using Assets.Script.Plugin.Utilities;
+using Assets.Script.SaveLoad;
+using Assets.Script.Skill;
+using Assets.Script.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class CoreTests
+	{
+		[Fact]
+		public void SaveIsEncryptedAndARestartReadsItBack()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("ko-KR");	// the save's date is not ASCII text
+			try
+			{
+				using TestGame game = new TestGame();
+				Assert.True(game.Get<Panel_StartMenu>().notifyWarningPanel.activeSelf);
+				game.Run("click Panel_StartMenu OnClickNagetiveNotify", "click Panel_StartMenu OnClickOption", "click Panel_Settings OnClickBGM", "click Panel_Settings OnClickQualitySetting");
+				SkillMapManager.Instance.OnPurchaseSkill(11);
+				SkillMapManager.Instance.OnEquippedSkill(1, 11);
+				SkillMapManager.Instance.RefreshCommonAffection();
+				Singleton<SaveLoadManager>.Instance.Save(true);
+				DateTime asked = ScenarioManager.Instance.lastNotifyWarningTime;
+				Assert.DoesNotContain("Context", File.ReadAllText(SaveLoadManager.ScenarioFilePath));	// not plain JSON
+
+				using TestGame again = game.Restart();
+				Assert.Equal(asked, ScenarioManager.Instance.lastNotifyWarningTime);
+				Assert.False(again.Get<Panel_StartMenu>().notifyWarningPanel.activeSelf);
+				Assert.Equal("8", again.Get<Panel_StartMenu>().RPNumber.text);
+				Assert.Equal(0.2f, SkillMapManager.Instance.GetEquipAffection(EDisasterType.FLOOD, EAffection.DAMAGE));
+				Assert.Contains("[Application] shader LOD 600", again.Log.ToString());
+				again.Run("click Panel_StartMenu OnClickOption");
+				Assert.Equal("OFF", again.Get<Panel_Settings>().txt_bgm.text);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+		}
+
+		// A damaged or plain file is not read: the game starts from the defaults and writes a new save.
+		[Theory]
+		[InlineData("{\"Context\":{\"Version\":0,\"Date\":\"1/1/2020\"},\"GameData\":{\"0\":{\"2\":\"99\"}}}")]
+		[InlineData("q83vEjRWeJCrze8SNFZ4kA==")]
+		public void AForeignSaveIsNotReadAsData(string content)
+		{
+			using TestGame first = new TestGame();
+			File.WriteAllText(SaveLoadManager.ScenarioFilePath, content);
+			using TestGame game = first.Restart();
+			Assert.Equal("10", game.Get<Panel_StartMenu>().RPNumber.text);
+			Assert.NotEqual(content, File.ReadAllText(SaveLoadManager.ScenarioFilePath));
+		}
+
+		[Fact]
+		public void ClassesShareOneInstanceAndAFreshStartForgetsIt()
+		{
+			using (TestGame game = new TestGame())
+			{
+				// Panel_Settings sets GlobalSettings.Instance; ApplicationMgr reads Singleton<GlobalSettings>.Instance.
+				game.Run("click Panel_StartMenu OnClickOption", "click Panel_Settings OnClickQualitySetting");
+				Assert.Contains("[Application] shader LOD 600", game.Log.ToString());
+				Assert.Same(StaticDataManager.GetInstance(), Singleton<StaticDataManager>.Instance);
+			}
+			using TestGame fresh = new TestGame();
+			Assert.Contains("[Application] shader LOD 200", fresh.Log.ToString());
+		}
+
+		[Fact]
+		public void AOneArgumentShowTogglesAGeneralPanel()
+		{
+			using TestGame game = new TestGame();
+			game.Run("click ApplicationMgr OnBackKey");
+			Assert.Contains("[AskQuit]", game.Show());
+			game.Run("click ApplicationMgr OnBackKey");
+			Assert.DoesNotContain("[AskQuit]", game.Show());
+			game.Run("click Panel_StartMenu OnClickOption", "click Panel_Settings OnClickClose");
+			Assert.DoesNotContain("[InGame_Settings]", game.Show());
+			game.Run("click Panel_StartMenu OnClickOption");
+			Assert.Contains("[InGame_Settings]", game.Show());
+		}
+
+		[Fact]
+		public void PanelsShowTheTextsOfTheChosenLanguage()
+		{
+			using TestGame first = new TestGame();
+			// The player's downloaded data (a newer config.ab) brings a loading tip that no text table has.
+			string from = Path.Combine(AppContext.BaseDirectory, "StreamingAssets/config.ab"), to = Path.Combine(first.Folder, "config.ab");
+			foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(to + file.Substring(from.Length)));
+				File.Copy(file, to + file.Substring(from.Length));
+			}
+			File.WriteAllText(to + "/Common/CsvConfig/loading_tip.csv", "Hint_Type,Hint_Loc\n0,LOC_Loading_Tip_Update\n");
+			File.WriteAllText(Path.Combine(first.Folder, "version.txt"), "1.0.0.1");
+			using TestGame game = first.Restart().Run("click Panel_StartMenu OnClickOption");
+			Assert.Equal("English", game.Get<Text>("text_language").text);
+			game.Run("click Panel_Settings OnClickBtnLanguage", "click Panel_Settings OnClickLanguages 2");
+			game.Get<Button>("_btnNow").onClick.Invoke();
+			Assert.Contains("Tip: LOC_Loading_Tip_Update", game.Run("wait 1").Show());
+			game.Run("wait 5", "click Panel_StartMenu OnClickOption");
+			Assert.Equal("Français", game.Get<Text>("text_language").text);
+			using TestGame again = game.Restart().Run("click Panel_StartMenu OnClickOption");
+			Assert.Equal("Français", again.Get<Text>("text_language").text);
+		}
+	}
+}
