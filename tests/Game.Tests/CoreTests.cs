@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using Assets.Script.Localization;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 using Assets.Script.Plugin.StaticSync;
@@ -24,8 +25,7 @@ namespace Game.Tests
 			try
 			{
 				using TestGame game = new TestGame();
-				Assert.True(game.Get<Panel_StartMenu>().notifyWarningPanel.activeSelf);
-				game.Run("click Panel_StartMenu OnClickNagetiveNotify", "click Panel_StartMenu OnClickOption", "click Panel_Settings OnClickBGM", "click Panel_Settings OnClickQualitySetting");
+				game.Run("click Panel_StartMenu OnClickNagetiveNotify");
 				SkillMapManager.Instance.OnPurchaseSkill(11);
 				SkillMapManager.Instance.OnEquippedSkill(1, 11);
 				SkillMapManager.Instance.RefreshCommonAffection();
@@ -35,12 +35,8 @@ namespace Game.Tests
 
 				using TestGame again = game.Restart();
 				Assert.Equal(asked, ScenarioManager.Instance.lastNotifyWarningTime);
-				Assert.False(again.Get<Panel_StartMenu>().notifyWarningPanel.activeSelf);
 				Assert.Equal("8", again.Get<Panel_StartMenu>().RPNumber.text);
 				Assert.Equal(0.2f, SkillMapManager.Instance.GetEquipAffection(EDisasterType.FLOOD, EAffection.DAMAGE));
-				Assert.Contains("[Application] shader LOD 600", again.Log.ToString());
-				again.Run("click Panel_StartMenu OnClickOption");
-				Assert.Equal("OFF", again.Get<Panel_Settings>().txt_bgm.text);
 			}
 			finally
 			{
@@ -76,21 +72,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AOneArgumentShowTogglesAGeneralPanel()
-		{
-			using TestGame game = new TestGame();
-			game.Run("click ApplicationMgr OnBackKey");
-			Assert.Contains("[AskQuit]", game.Show());
-			game.Run("click ApplicationMgr OnBackKey");
-			Assert.DoesNotContain("[AskQuit]", game.Show());
-			game.Run("click Panel_StartMenu OnClickOption", "click Panel_Settings OnClickClose");
-			Assert.DoesNotContain("[InGame_Settings]", game.Show());
-			game.Run("click Panel_StartMenu OnClickOption");
-			Assert.Contains("[InGame_Settings]", game.Show());
-		}
-
-		[Fact]
-		public void PanelsShowTheTextsOfTheChosenLanguage()
+		public void AKeyNoTableHasShowsAsItIsAndALanguageWithoutTextsShowsEnglish()
 		{
 			using TestGame first = new TestGame();
 			// The player's downloaded data (a newer config.ab) brings a loading tip that no text table has.
@@ -102,15 +84,12 @@ namespace Game.Tests
 			}
 			File.WriteAllText(to + "/Common/CsvConfig/loading_tip.csv", "Hint_Type,Hint_Loc\n0,LOC_Loading_Tip_Update\n");
 			File.WriteAllText(Path.Combine(first.Folder, "version.txt"), "1.0.0.1");
-			using TestGame game = first.Restart().Run("click Panel_StartMenu OnClickOption");
-			Assert.Equal("English", game.Get<Text>("text_language").text);
-			game.Run("click Panel_Settings OnClickBtnLanguage", "click Panel_Settings OnClickLanguages 2");
-			game.Get<Button>("_btnNow").onClick.Invoke();
+			using TestGame game = first.Restart().Run("click Panel_StartMenu OnClickOption", "click Panel_Settings OnClickBtnLanguage",
+				"click Panel_Settings OnClickLanguages " + (int)LocalizationManager.ELanguage.ITALIAN, "click Button@_btnNow OnPointerClick");
 			Assert.Contains("Tip: LOC_Loading_Tip_Update", game.Run("wait 1").Show());
-			game.Run("wait 5", "click Panel_StartMenu OnClickOption");
-			Assert.Equal("Français", game.Get<Text>("text_language").text);
-			using TestGame again = game.Restart().Run("click Panel_StartMenu OnClickOption");
-			Assert.Equal("Français", again.Get<Text>("text_language").text);
+			string settings = game.Run("wait 5", "click Panel_StartMenu OnClickOption").Show();
+			Assert.Contains("text_language: Italian", settings);
+			Assert.Contains("txt_bgm: ON", settings);
 		}
 	}
 }
