@@ -91,5 +91,26 @@ namespace Game.Tests
 			Assert.Contains("text_language: Italian", settings);
 			Assert.Contains("txt_bgm: ON", settings);
 		}
+
+		[Fact]
+		public void StopGamePanelsPauseTheGameUntilTheLastOfThemCloses()
+		{
+			using TestGame game = new TestGame();
+			ScenarioManager.Instance.IsTutorialFinished = true;
+			game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickEasy",
+				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
+			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
+
+			// The ability map (the scene's) and the settings (a general panel) both stop the time; closing one leaves it stopped.
+			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_InGameHUD OnClickSetting", "click Panel_AbilityMap OnClickClose");
+			int turns = TimeManager.Instance.PassTurns;
+			game.Run("wait 5");
+			Assert.Equal(TimeManager.EGameState.GAME_PAUSE, TimeManager.Instance.GetGameState());
+			Assert.Equal(turns, TimeManager.Instance.PassTurns);
+			game.Run("click Panel_Settings OnClickClose");
+			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
+			game.Run("wait 2.1");
+			Assert.True(TimeManager.Instance.PassTurns > turns);
+		}
 	}
 }
