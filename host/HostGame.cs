@@ -138,6 +138,12 @@ namespace Host
 				objectName = target.Substring(at + 1);
 			}
 			Component component = FindComponent(typeName, objectName);
+			// A tap on an object without that handler (a block of the Earth) goes to its nearest parent with it, as the event system passes it up.
+			GameObject tapped = component != null ? component.gameObject : objectName != null ? GameObject.Find(objectName) : null;
+			for (Transform t = component == null && tapped != null ? tapped.transform : null; t != null && component == null; t = t.parent)
+			{
+				component = t.GetComponent(typeName);
+			}
 			if (component == null)
 			{
 				m_out.WriteLine("no active " + target);
@@ -158,7 +164,7 @@ namespace Host
 			object[] values = new object[parameters.Length];
 			for (int i = 0, a = 0; i < parameters.Length; i++)
 			{
-				values[i] = pointer(parameters[i]) ? new PointerEventData(EventSystem.current) { pointerPress = component.gameObject, pointerCurrentRaycast = new RaycastResult { gameObject = component.gameObject } }
+				values[i] = pointer(parameters[i]) ? new PointerEventData(EventSystem.current) { pointerPress = tapped, pointerCurrentRaycast = new RaycastResult { gameObject = tapped }, pointerPressRaycast = new RaycastResult { gameObject = tapped } }
 					: Convert(args[a++], parameters[i].ParameterType);
 			}
 			try

@@ -41,6 +41,7 @@ namespace Host
 			EngineLoop.RegisterScene("LoadingScene", BuildLoadingScene);
 			EngineLoop.RegisterScene("StartScene", BuildStartScene);
 			RegisterGameScenes();
+			EngineLoop.RegisterScene("Scenario6", BuildScenario6);
 		}
 
 		static partial void RegisterGameScenes();

@@ -234,7 +234,14 @@ namespace Host
 				Link(s, "newSourceIconImg", "CityIcon{0-12}");
 				Link(s, "eventImg", "CityEvent{0-" + (Enum.GetValues(typeof(CityEventType)).Length - 1) + "}");
 			},
-			[typeof(Panel_Inventory)] = p => C(Link(p, "itemSlotPrefab", "Samples!/ItemSlot:Button"), "Icon:Image", "Highlight", "Shine:Animator"),
+			[typeof(Panel_Inventory)] = p =>
+			{
+				C(Link(p, "itemSlotPrefab", "Samples!/ItemSlot:Button"), "Icon:Image", "Highlight", "Shine:Animator");
+				// The hint shows while no slot is selected, the selected item's name and description else.
+				Link(p, "hintText", "go_Text1/hintText:Text");
+				Link(p, "txt_title", "go_Text2/txt_title:Text");
+				Link(p, "txt_desc", "go_Text2/txt_desc:Text");
+			},
 			[typeof(Panel_ExploreSelect)] = p =>
 			{
 				Link(p, "Option_Arr", "Options/Option{1-3}");
@@ -262,7 +269,13 @@ namespace Host
 			[typeof(Panel_Event)] = p =>
 			{
 				Link(p, "layoutGroup", "Layout{1-3}");
-				C(p, "{opt1Cost,opt2Cost}/{Fuel,Health,Jeep}");
+				// Each layout's texts and pictures sit under it (only the shown layout's texts are seen).
+				foreach (string field in new[] { "1/img_layout1", "1/txt_title1", "1/txt_content1", "2/img_layout2", "2/txt_title2", "2/txt_content_option1",
+					"2/txt_content_option2", "2/opt1Cost", "2/opt2Cost", "3/txt_title3", "3/txt_content3" })
+				{
+					Link(p, field.Substring(2), "Layout" + field);
+				}
+				C(p, "Layout2/{opt1Cost,opt2Cost}/{Fuel,Health,Jeep}");
 			},
 			[typeof(Panel_RatingPanel)] = p => C(p, "ratingPanel/img_star_{1-5}/img_red_star", "confirmPanel_type{1-2}"),
 			[typeof(Panel_TutorialHint)] = p => ((Panel_TutorialHint)p).layoutPath = "UI/TutorialHint",
@@ -286,6 +299,7 @@ namespace Host
 			},
 			[typeof(Panel_StartRegionButton)] = p => C(p, "_buttonObj:CanvasGroup"),
 			[typeof(Panel_Jeep)] = p => C(p, "jeep:Animator"),
+			[typeof(Panel_Objective)] = p => C(p, "ObjectiveIcon:ObjectiveIcon", "ObjectiveIcon/objectiveIcon:CanvasGroup"),
 		};
 
 		// The ability icon and line templates the ability maps instantiate.

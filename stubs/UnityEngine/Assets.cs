@@ -378,7 +378,8 @@ namespace UnityEngine
 			m_colorArrays = new Dictionary<string, Color[]>(source.m_colorArrays);
 		}
 
-		public Shader shader { get; set; }
+		// As in Unity, a material always has a shader (a blank one: the standard shader).
+		public Shader shader { get; set; } = Shader.Find("Standard");
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Color GetColor(string name) { Color c; return m_colors.TryGetValue(name, out c) ? c : Color.white; }

@@ -358,7 +358,7 @@ public class TravelManager : MonoBehaviour
             CurrentBlock.ResetShaderShinningStartTime();
 
             // Show panel jeep
-            UIManager.Instance.ShowPanel(UIPanelType.Jeep);
+            UIManager.Instance.ShowPanel(UIPanelType.Jeep, true);
 
             // Play Jeep anim
             Panel_Jeep jeep = UIManager.Instance.GetPanel(UIPanelType.Jeep) as Panel_Jeep;
