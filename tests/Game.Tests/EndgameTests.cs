@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Script.Data;
@@ -30,6 +29,16 @@ namespace Game.Tests
 				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
 		}
 
+		// Plays on until done, answering the news popups that stop the time (not the scripted ones, which show no button).
+		static TestGame PlayUntil(TestGame game, Func<bool> done)
+		{
+			for (int i = 0; i < 400 && !done(); i++)
+			{
+				game.Run("frames 15").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
+			}
+			return game;
+		}
+
 		// Disasters hit these cities harder than their health (SourceNode.ApplyDisasterDamage, as a disaster's hit does); the next turn destroys them.
 		static TestGame Strike(TestGame game, Func<SourceNode, bool> which)
 		{
@@ -37,11 +46,8 @@ namespace Game.Tests
 			{
 				city.ApplyDisasterDamage(city.CityHealthPoint * 2, EDisasterType.HURRICANE);
 			}
-			for (int turn = TimeManager.Instance.PassTurns, i = 0; i < 20 && TimeManager.Instance.PassTurns == turn; i++)
-			{
-				game.Run("frames 15").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
-			}
-			return game;
+			int turn = TimeManager.Instance.PassTurns;
+			return PlayUntil(game, () => TimeManager.Instance.PassTurns > turn);
 		}
 
 		static TestGame Won(TestGame game)
@@ -49,15 +55,10 @@ namespace Game.Tests
 			return Strike(game, c => true).Run("wait 12");
 		}
 
-		// Plays on (fast) until the CCS shield is complete, answering the news popups that stop the time.
+		// Plays on fast until the CCS shield is complete.
 		static TestGame Lost(TestGame game)
 		{
-			game.Run("click Panel_InGameHUD OnClickTimeAccelerate");
-			for (int i = 0; i < 100 && TimeManager.Instance.GetGameState() != TimeManager.EGameState.GAME_END; i++)
-			{
-				game.Run("wait 3").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
-			}
-			return game.Run("wait 12");
+			return PlayUntil(game.Run("click Panel_InGameHUD OnClickTimeAccelerate"), () => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END).Run("wait 12");
 		}
 
 		static string Text(string key)
@@ -183,18 +184,8 @@ namespace Game.Tests
 			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_3101", "click Panel_AbilityMap OnClickActiveButton",
 				"click Panel_AbilityMap OnSelectAbility AbilityIcon_3102", "click Panel_AbilityMap OnClickActiveButton", "click Panel_AbilityMap OnClickClose",
 				"click Panel_InGameHUD OnClickTimeAccelerate");
-			for (int i = 0; i < 40 && TimeManager.Instance.PassTurns < 60; i++)
-			{
-				game.Run("wait 3").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
-			}
-			if (win)
-			{
-				Won(game);
-			}
-			else
-			{
-				Lost(game);
-			}
+			PlayUntil(game, () => TimeManager.Instance.PassTurns >= 60);
+			_ = win ? Won(game) : Lost(game);
 			Assert.Equal(earned, Achievements());
 		}
 
