@@ -40,6 +40,7 @@ namespace Host
 		{
 			EngineLoop.RegisterScene("LoadingScene", BuildLoadingScene);
 			EngineLoop.RegisterScene("StartScene", BuildStartScene);
+			EngineLoop.RegisterScene("TutorialScene", BuildTutorialScene);
 			RegisterGameScenes();
 		}
 

@@ -266,6 +266,18 @@ namespace Host
 			},
 			[typeof(Panel_RatingPanel)] = p => C(p, "ratingPanel/img_star_{1-5}/img_red_star", "confirmPanel_type{1-2}"),
 			[typeof(Panel_TutorialHint)] = p => ((Panel_TutorialHint)p).layoutPath = "UI/TutorialHint",
+			[typeof(Panel_TutorialObject)] = p =>
+			{
+				// The checklist: a goal a line, its tick hidden (alpha 0) until the goal is met; the lines after the first show as the tutorial goes on.
+				Panel_TutorialObject o = (Panel_TutorialObject)p;
+				string[] goals = { "Unlock the disasters", "Warm the world to phase 3", "Destroy every city of Asia", "Learn Asia's rumour ability" };
+				for (int n = 1; n <= 4; n++)
+				{
+					C(p, "Layouts/layout" + n + "/Text:Text").GetComponent<Text>().text = goals[n - 1];
+					Link(p, "layout" + n, "Layouts/layout" + n).gameObject.SetActive(n == 1);
+					((Image)Link(p, "tick" + n, "Layouts/layout" + n + "/tick")).color = new Color(1f, 1f, 1f, 0f);
+				}
+			},
 			[typeof(Panel_Settings)] = p =>
 			{
 				((Panel_Settings)p).mailTo = "mailto:";
