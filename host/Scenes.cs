@@ -42,6 +42,7 @@ namespace Host
 			EngineLoop.RegisterScene("StartScene", BuildStartScene);
 			EngineLoop.RegisterScene("TutorialScene", BuildTutorialScene);
 			RegisterGameScenes();
+			EngineLoop.RegisterScene("Scenario6", BuildScenario6);
 		}
 
 		static partial void RegisterGameScenes();
