@@ -50,6 +50,9 @@ namespace Host
 					WorldManager_Tutorial world = Object.FindObjectOfType<WorldManager_Tutorial>();
 					world.unlockRegions = TutorialRegions;
 					world.TutorialDisasterBlockCandidates = TutorialDisasterBlocks;
+					UIManager ui = Object.FindObjectOfType<UIManager>();
+					ui.Loc_Start_Hint_1 = "LOC_Tutorial_Start_Hint_1";
+					ui.Loc_Start_Hint_2 = "LOC_Tutorial_Start_Hint_2";
 				},
 			});
 		}

@@ -47,7 +47,24 @@ namespace Host
 				Link(p, "backImages", "NewsPicture{0-15}");
 				Link(p, "expressionImages", "HostExpression{0-5}");
 			},
-			[typeof(Panel_NewsHint_Tutorial)] = p => ((Panel_NewsHint_Tutorial)p).FocusFogCity = FocusFogCities.ToList(),
+			[typeof(Panel_NewsHint_Tutorial)] = p =>
+			{
+				((Panel_NewsHint_Tutorial)p).FocusFogCity = FocusFogCities.ToList();
+				// The hint's and the guide's texts and buttons sit in their panels; the guided steps' panels carry their texts.
+				foreach (string[] part in new[] { new[] { "TextHintContent", "HintPanel" }, new[] { "HintNextButton", "HintPanel" }, new[] { "HintCloseButton", "HintPanel" },
+					new[] { "TextTutorialContent", "TutorialPanel" }, new[] { "continueButton", "TutorialPanel" } })
+				{
+					Link(p, part[0], part[1] + "/" + part[0]);
+				}
+				string[][] texts = { new[] { "ClickLearnPanel!", "Tap Learn: it costs Dark Force points." }, new[] { "QuitAbilitPanel!", "Close the map and watch Asia pollute." },
+					new[] { "DisasterPanel/DisasterPanel_0!", "The sight marks the block the disaster strikes." },
+					new[] { "DisasterPanel/DisasterPanel_1!", "It spreads around: the brighter a block, the harder it is hit." },
+					new[] { "DisasterPanel/DisasterPanel_2!", "Release it on the block." } };
+				foreach (string[] text in texts)
+				{
+					C(Link(p, text[0].Split('/').Last().TrimEnd('!'), text[0]), "Text:Text").GetComponent<Text>().text = text[1];
+				}
+			},
 			[typeof(Panel_NewsSmall)] = p => Link(p, "backImages", "NewsPicture{0-15}"),
 			[typeof(Panel_InGameHUD)] = p =>
 			{

@@ -82,7 +82,7 @@ namespace Assets.Script.UI
 			_UpdateVisuals();
 		}
 
-		// Aims at a block: the camera turns it under the precast's sight.
+		// Aims at a block: the camera turns it under the precast's sight (in a scripted sequence, e.g. the tutorial's first disaster, the camera is the sequence's).
 		public void OnSelectBlock(int blockId)
 		{
 			if (!IsButtonActive())
@@ -91,7 +91,10 @@ namespace Assets.Script.UI
 			}
 			m_Target = WorldManager.Instance.GetBlockDictionary()[blockId];
 			DisasterManager.Instance.IsShowIllegalPlaceTip = false;
-			CameraControl.Instance.SetCameraLookEarthPosition(m_Target.transform.position, CameraControl.Instance.targetCamera.fieldOfView);
+			if (!WorldManager.Instance.IsSequenceStart)
+			{
+				CameraControl.Instance.SetCameraLookEarthPosition(m_Target.transform.position, CameraControl.Instance.targetCamera.fieldOfView);
+			}
 		}
 
 		// Releases the token on the aimed block (else the one under the sight); a dead block only shows the illegal place tip.
