@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using Assets.Script.UI;
 using UnityEngine;
@@ -75,7 +76,15 @@ namespace Host
 							f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 						}
 					}
-					t.TypeInitializer?.Invoke(null, null);
+					if (t.TypeInitializer != null)
+					{
+						// Reflection's Invoke of a type initializer only makes sure it has run once: call its body again.
+						DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+						ILGenerator il = rerun.GetILGenerator();
+						il.Emit(OpCodes.Call, t.TypeInitializer);
+						il.Emit(OpCodes.Ret);
+						rerun.Invoke(null, null);
+					}
 				}
 			}
 		}
@@ -134,7 +143,7 @@ namespace Host
 				m_out.WriteLine("no active " + target);
 				return null;
 			}
-			// A pointer handler (Button.OnPointerClick) gets the event data of a tap, as the event system gives it.
+			// A pointer handler (Button.OnPointerClick, an InputListener's) gets the event data of a tap on its object, as the event system gives it.
 			Func<ParameterInfo, bool> pointer = p => typeof(BaseEventData).IsAssignableFrom(p.ParameterType);
 			MethodInfo handler = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 				.Where(m => m.Name == method && m.GetParameters().Count(p => !pointer(p)) == args.Length)
@@ -149,7 +158,7 @@ namespace Host
 			object[] values = new object[parameters.Length];
 			for (int i = 0, a = 0; i < parameters.Length; i++)
 			{
-				values[i] = pointer(parameters[i]) ? new PointerEventData(EventSystem.current)
+				values[i] = pointer(parameters[i]) ? new PointerEventData(EventSystem.current) { pointerPress = component.gameObject, pointerCurrentRaycast = new RaycastResult { gameObject = component.gameObject } }
 					: Convert(args[a++], parameters[i].ParameterType);
 			}
 			try
