@@ -41,6 +41,7 @@ namespace Host
 			EngineLoop.RegisterScene("LoadingScene", BuildLoadingScene);
 			EngineLoop.RegisterScene("StartScene", BuildStartScene);
 			RegisterGameScenes();
+			RegisterScenarioScenes();
 		}
 
 		static partial void RegisterGameScenes();

@@ -121,6 +121,22 @@ namespace Host
 				Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup");
 				Link(p, "HarborIconPrefab", "Samples!/HarborIcon:CanvasGroup");
 			},
+			[typeof(Panel_SourceBillboard_Scenario4)] = p =>
+			{
+				Renew(p, "LeoIconPrefab");
+				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:LeoIcon_Scenario4,CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
+				Component follower = Link(p, "LeoFollowerIconPrefab", "Samples!/LeoFollowerIcon");
+				// The popup (panelContainer) holds the texts and the bribe button.
+				C(follower, "{panelContainer,iconContainer}:CanvasGroup");
+				foreach (string field in new[] { "panelContent", "panelContent/panelTitle", "panelContent/titleText", "panelContent/panelText", "panelContent/panelImage",
+					"panelContent/panelButton", "panelContent/panelButton/BrideButton", "panelContent/panelButton/BrideButton/CostObj",
+					"panelContent/panelButton/BrideButton/CostObj/CostText", "panelContent/panelButton/BrideButton/BrideText" })
+				{
+					Link(follower, field.Substring(field.LastIndexOf('/') + 1), "panelContainer/" + field);
+				}
+				C(follower, "panelContainer/panelContent:Image");
+				follower.GetComponent<LeoFollowerIcon>().BrideText.text = "Bribe";
+			},
 			[typeof(Panel_SkillMap)] = p =>
 			{
 				// Each status picture carries its meaning as a text (what the player sees on the icon).

@@ -1,4 +1,4 @@
-// The HUD's disaster button: with a disaster token the player aims it (the precast shows where it will spread) and releases it on a block, which starts the player's hot air there (DisasterManager.CreateUserDisaster).
+// The HUD's disaster button: with a disaster token the player aims it (the precast shows where it will spread) and releases it on a block, which starts the player's hot air there (DisasterManager.CreateUserDisaster); in scenario 5 the tokens fall on random candidate blocks instead.
 using Assets.Script.Cameras;
 using Assets.Script.Data;
 using Assets.Script.Manager;
@@ -79,6 +79,9 @@ namespace Assets.Script.UI
 				m_FullScreenLow = uiCamera.AddComponent<DisasterPrecastFullScreen_Low>();
 			}
 			m_Precast = gameObject.AddComponent<DisasterPrecastEffect>();
+			// scenario 5: the tokens fall on random candidate blocks, highlighted while aiming
+			dm.CalcDisasterCandidateBlocks(dm.disasterPointManager.userAvailableDisasterCount);
+			dm.HighlightDisasterCandidateBlocks(true);
 			_UpdateVisuals();
 		}
 
@@ -108,6 +111,14 @@ namespace Assets.Script.UI
 				block = hit.collider.GetComponent<Block>();
 			}
 			DisasterManager dm = DisasterManager.Instance;
+			if (dm.GetDisasterCandidateBlocks() != null)
+			{
+				dm.HighlightDisasterCandidateBlocks(false);
+				dm.TriggerDisastersOnCandidateBlocks();
+				InactiveButton();
+				dm.StartCoolDown();
+				return;
+			}
 			if (block == null || !dm.ShouldBlockHighlightForDisaster(block.blockId))
 			{
 				dm.IsShowIllegalPlaceTip = true;
@@ -121,6 +132,10 @@ namespace Assets.Script.UI
 
 		public void InactiveButton()
 		{
+			if (activeType != EDisasterType.NONE)
+			{
+				DisasterManager.Instance.HighlightDisasterCandidateBlocks(false);
+			}
 			activeType = EDisasterType.NONE;
 			m_Target = null;
 			DisasterManager.Instance.IsShowIllegalPlaceTip = false;
