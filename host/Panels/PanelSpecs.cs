@@ -118,7 +118,7 @@ namespace Host
 					"_shelterObj/shelterImg/Foreground:Image");
 				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
 				C(Link(p, "RequirementIconPrefab", "Samples!/RequirementIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
-				Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup");
+				C(Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
 				Link(p, "HarborIconPrefab", "Samples!/HarborIcon:CanvasGroup");
 			},
 			[typeof(Panel_SourceBillboard_Scenario4)] = p =>

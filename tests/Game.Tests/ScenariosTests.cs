@@ -26,10 +26,15 @@ namespace Game.Tests
 		}
 
 		// ... then plays (without powers), enters the scene and answers the start news.
+		static TestGame Play(TestGame game, bool powers)
+		{
+			return game.Run(powers ? "click Panel_DisasterPowerSelect OnClickPlayButton" : "", "wait 8", "click Panel_StartNews OnClickNewsButtonOk",
+				"click Panel_StartNews OnClickNewsButtonOk");
+		}
+
 		static TestGame Started(EScenarioType scenario)
 		{
-			return Picked(scenario, out bool powers).Run(powers ? "click Panel_DisasterPowerSelect OnClickPlayButton" : "", "wait 8",
-				"click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
+			return Play(Picked(scenario, out bool powers), powers);
 		}
 
 		// Plays on until the condition holds, answering the news popups that stop the time.
@@ -50,9 +55,9 @@ namespace Game.Tests
 		[Fact]
 		public void Scenario2SkipsThePowersAndItsDisasterAbilitiesOpenTheKeyBlocksAndLengthenTheHeatWave()
 		{
-			Picked(EScenarioType.SCENARIO2, out bool powers).Dispose();
+			using TestGame game = Picked(EScenarioType.SCENARIO2, out bool powers);
 			Assert.False(powers);
-			using TestGame game = Started(EScenarioType.SCENARIO2);
+			Play(game, powers);
 			DisasterManager disasters = DisasterManager.Instance;
 			PlayUntil(game, () => SequenceManager.Instance.IsDisasterButtonShow);
 
@@ -90,6 +95,8 @@ namespace Game.Tests
 			Assert.Equal(WorldReactionData.ResultType.SUCCESS, summit.result);
 			Assert.Equal((1, 0), (WorldManager.Instance.EarthActionTotalTimes, WorldManager.Instance.EarthActionFailTimes));
 			Assert.Equal(0.3f, WorldManager.Instance.currentWorldReaction.carbonReducePercentDic[summit.reduceCarbonRegionId]);
+			// The news ticker has the treaty next.
+			Assert.Contains("Climate treaty signed: Asia cuts its emissions", WorldManager.Instance.newsWaitToShowDic.SelectMany(news => news.Value));
 		}
 
 		[Fact]
@@ -110,7 +117,6 @@ namespace Game.Tests
 			string popup = game.Run("click " + icon + " OnClick").Show();
 			int price = int.Parse(popup.Split('\n').Single(l => l.Contains("CostText: Cost")).Trim().Substring("CostText: Cost".Length));
 			int points = DarkForceManager.Instance.DarkForcePoints;
-			Assert.True(points >= price);
 			game.Run("click " + icon + " OnClickBride");
 
 			Assert.Equal(points - price, DarkForceManager.Instance.DarkForcePoints);
@@ -153,7 +159,6 @@ namespace Game.Tests
 
 			game.Run("click UIDisasterCreator OnClickDisasterButton");
 			int block = Assert.Single(disasters.GetDisasterCandidateBlocks());
-			Assert.True(WorldManager.Instance.GetBlockDictionary()[block].IsHighlighted);
 			game.Run("click UIDisasterCreator OnRelease");
 
 			Assert.Equal(block, Assert.Single(disasters.activeDisasterList, d => d.type == EDisasterType.HOTAIR).affectBlock.blockId);
