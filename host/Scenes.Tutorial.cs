@@ -25,14 +25,18 @@ namespace Host
 		{
 			foreach (KeyValuePair<TutorialLayoutType, string> layout in HintLayouts)
 			{
-				EngineLoop.Deferred(() =>
+				string path = "UI/TutorialHint/Panel_TutorialHint_layout" + (int)layout.Key;
+				if (Resources.Load<GameObject>(path) == null)
 				{
-					GameObject go = new GameObject("Panel_TutorialHint_layout" + (int)layout.Key, typeof(RectTransform));
-					GameObject text = new GameObject("Text", typeof(RectTransform));
-					text.transform.SetParent(go.transform, false);
-					text.AddComponent<Text>().text = layout.Value;
-					Resources.Register("UI/TutorialHint/Panel_TutorialHint_layout" + (int)layout.Key, go);
-				});
+					EngineLoop.Deferred(() =>
+					{
+						GameObject go = new GameObject("Panel_TutorialHint_layout" + (int)layout.Key, typeof(RectTransform));
+						GameObject text = new GameObject("Text", typeof(RectTransform));
+						text.transform.SetParent(go.transform, false);
+						text.AddComponent<Text>().text = layout.Value;
+						Resources.Register(path, go);
+					});
+				}
 			}
 			BuildGameScene(new GameScene
 			{
@@ -48,8 +52,8 @@ namespace Host
 				Extend = () =>
 				{
 					WorldManager_Tutorial world = Object.FindObjectOfType<WorldManager_Tutorial>();
-					world.unlockRegions = TutorialRegions;
-					world.TutorialDisasterBlockCandidates = TutorialDisasterBlocks;
+					world.unlockRegions = new List<int>(TutorialRegions);
+					world.TutorialDisasterBlockCandidates = new List<int>(TutorialDisasterBlocks);
 					UIManager ui = Object.FindObjectOfType<UIManager>();
 					ui.Loc_Start_Hint_1 = "LOC_Tutorial_Start_Hint_1";
 					ui.Loc_Start_Hint_2 = "LOC_Tutorial_Start_Hint_2";
