@@ -59,6 +59,7 @@ namespace Host
 				Link(p, "Text_NewsContent", "News/Mask/Text_NewsContent");
 				Link(p, "Text_NewsContent_2", "News/Mask/Text_NewsContent_2");
 				Link(p, "_uiDisaterCreator", "UIDisasterCreator:Canvas");
+				C(p, "_disasterHintIllegalPlace/Text:Text").GetComponent<Text>().text = "No disaster can strike there.";
 				Link(p, "_darkForcePointScale", "DarkForcePointScale");
 				Link(p, "_darkForcePointFloatManager", "DarkForcePointFloat");
 				Link(p, "_disasterPointFloatManager", "DisasterPointFloat");
@@ -115,7 +116,7 @@ namespace Host
 				Link(sourceIcon, "newSourceIconImg", "CityIcon{0-12}");
 				C(sourceIcon, "{iconContainer,buttonContainer,populationAnim}:CanvasGroup", "copObj:Animator",
 					"buttonContainer2/Button:Button", "buttonContainer2/costText:Text", "hp_bg:Image", "damageVfxContainer", "_shelterObj/shelterVfx",
-					"_shelterObj/shelterImg/Foreground:Image");
+					"_shelterObj/shelterImg/Foreground:Image", "hp_value_damage!");
 				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
 				C(Link(p, "RequirementIconPrefab", "Samples!/RequirementIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
 				Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup");
@@ -272,8 +273,22 @@ namespace Host
 				((Panel_Settings)p).url = "support@studio.example";
 			},
 			[typeof(Panel_LoadingPage)] = p => C(p, ":Animator", "text_progress:LetterSpacing"),
-			[typeof(Panel_DisasterPrecast)] = p => C(p, ":CanvasScaler"),
-			[typeof(Panel_DisasterInfo)] = p => C(p, "_imgBg:InputListener"),
+			[typeof(Panel_DisasterPrecast)] = p =>
+			{
+				// The sight sits where the camera shows the point it looks at (CameraControl tilts it): 0.5965 of the height at the default zoom.
+				C(p, ":CanvasScaler").GetComponent<CanvasScaler>().referenceResolution = new Vector2(800f, 600f);
+				((Panel_DisasterPrecast)p).Image_Foreground.rectTransform.anchoredPosition = new Vector2(0f, 58f);
+			},
+			[typeof(Panel_DisasterInfo)] = p =>
+			{
+				C(p, "_imgBg:InputListener");
+				string[][] labels = { new[] { "_txtFirstTip", "Enhance it to make it last longer." }, new[] { "_txtNormalTip", "At full strength." },
+					new[] { "_txtCostTitle", "Cost" }, new[] { "_btnEnhance/Text", "Enhance" } };
+				foreach (string[] label in labels)
+				{
+					C(p, label[0] + ":Text").GetComponent<Text>().text = label[1];
+				}
+			},
 			[typeof(Panel_DynamicUpdate)] = p =>
 			{
 				C(p, "AskAppUpdate:Text");

@@ -357,8 +357,10 @@ namespace UnityEngine
 		Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 		Dictionary<string, Color[]> m_colorArrays = new Dictionary<string, Color[]>();
 
+		// A material asset always has its shader in Unity (the placeholder's stands in for it).
 		internal Material()
 		{
+			shader = Shader.Find("Standard");
 		}
 
 		public Material(Shader shader)

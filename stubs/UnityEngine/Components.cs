@@ -367,7 +367,7 @@ namespace UnityEngine
 			return b;
 		}
 
-		internal bool Hit(Ray ray, float radius, float maxDistance, out RaycastHit hit)
+		internal virtual bool Hit(Ray ray, float radius, float maxDistance, out RaycastHit hit)
 		{
 			Bounds b = bounds;
 			b.extents += Vector3.one * radius;
@@ -404,6 +404,22 @@ namespace UnityEngine
 				float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
 				return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
 			}
+		}
+
+		// As in Unity, a ray meets the sphere itself (not its box), and not from inside.
+		internal override bool Hit(Ray ray, float radius, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			float r = bounds.extents.x + radius;
+			Vector3 oc = ray.origin - bounds.center;
+			float b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - r * r);
+			float d = disc < 0f ? -1f : -b - (float)Math.Sqrt(disc);
+			if (d < 0f || d > maxDistance)
+			{
+				return false;
+			}
+			hit = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
+			return true;
 		}
 	}
 

@@ -5,6 +5,7 @@ using Assets.Script.GamePlay.Visual;
 using Assets.Script.Manager;
 using Assets.Script.SaveLoad;
 using Assets.Script.Skill;
+using Assets.Script.UI;
 using Assets.Script.Utilities;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -413,6 +414,7 @@ namespace Assets.Script.Data {
             if ((object)disaster == null || !disaster.interactable || eventData.dragging) {
                 return;
             }
+            (UIManager.Instance.ShowPanel(UIPanelType.InGame_DisasterInfo, true, false) as Panel_DisasterInfo).SetInfo(disaster.enhanced ? Panel_DisasterInfo.EMode.Normal : Panel_DisasterInfo.EMode.First, disaster);
             if (disaster != DisasterManager.Instance.selectedDisaster) {
                 DisasterManager.Instance.selectedDisaster = disaster;
                 return;

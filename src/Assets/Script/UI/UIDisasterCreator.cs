@@ -85,11 +85,10 @@ namespace Assets.Script.UI
 		// Aims at a block: the camera turns it under the precast's sight.
 		public void OnSelectBlock(int blockId)
 		{
-			if (!IsButtonActive())
+			if (!IsButtonActive() || !WorldManager.Instance.GetBlockDictionary().TryGetValue(blockId, out m_Target))
 			{
 				return;
 			}
-			m_Target = WorldManager.Instance.GetBlockDictionary()[blockId];
 			DisasterManager.Instance.IsShowIllegalPlaceTip = false;
 			CameraControl.Instance.SetCameraLookEarthPosition(m_Target.transform.position, CameraControl.Instance.targetCamera.fieldOfView);
 		}
@@ -126,6 +125,8 @@ namespace Assets.Script.UI
 			DisasterManager.Instance.IsShowIllegalPlaceTip = false;
 			if (m_Precast != null)
 			{
+				// no more aiming before it goes at the end of the frame
+				m_Precast.enabled = false;
 				m_Precast.DestroyManual();
 				Destroy(m_Precast);
 				m_Precast = null;

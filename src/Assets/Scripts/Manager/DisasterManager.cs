@@ -611,7 +611,7 @@ namespace Assets.Script.Manager
 		
 			DisasterBase disaster = null;
 
-			bool interactable = false;
+			bool interactable = true;
 
 			disaster = CreateDisasterInternal(type, pos);
 			disaster.interactable = interactable;

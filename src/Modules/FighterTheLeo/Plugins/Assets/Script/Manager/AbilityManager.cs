@@ -195,7 +195,7 @@ namespace Assets.Script.Manager
 
         public virtual bool CanGenerate(int abilityId)
         {
-            return true;
+            return GetCost(abilityId) <= DarkForceManager.Instance.DarkForcePoints;
         }
 
         public virtual bool IsRefreshIconForDestroyedRegion(AbilityCollectionStatic abilityTable, int ID)
