@@ -41,6 +41,8 @@ namespace Host
 			EngineLoop.RegisterScene("LoadingScene", BuildLoadingScene);
 			EngineLoop.RegisterScene("StartScene", BuildStartScene);
 			RegisterGameScenes();
+			RegisterScenarioScenes();
+			EngineLoop.RegisterScene("Scenario6", BuildScenario6);
 		}
 
 		static partial void RegisterGameScenes();

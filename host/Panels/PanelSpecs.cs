@@ -119,8 +119,24 @@ namespace Host
 					"_shelterObj/shelterImg/Foreground:Image", "hp_value_damage!");
 				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
 				C(Link(p, "RequirementIconPrefab", "Samples!/RequirementIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
-				Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup");
+				C(Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
 				Link(p, "HarborIconPrefab", "Samples!/HarborIcon:CanvasGroup");
+			},
+			[typeof(Panel_SourceBillboard_Scenario4)] = p =>
+			{
+				Renew(p, "LeoIconPrefab");
+				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:LeoIcon_Scenario4,CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
+				Component follower = Link(p, "LeoFollowerIconPrefab", "Samples!/LeoFollowerIcon");
+				// The popup (panelContainer) holds the texts and the bribe button.
+				C(follower, "{panelContainer,iconContainer}:CanvasGroup");
+				foreach (string field in new[] { "panelContent", "panelContent/panelTitle", "panelContent/titleText", "panelContent/panelText", "panelContent/panelImage",
+					"panelContent/panelButton", "panelContent/panelButton/BrideButton", "panelContent/panelButton/BrideButton/CostObj",
+					"panelContent/panelButton/BrideButton/CostObj/CostText", "panelContent/panelButton/BrideButton/BrideText" })
+				{
+					Link(follower, field.Substring(field.LastIndexOf('/') + 1), "panelContainer/" + field);
+				}
+				C(follower, "panelContainer/panelContent:Image");
+				follower.GetComponent<LeoFollowerIcon>().BrideText.text = "Bribe";
 			},
 			[typeof(Panel_SkillMap)] = p =>
 			{
@@ -235,7 +251,14 @@ namespace Host
 				Link(s, "newSourceIconImg", "CityIcon{0-12}");
 				Link(s, "eventImg", "CityEvent{0-" + (Enum.GetValues(typeof(CityEventType)).Length - 1) + "}");
 			},
-			[typeof(Panel_Inventory)] = p => C(Link(p, "itemSlotPrefab", "Samples!/ItemSlot:Button"), "Icon:Image", "Highlight", "Shine:Animator"),
+			[typeof(Panel_Inventory)] = p =>
+			{
+				C(Link(p, "itemSlotPrefab", "Samples!/ItemSlot:Button"), "Icon:Image", "Highlight", "Shine:Animator");
+				// The hint shows while no slot is selected, the selected item's name and description else.
+				Link(p, "hintText", "go_Text1/hintText:Text");
+				Link(p, "txt_title", "go_Text2/txt_title:Text");
+				Link(p, "txt_desc", "go_Text2/txt_desc:Text");
+			},
 			[typeof(Panel_ExploreSelect)] = p =>
 			{
 				Link(p, "Option_Arr", "Options/Option{1-3}");
@@ -263,7 +286,13 @@ namespace Host
 			[typeof(Panel_Event)] = p =>
 			{
 				Link(p, "layoutGroup", "Layout{1-3}");
-				C(p, "{opt1Cost,opt2Cost}/{Fuel,Health,Jeep}");
+				// Each layout's texts and pictures sit under it (only the shown layout's texts are seen).
+				foreach (string field in new[] { "1/img_layout1", "1/txt_title1", "1/txt_content1", "2/img_layout2", "2/txt_title2", "2/txt_content_option1",
+					"2/txt_content_option2", "2/opt1Cost", "2/opt2Cost", "3/txt_title3", "3/txt_content3" })
+				{
+					Link(p, field.Substring(2), "Layout" + field);
+				}
+				C(p, "Layout2/{opt1Cost,opt2Cost}/{Fuel,Health,Jeep}");
 			},
 			[typeof(Panel_RatingPanel)] = p => C(p, "ratingPanel/img_star_{1-5}/img_red_star", "confirmPanel_type{1-2}"),
 			[typeof(Panel_TutorialHint)] = p => ((Panel_TutorialHint)p).layoutPath = "UI/TutorialHint",
@@ -301,6 +330,7 @@ namespace Host
 			},
 			[typeof(Panel_StartRegionButton)] = p => C(p, "_buttonObj:CanvasGroup"),
 			[typeof(Panel_Jeep)] = p => C(p, "jeep:Animator"),
+			[typeof(Panel_Objective)] = p => C(p, "ObjectiveIcon:ObjectiveIcon", "ObjectiveIcon/objectiveIcon:CanvasGroup"),
 		};
 
 		// The ability icon and line templates the ability maps instantiate.

@@ -357,10 +357,8 @@ namespace UnityEngine
 		Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 		Dictionary<string, Color[]> m_colorArrays = new Dictionary<string, Color[]>();
 
-		// A material asset always has its shader in Unity (the placeholder's stands in for it).
 		internal Material()
 		{
-			shader = Shader.Find("Standard");
 		}
 
 		public Material(Shader shader)
@@ -380,7 +378,8 @@ namespace UnityEngine
 			m_colorArrays = new Dictionary<string, Color[]>(source.m_colorArrays);
 		}
 
-		public Shader shader { get; set; }
+		// As in Unity, a material always has a shader (a blank one: the standard shader).
+		public Shader shader { get; set; } = Shader.Find("Standard");
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Color GetColor(string name) { Color c; return m_colors.TryGetValue(name, out c) ? c : Color.white; }
