@@ -40,7 +40,9 @@ namespace Host
 		{
 			EngineLoop.RegisterScene("LoadingScene", BuildLoadingScene);
 			EngineLoop.RegisterScene("StartScene", BuildStartScene);
+			EngineLoop.RegisterScene("TutorialScene", BuildTutorialScene);
 			RegisterGameScenes();
+			RegisterScenarioScenes();
 			EngineLoop.RegisterScene("Scenario6", BuildScenario6);
 		}
 

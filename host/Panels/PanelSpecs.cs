@@ -47,7 +47,24 @@ namespace Host
 				Link(p, "backImages", "NewsPicture{0-15}");
 				Link(p, "expressionImages", "HostExpression{0-5}");
 			},
-			[typeof(Panel_NewsHint_Tutorial)] = p => ((Panel_NewsHint_Tutorial)p).FocusFogCity = FocusFogCities.ToList(),
+			[typeof(Panel_NewsHint_Tutorial)] = p =>
+			{
+				((Panel_NewsHint_Tutorial)p).FocusFogCity = FocusFogCities.ToList();
+				// The hint's and the guide's texts and buttons sit in their panels; the guided steps' panels carry their texts.
+				foreach (string[] part in new[] { new[] { "TextHintContent", "HintPanel" }, new[] { "HintNextButton", "HintPanel" }, new[] { "HintCloseButton", "HintPanel" },
+					new[] { "TextTutorialContent", "TutorialPanel" }, new[] { "continueButton", "TutorialPanel" } })
+				{
+					Link(p, part[0], part[1] + "/" + part[0]);
+				}
+				string[][] texts = { new[] { "ClickLearnPanel!", "Tap Learn: it costs Dark Force points." }, new[] { "QuitAbilitPanel!", "Close the map and watch Asia pollute." },
+					new[] { "DisasterPanel/DisasterPanel_0!", "The sight marks the block the disaster strikes." },
+					new[] { "DisasterPanel/DisasterPanel_1!", "It spreads around: the brighter a block, the harder it is hit." },
+					new[] { "DisasterPanel/DisasterPanel_2!", "Release it on the block." } };
+				foreach (string[] text in texts)
+				{
+					C(Link(p, text[0].Split('/').Last().TrimEnd('!'), text[0]), "Text:Text").GetComponent<Text>().text = text[1];
+				}
+			},
 			[typeof(Panel_NewsSmall)] = p => Link(p, "backImages", "NewsPicture{0-15}"),
 			[typeof(Panel_InGameHUD)] = p =>
 			{
@@ -59,6 +76,7 @@ namespace Host
 				Link(p, "Text_NewsContent", "News/Mask/Text_NewsContent");
 				Link(p, "Text_NewsContent_2", "News/Mask/Text_NewsContent_2");
 				Link(p, "_uiDisaterCreator", "UIDisasterCreator:Canvas");
+				C(p, "_disasterHintIllegalPlace/Text:Text").GetComponent<Text>().text = "No disaster can strike there.";
 				Link(p, "_darkForcePointScale", "DarkForcePointScale");
 				Link(p, "_darkForcePointFloatManager", "DarkForcePointFloat");
 				Link(p, "_disasterPointFloatManager", "DisasterPointFloat");
@@ -122,11 +140,27 @@ namespace Host
 				Link(sourceIcon, "newSourceIconImg", "CityIcon{0-12}");
 				C(sourceIcon, "{iconContainer,buttonContainer,populationAnim}:CanvasGroup", "copObj:Animator",
 					"buttonContainer2/Button:Button", "buttonContainer2/costText:Text", "hp_bg:Image", "damageVfxContainer", "_shelterObj/shelterVfx",
-					"_shelterObj/shelterImg/Foreground:Image");
+					"_shelterObj/shelterImg/Foreground:Image", "hp_value_damage!");
 				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
 				C(Link(p, "RequirementIconPrefab", "Samples!/RequirementIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
-				Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup");
+				C(Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
 				Link(p, "HarborIconPrefab", "Samples!/HarborIcon:CanvasGroup");
+			},
+			[typeof(Panel_SourceBillboard_Scenario4)] = p =>
+			{
+				Renew(p, "LeoIconPrefab");
+				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:LeoIcon_Scenario4,CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
+				Component follower = Link(p, "LeoFollowerIconPrefab", "Samples!/LeoFollowerIcon");
+				// The popup (panelContainer) holds the texts and the bribe button.
+				C(follower, "{panelContainer,iconContainer}:CanvasGroup");
+				foreach (string field in new[] { "panelContent", "panelContent/panelTitle", "panelContent/titleText", "panelContent/panelText", "panelContent/panelImage",
+					"panelContent/panelButton", "panelContent/panelButton/BrideButton", "panelContent/panelButton/BrideButton/CostObj",
+					"panelContent/panelButton/BrideButton/CostObj/CostText", "panelContent/panelButton/BrideButton/BrideText" })
+				{
+					Link(follower, field.Substring(field.LastIndexOf('/') + 1), "panelContainer/" + field);
+				}
+				C(follower, "panelContainer/panelContent:Image");
+				follower.GetComponent<LeoFollowerIcon>().BrideText.text = "Bribe";
 			},
 			[typeof(Panel_SkillMap)] = p =>
 			{
@@ -286,14 +320,40 @@ namespace Host
 			},
 			[typeof(Panel_RatingPanel)] = p => C(p, "ratingPanel/img_star_{1-5}/img_red_star", "confirmPanel_type{1-2}"),
 			[typeof(Panel_TutorialHint)] = p => ((Panel_TutorialHint)p).layoutPath = "UI/TutorialHint",
+			[typeof(Panel_TutorialObject)] = p =>
+			{
+				// The checklist: a goal a line, its tick hidden (alpha 0) until the goal is met; the lines after the first show as the tutorial goes on.
+				Panel_TutorialObject o = (Panel_TutorialObject)p;
+				string[] goals = { "Unlock the disasters", "Warm the world to phase 3", "Destroy every city of Asia", "Learn Asia's rumour ability" };
+				for (int n = 1; n <= 4; n++)
+				{
+					C(p, "Layouts/layout" + n + "/Text:Text").GetComponent<Text>().text = goals[n - 1];
+					Link(p, "layout" + n, "Layouts/layout" + n).gameObject.SetActive(n == 1);
+					((Image)Link(p, "tick" + n, "Layouts/layout" + n + "/tick")).color = new Color(1f, 1f, 1f, 0f);
+				}
+			},
 			[typeof(Panel_Settings)] = p =>
 			{
 				((Panel_Settings)p).mailTo = "mailto:";
 				((Panel_Settings)p).url = "support@studio.example";
 			},
 			[typeof(Panel_LoadingPage)] = p => C(p, ":Animator", "text_progress:LetterSpacing"),
-			[typeof(Panel_DisasterPrecast)] = p => C(p, ":CanvasScaler"),
-			[typeof(Panel_DisasterInfo)] = p => C(p, "_imgBg:InputListener"),
+			[typeof(Panel_DisasterPrecast)] = p =>
+			{
+				// The sight sits where the camera shows the point it looks at (CameraControl tilts it): 0.5965 of the height at the default zoom.
+				C(p, ":CanvasScaler").GetComponent<CanvasScaler>().referenceResolution = new Vector2(800f, 600f);
+				((Panel_DisasterPrecast)p).Image_Foreground.rectTransform.anchoredPosition = new Vector2(0f, 58f);
+			},
+			[typeof(Panel_DisasterInfo)] = p =>
+			{
+				C(p, "_imgBg:InputListener");
+				string[][] labels = { new[] { "_txtFirstTip", "Enhance it to make it last longer." }, new[] { "_txtNormalTip", "At full strength." },
+					new[] { "_txtCostTitle", "Cost" }, new[] { "_btnEnhance/Text", "Enhance" } };
+				foreach (string[] label in labels)
+				{
+					C(p, label[0] + ":Text").GetComponent<Text>().text = label[1];
+				}
+			},
 			[typeof(Panel_DynamicUpdate)] = p =>
 			{
 				C(p, "AskAppUpdate:Text");

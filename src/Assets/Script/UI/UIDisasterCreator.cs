@@ -1,4 +1,4 @@
-// The HUD's disaster button: with a disaster token the player aims it (the precast shows where it will spread) and releases it on a block, which starts the player's hot air there (DisasterManager.CreateUserDisaster).
+// The HUD's disaster button: with a disaster token the player aims it (the precast shows where it will spread) and releases it on a block, which starts the player's hot air there (DisasterManager.CreateUserDisaster); in scenario 5 the tokens fall on random candidate blocks instead.
 using Assets.Script.Cameras;
 using Assets.Script.Data;
 using Assets.Script.Manager;
@@ -79,19 +79,24 @@ namespace Assets.Script.UI
 				m_FullScreenLow = uiCamera.AddComponent<DisasterPrecastFullScreen_Low>();
 			}
 			m_Precast = gameObject.AddComponent<DisasterPrecastEffect>();
+			// scenario 5: the tokens fall on random candidate blocks, highlighted while aiming
+			dm.CalcDisasterCandidateBlocks(dm.disasterPointManager.userAvailableDisasterCount);
+			dm.HighlightDisasterCandidateBlocks(true);
 			_UpdateVisuals();
 		}
 
-		// Aims at a block: the camera turns it under the precast's sight.
+		// Aims at a block: the camera turns it under the precast's sight (in a scripted sequence, e.g. the tutorial's first disaster, the camera is the sequence's).
 		public void OnSelectBlock(int blockId)
 		{
-			if (!IsButtonActive())
+			if (!IsButtonActive() || !WorldManager.Instance.GetBlockDictionary().TryGetValue(blockId, out m_Target))
 			{
 				return;
 			}
-			m_Target = WorldManager.Instance.GetBlockDictionary()[blockId];
 			DisasterManager.Instance.IsShowIllegalPlaceTip = false;
-			CameraControl.Instance.SetCameraLookEarthPosition(m_Target.transform.position, CameraControl.Instance.targetCamera.fieldOfView);
+			if (!WorldManager.Instance.IsSequenceStart)
+			{
+				CameraControl.Instance.SetCameraLookEarthPosition(m_Target.transform.position, CameraControl.Instance.targetCamera.fieldOfView);
+			}
 		}
 
 		// Releases the token on the aimed block (else the one under the sight); a dead block only shows the illegal place tip.
@@ -108,6 +113,14 @@ namespace Assets.Script.UI
 				block = hit.collider.GetComponent<Block>();
 			}
 			DisasterManager dm = DisasterManager.Instance;
+			if (dm.GetDisasterCandidateBlocks() != null)
+			{
+				dm.HighlightDisasterCandidateBlocks(false);
+				dm.TriggerDisastersOnCandidateBlocks();
+				InactiveButton();
+				dm.StartCoolDown();
+				return;
+			}
 			if (block == null || !dm.ShouldBlockHighlightForDisaster(block.blockId))
 			{
 				dm.IsShowIllegalPlaceTip = true;
@@ -121,11 +134,17 @@ namespace Assets.Script.UI
 
 		public void InactiveButton()
 		{
+			if (activeType != EDisasterType.NONE)
+			{
+				DisasterManager.Instance.HighlightDisasterCandidateBlocks(false);
+			}
 			activeType = EDisasterType.NONE;
 			m_Target = null;
 			DisasterManager.Instance.IsShowIllegalPlaceTip = false;
 			if (m_Precast != null)
 			{
+				// no more aiming before it goes at the end of the frame
+				m_Precast.enabled = false;
 				m_Precast.DestroyManual();
 				Destroy(m_Precast);
 				m_Precast = null;
