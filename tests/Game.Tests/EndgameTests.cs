@@ -19,13 +19,13 @@ namespace Game.Tests
 	{
 		static ScenarioManager Scenario { get { return ScenarioManager.Instance; } }
 
-		// A running scenario 1 game (tutorial done; these difficulties passed before).
-		static TestGame Playing(GameDifficulty difficulty = GameDifficulty.EASY, TestGame game = null, params GameDifficulty[] passed)
+		// A running game of that scenario (tutorial done, scenario unlocked; these difficulties of it passed before).
+		static TestGame Playing(GameDifficulty difficulty = GameDifficulty.EASY, TestGame game = null, EScenarioType scenario = EScenarioType.SCENARIO1, params GameDifficulty[] passed)
 		{
 			game = game ?? new TestGame();
 			Scenario.IsTutorialFinished = true;
-			Scenario.ScenarioPassRecord[EScenarioType.SCENARIO1] = passed.Length > 0 ? passed.ToList() : Enumerable.Range(1, (int)difficulty - 1).Cast<GameDifficulty>().ToList();
-			return game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickDifficuLty " + difficulty,
+			Scenario.ScenarioPassRecord[scenario] = passed.Length > 0 ? passed.ToList() : Enumerable.Range(1, (int)difficulty - 1).Cast<GameDifficulty>().ToList();
+			return game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario " + (int)scenario, "click Panel_DifficultySelect OnClickDifficuLty " + difficulty,
 				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
 		}
 
@@ -34,9 +34,16 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < 400 && !done(); i++)
 			{
-				game.Run("frames 15").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
+				Panel_NewsHint hint = UnityEngine.Object.FindObjectOfType<Panel_NewsHint>();
+				game.Run("frames 15").Run(hint == null || WorldManager.Instance.IsSequenceStart ? "" : "click " + hint.GetType().Name + " OnClickOk");
 			}
 			return game;
+		}
+
+		// The research of a region completes the CCS shield (as turns of research do).
+		static void ShieldDone()
+		{
+			WorldManager.Instance.GetRegionDictionary()[1].RegionBioResearchPoints = WorldManager.Instance.MaxBioCCSResearchPoints;
 		}
 
 		// Disasters hit these cities harder than their health (SourceNode.ApplyDisasterDamage, as a disaster's hit does); the next turn destroys them.
@@ -141,7 +148,7 @@ namespace Game.Tests
 		[InlineData(GameDifficulty.EASY, new[] { GameDifficulty.EASY }, 1, 0)]
 		public void APassEarnsRedPlanetsAndTheSlotOnlyTheFirstTime(GameDifficulty difficulty, GameDifficulty[] passedBefore, int earned, int slot)
 		{
-			using TestGame game = Won(Playing(difficulty, null, passedBefore.Length > 0 ? passedBefore : new[] { GameDifficulty.EASY }));
+			using TestGame game = Won(Playing(difficulty, null, EScenarioType.SCENARIO1, passedBefore.Length > 0 ? passedBefore : new[] { GameDifficulty.EASY }));
 			game.Run("click Panel_ResultPopup OnClickClose");
 			Assert.Equal(slot > 0, game.Show().Contains("[SlotReward]"));
 			game.Run(slot > 0 ? "click Panel_SlotReward OnClickOk" : "", "wait 8");
@@ -187,6 +194,75 @@ namespace Game.Tests
 			PlayUntil(game, () => TimeManager.Instance.PassTurns >= 60);
 			_ = win ? Won(game) : Lost(game);
 			Assert.Equal(earned, Achievements());
+		}
+
+		// Scenario 5 is won at its Dark Force target; a complete shield loses it with its own text (a loss by destroyed cities has another).
+		[Fact]
+		public void Scenario5IsLostWhenTheShieldCompletesFirst()
+		{
+			using TestGame game = Playing(GameDifficulty.EASY, null, EScenarioType.SCENARIO5);
+			ShieldDone();
+			PlayUntil(game, () => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END).Run("wait 12");
+			Assert.False(WinLoseManager.Instance.IsWin);
+			Assert.False(((WinLoseManager_Scenario5)WinLoseManager.Instance).LoseBecauseDestroyCity);
+			Assert.Contains("loseDescriptionText: " + Text("LOC_ResultPage_Content_Lose_Scenario4_1"), game.Show());
+		}
+
+		// The tutorial's end asks for a rating (never asked before): five stars, rate: the store page; then its closing hint and the title.
+		[Fact]
+		public void AfterTheTutorialTheRatingAsksAndRatingOpensTheStore()
+		{
+			using TestGame game = TutorialTests.Started();
+			TutorialTests.PlayUntil(game, () => game.Get<Panel_ResultPopup>() != null);
+			game.Run("wait 12", "click Panel_ResultPopup OnClickClose", "click Panel_SlotReward OnClickOk");
+			Assert.Contains("[InGame_Rating]", game.Show());
+			Panel_RatingPanel rating = game.Get<Panel_RatingPanel>();
+			game.Run("click Panel_RatingPanel OnClickStars 5");
+			Assert.Equal(5, rating.GetComponentsInChildren<Transform>().Count(t => t.name == "img_red_star"));
+			game.Run("wait 1");
+			Assert.True(rating.transform.Find("confirmPanel_type2").gameObject.activeSelf);
+
+			game.Run("click Panel_RatingPanel OnClickRating", "wait 1");
+			Assert.Contains("[Application.OpenURL] http://play.google.com/store/apps/details?id=" + ApplicationMgr.Instance.PACKAGE_NAME, game.Log.ToString());
+			Assert.DoesNotContain("[InGame_Rating]", game.Show());
+			Assert.Contains(Text("LOC_Hint_Content_Sequence_069"), game.Show());
+			game.Run("click Panel_NewsHint_Tutorial OnClickOk", "wait 8");
+			Assert.Contains("[Start_Menu]", game.Show());
+			using TestGame again = game.Restart();
+			Assert.True(Scenario.lastRatingResult);
+		}
+
+		// Whichever way the tutorial ends (Asia destroyed, or the shield complete: the loss), the answer is saved with its time;
+		// a tutorial played again (from scenario select) asks no more: rated, or "later" less than 7 days ago.
+		[Theory]
+		[InlineData(true, 2, "OnClickNetwork", "[Application.OpenURL] mailto://support@studio.example")]
+		[InlineData(false, 4, "OnClickLater", null)]
+		public void TheRatingAnswerIsSavedAndTheTutorialAsksAgainOnlyWhenDue(bool win, int stars, string answer, string url)
+		{
+			using TestGame game = TutorialTests.Started();
+			if (!win)
+			{
+				ShieldDone();
+			}
+			TutorialTests.PlayUntil(game, () => game.Get<Panel_ResultPopup>() != null);
+			game.Run("wait 12");
+			Assert.Contains(Text(win ? "LOC_ResultPage_Title_Win" : "LOC_ResultPage_Title_Lose"), game.Show());
+			game.Run("click Panel_ResultPopup OnClickClose", "click Panel_SlotReward OnClickOk", "click Panel_RatingPanel OnClickStars " + stars, "wait 1");
+			Assert.Equal(stars <= 3, game.Get<Panel_RatingPanel>().transform.Find("confirmPanel_type1").gameObject.activeSelf);
+			game.Run("click Panel_RatingPanel " + answer, "wait 1");
+			Assert.Equal(url != null, game.Log.ToString().Contains(url ?? "[Application.OpenURL]"));
+			Assert.Contains(Text(win ? "LOC_Hint_Content_Sequence_069" : "LOC_Hint_Content_Sequence_070"), game.Show());
+			game.Run("click Panel_NewsHint_Tutorial OnClickOk", "wait 8");
+
+			using TestGame again = game.Restart();
+			Assert.Equal(url != null, Scenario.lastRatingResult);
+			Assert.InRange((DateTime.Now - Scenario.lastRatingTime).TotalMinutes, 0, 5);
+			again.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 0", "click Button@_btnOk OnPointerClick", "wait 8",
+				"click Panel_StartNews_Tutorial OnClickNewsButtonOk", "click Panel_StartNews_Tutorial OnClickNewsButtonOk", "wait 1");
+			TutorialTests.PlayUntil(again, () => again.Get<Panel_ResultPopup>() != null);
+			again.Run("wait 12", "click Panel_ResultPopup OnClickClose");
+			Assert.DoesNotContain("[InGame_Rating]", again.Show());
+			Assert.Contains(Text("LOC_Hint_Content_Sequence_069"), again.Show());
 		}
 
 		[Fact]

@@ -146,6 +146,7 @@ namespace Game.Tests
 			}
 			PlayUntil(game, () => game.Get<Panel_ResultPopup>() != null);
 			Assert.Equal(win, WinLoseManager.Instance.IsWin);
+			game.Run("wait 12");
 			Assert.Contains(result, game.Show());
 		}
 

@@ -17,7 +17,7 @@ namespace Game.Tests
 		const string Fog = "Fog: the grey cloud", Bubble = "CO2 clouds: tap", Ok = "click Button@_btnOk OnPointerClick";
 
 		// A new player's first start, through the tutorial's start news.
-		static TestGame Started()
+		internal static TestGame Started()
 		{
 			return new TestGame().Run("click Panel_StartMenu OnClickStart", "wait 8", "click Panel_StartNews_Tutorial OnClickNewsButtonOk",
 				"click Panel_StartNews_Tutorial OnClickNewsButtonOk", "wait 1");
@@ -25,7 +25,7 @@ namespace Game.Tests
 
 		// Plays on as the hints ask until the condition holds: opens the ability map or the disaster button where the guide points,
 		// releases the guided disaster, else answers the hint; with a disaster ready, strikes Asia's next city.
-		static void PlayUntil(TestGame game, Func<bool> done)
+		internal static void PlayUntil(TestGame game, Func<bool> done)
 		{
 			for (int i = 0; i < 600 && !done(); i++)
 			{
@@ -161,9 +161,10 @@ namespace Game.Tests
 			using TestGame game = Started();
 			PlayUntil(game, () => game.Get<Panel_ResultPopup>() != null);
 			Assert.True(WorldManager.Instance.GetRegionDictionary()[1].GetRegionDestroyed());
-			Assert.Contains(LocalizationManager.Instance.GetText("LOC_ResultPage_Content_Win_Tutorial"), game.Show());
 			game.Run("wait 1.5");
 			Assert.True(Ticks(game)[2]);
+			game.Run("wait 12");
+			Assert.Contains(LocalizationManager.Instance.GetText("LOC_ResultPage_Content_Win_Tutorial"), game.Show());
 
 			game.Run("click Panel_ResultPopup OnClickClose", "click Panel_SlotReward OnClickOk", "click Panel_RatingPanel OnClickLater", "wait 1");
 			Assert.Contains(LocalizationManager.Instance.GetText("LOC_Hint_Content_Sequence_069"), game.Show());
