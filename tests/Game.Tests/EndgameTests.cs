@@ -128,6 +128,7 @@ namespace Game.Tests
 
 			Assert.Equal(WorldManager.Instance.MaxBioCCSResearchPoints, WorldManager.Instance.BioCCSResearchPoints);
 			string show = game.Show();
+			Assert.Contains("_ccsProgressText: 100%", show);
 			Assert.Contains("loseTitleText: " + Text("LOC_ResultPage_Title_Lose"), show);
 			Assert.Contains("loseDescriptionText: " + Text("LOC_ResultPage_Content_Lose"), show);
 			Assert.Contains("Title: " + Text("LOC_ResultPage_CityRemain") + Environment.NewLine + "  Content: 11", show);
