@@ -145,11 +145,11 @@ namespace Game.Tests
 
 		// A pass earns scenario_red_planets' Earn_… the first time, Repeat_… after; the slot of that scenario and difficulty comes once.
 		[Theory]
-		[InlineData(GameDifficulty.NORMAL, new GameDifficulty[0], 5, 3)]
-		[InlineData(GameDifficulty.EASY, new[] { GameDifficulty.EASY }, 1, 0)]
-		public void APassEarnsRedPlanetsAndTheSlotOnlyTheFirstTime(GameDifficulty difficulty, GameDifficulty[] passedBefore, int earned, int slot)
+		[InlineData(GameDifficulty.NORMAL, 5, 3)]
+		[InlineData(GameDifficulty.EASY, 1, 0)]
+		public void APassEarnsRedPlanetsAndTheSlotOnlyTheFirstTime(GameDifficulty difficulty, int earned, int slot)
 		{
-			using TestGame game = Won(Playing(difficulty, null, EScenarioType.SCENARIO1, passedBefore.Length > 0 ? passedBefore : new[] { GameDifficulty.EASY }));
+			using TestGame game = Won(Playing(difficulty, null, EScenarioType.SCENARIO1, GameDifficulty.EASY));
 			game.Run("click Panel_ResultPopup OnClickClose");
 			Assert.Equal(slot > 0, game.Show().Contains("[SlotReward]"));
 			game.Run(slot > 0 ? "click Panel_SlotReward OnClickOk" : "", "wait 8");
@@ -197,7 +197,7 @@ namespace Game.Tests
 			Assert.Equal(earned, Achievements());
 		}
 
-		// Scenario 5 is won at its Dark Force target; a complete shield loses it with its own text (a loss by destroyed cities has another).
+		// Scenario 5: a complete shield loses it, with its own text (its win and its loss by destroyed cities: ScenariosTests).
 		[Fact]
 		public void Scenario5IsLostWhenTheShieldCompletesFirst()
 		{
