@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Script.Data;
 using Assets.Script.Skill;
 using Assets.Script.UI;
 using UnityEngine;
@@ -116,9 +117,18 @@ namespace Host
 				C(sourceIcon, "{iconContainer,buttonContainer,populationAnim}:CanvasGroup", "copObj:Animator",
 					"buttonContainer2/Button:Button", "buttonContainer2/costText:Text", "hp_bg:Image", "damageVfxContainer", "_shelterObj/shelterVfx",
 					"_shelterObj/shelterImg/Foreground:Image");
+				// The COP popup over the conference city: the vote's agenda, each region's yes/no and the months left.
+				string bars = "copContainer/Bars/AwarenessStats_{1-6}";
+				C(sourceIcon, "copContainer:CanvasGroup,Panel_COP", "copContainer/{Title,Subtitle,time}/Text:Text", "copContainer/Result/{Text,Text_Bg}:Text",
+					"copContainer/{BackImg,BackImg_Red_Mask/BackImg_Red}", bars + "/Bar/{FillAmount,FillAmount_condition}:Image", bars + "/Icon/{Foreground,DeadForground}");
+				for (int r = 1; r <= 6; r++)
+				{
+					C(sourceIcon, "copContainer/Bars/AwarenessStats_" + r + "/Text_yes:Text").GetComponent<Text>().text = "region " + r + " yes";
+					C(sourceIcon, "copContainer/Bars/AwarenessStats_" + r + "/Text_no:Text").GetComponent<Text>().text = "region " + r + " no";
+				}
 				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
 				C(Link(p, "RequirementIconPrefab", "Samples!/RequirementIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
-				Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup");
+				C(Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
 				Link(p, "HarborIconPrefab", "Samples!/HarborIcon:CanvasGroup");
 			},
 			[typeof(Panel_SkillMap)] = p =>
@@ -212,17 +222,43 @@ namespace Host
 			},
 			[typeof(Panel_SubInfo1)] = s =>
 			{
-				string speeds = "{regionTempSpeed,worldTempSpeed,regionAwsSpeed,worldAwsSpeed,regionBar_aws/AwsSpeed,regionBar_lab/AwsSpeed}";
-				C(s, "{worldRed,worldBlue}/Text:Text", "{worldRed,worldBlue}/{Title,Bar}", "{worldRed,worldBlue}/Region{1-6}/Text:Text",
-					"{worldRed,worldBlue}/Region{1-6}/{Value,bg_prgsbar}:Image", "localRed/Text:Text", "localBlue/RegionBar_aws/Text:Text",
-					"{regionBar_ems,regionBar_aws}/{Value,bg_prgsbar}:Image", "regionBar_lab/{Title,Bar}", "regionBar_lab/Lab{1-3}:Text", speeds + "/Text:Text",
-					speeds + "/{TextUnit,TextNA}", "scrollView:ScrollRect", "newsListObj/News{1-7}/{Text_blue,Text_red,Date/Text}:Text", "newsListObj/News{1-7}/Date/Image:Image");
+				// The regional page (localInfo) and the world page (worldInfo), each with its bars and speeds, the one shown by the tab.
+				foreach (string f in new[] { "localRed", "localBlue", "regionBar_ems", "regionBar_aws", "regionBar_lab", "regionTempSpeed" })
+				{
+					Link(s, f, "localInfo/" + f);
+				}
+				foreach (string f in new[] { "worldRed", "worldBlue", "worldTempSpeed", "worldAwsSpeed" })
+				{
+					Link(s, f, "worldInfo/" + f);
+				}
+				C(s, "worldInfo/{worldRed,worldBlue}/Text:Text", "worldInfo/{worldRed,worldBlue}/{Title,Bar}", "worldInfo/{worldRed,worldBlue}/Region{1-6}/Text:Text",
+					"worldInfo/{worldRed,worldBlue}/Region{1-6}/{Value,bg_prgsbar}:Image", "localInfo/localRed/Text:Text", "localInfo/localBlue/RegionBar_aws/Text:Text",
+					"localInfo/{regionBar_ems,regionBar_aws}/{Value,bg_prgsbar}:Image", "localInfo/regionBar_lab/{Title,Bar}", "localInfo/regionBar_lab/Lab{1-3}:Text");
+				Link(s, "regionAwsSpeed", "localInfo/regionBar_aws/AwsSpeed");
+				Link(s, "regionLabSpeed", "localInfo/regionBar_lab/AwsSpeed");
+				string speeds = "{localInfo/{regionTempSpeed,regionBar_aws/AwsSpeed,regionBar_lab/AwsSpeed},worldInfo/{worldTempSpeed,worldAwsSpeed}}";
+				C(s, speeds + "/Text:Text", speeds + "/TextUnit");
+				foreach (GameObject na in Expand(speeds + "/TextNA:Text").Select(n => C(s, n)))
+				{
+					na.GetComponent<Text>().text = "N/A";
+				}
+				C(s, "scrollView:ScrollRect", "newsListObj/News{1-7}/{blue,red}", "newsListObj/News{1-7}/{Text_blue,Text_red,Date/Text}:Text", "newsListObj/News{1-7}/Date/Image:Image");
 				Link(s, "newsCards", "newsListObj/News{1-7}");
+				// A top news card's text key by its kind (LOC_TopNews_<kind>), its colour by its news type (A, B good news: blue; C, D bad: red).
+				Panel_SubInfo1 info = (Panel_SubInfo1)s;
+				info.localIdList = Enum.GetValues(typeof(ELocType)).Cast<ELocType>().Select(t => new LocTypeStruct { type = t, locId = "LOC_TopNews_" + t }).ToArray();
+				info.colorTypeList = new[] { ENewsType.A, ENewsType.B, ENewsType.C, ENewsType.D }
+					.Select(t => new ColorTypeStruct { type = t, color = t < ENewsType.C ? "blue" : "red" }).ToArray();
 			},
 			[typeof(Panel_SubInfo2)] = s =>
 			{
 				string panels = "{typeLocal,typeWorld}/{panelCity/{City Numbers,Populations},panelCCP/{CCP Progress,Awareness,Research},panelTemperature/{Temperature Increase,Carbon Emission},panelProfit/Coin}";
-				C(s, "{typeLocal,typeWorld}/{panelCity,panelCCP,panelTemperature}/Text:Text", panels + "/ico_tick", panels + "/Selected/text_selected:Text", "axis/{0-11}:Text");
+				C(s, "{typeLocal,typeWorld}/{panelCity,panelCCP,panelTemperature}/Text:Text", panels + "/Selected/text_selected:Text", "axis/{0-11}:Text");
+				// The tick of a drawn graph, after its name.
+				foreach (GameObject tick in Expand(panels + "/ico_tick:Text").Select(n => C(s, n)))
+				{
+					tick.GetComponent<Text>().text = "[drawn]";
+				}
 				Field(s.GetType(), "graphColor").SetValue(s, Enumerable.Repeat(Color.white, Enum.GetValues(typeof(EGraphType)).Length).ToArray());
 			},
 			[typeof(Panel_SubInfo3)] = s =>

@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Assets.Script.AI;
+using Assets.Script.Data;
+using Assets.Script.Localization;
+using Assets.Script.Manager;
+using Assets.Script.Plugin.Models;
+using Assets.Script.Plugin.StaticSync;
+using Assets.Script.Manager.General;
+using Assets.Script.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Issue 9: news and hints, world reactions, Leo, statistics (scenario 1).
+	public class NewsTests
+	{
+		// A scenario 1 game on EASY past its start news (tutorial done), with America's product abilities learnt.
+		static TestGame Started(params int[] abilities)
+		{
+			TestGame game = new TestGame();
+			ScenarioManager.Instance.IsTutorialFinished = true;
+			game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickDifficuLty EASY",
+				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk",
+				"click Panel_InGameHUD OnClickAbility");
+			foreach (int id in abilities)
+			{
+				game.Run("click Panel_AbilityMap OnSelectAbility AbilityIcon_" + id, "click Panel_AbilityMap OnClickActiveButton");
+			}
+			return game.Run("click Panel_AbilityMap OnClickClose");
+		}
+
+		// Plays on (answering the news popups) until the condition holds; the texts `show` printed on the way.
+		static string PlayUntil(TestGame game, Func<bool> done, int turns = 80)
+		{
+			string seen = "";
+			for (int i = 0; i < turns * 4 && !done(); i++)
+			{
+				seen += game.Run("frames 15").Show();
+				game.Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
+			}
+			Assert.True(done());
+			return seen;
+		}
+
+		static int Turn { get { return TimeManager.Instance.PassTurns; } }
+
+		static string Text(string key)
+		{
+			return LocalizationManager.Instance.GetText(key);
+		}
+
+		static WorldReactionData Reaction(WorldReactionType type)
+		{
+			return WorldManager.Instance.activeReactionList.FirstOrDefault(r => r.type == type);
+		}
+
+		// The news list's item (it adds one at most every 0.9 s of real time).
+		static NewsListItem Item(TestGame game, NewsListType type, int id)
+		{
+			for (int i = 0; i < 40 && NewsList.Instance.GetNewsListItem(type, id) == null; i++)
+			{
+				Thread.Sleep(100);
+				game.Run("frames 1");
+			}
+			return NewsList.Instance.GetNewsListItem(type, id);
+		}
+
+		[Fact]
+		public void BigNewsStopsTimeUntilOkWhileSmallNewsAndTickerRunOnAndNewsDoNotRepeat()
+		{
+			using TestGame game = Started(2101);
+			game.Run("wait 2.1");
+			Assert.Contains("[InGame_NewsHint] Panel_NewsHint_Scenario1\n  TitleText: Business as usual", game.Show());
+			Assert.Contains("Text_NewsContent: Industry booms: emissions climb worldwide.", game.Show());
+			game.Run("wait 6");
+			Assert.Equal(1, Turn);
+			Assert.Equal(TimeManager.EGameState.GAME_PAUSE, TimeManager.Instance.GetGameState());
+
+			game.Run("click Panel_NewsHint_Scenario1 OnClickOk", "frames 2");
+			Assert.DoesNotContain("[InGame_NewsHint]", game.Show());
+			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
+			PlayUntil(game, () => game.Show().Contains("[InGame_NewsSmall] Panel_NewsSmall\n  TextNewsTitle: Record profits"));
+			int turn = Turn;
+			game.Run("wait 2.1");
+			Assert.Equal(turn + 1, Turn);
+			Assert.Contains("[InGame_NewsSmall]", game.Show());
+
+			// Its trigger (game time from 1 on) still holds, but the news does not come again; the COP it started stays in the news list.
+			string seen = PlayUntil(game, () => Turn >= 20);
+			Assert.DoesNotContain("Business as usual", seen);
+			int city = Reaction(WorldReactionType.COP_VOTE).holdCityId;
+			Assert.Equal("Conference in " + Text("LOC_City_" + city), Item(game, NewsListType.COP, city).newsText.text);
+		}
+	
+		[Fact]
+		public void ReactionsStartFromTheNewsShowOnTheMapAndEndWithTheirResults()
+		{
+			using TestGame game = Started(2101, 2102);
+			PlayUntil(game, () => Reaction(WorldReactionType.COP_VOTE) != null);
+			WorldReactionData cop = Reaction(WorldReactionType.COP_VOTE);
+			string city = Text("LOC_City_" + cop.holdCityId);
+			Assert.Contains("Text_NewsContent: " + city + " hosts a climate conference: in 12 months the nations vote to ban Heavy Industry.", game.Show());
+			Item(game, NewsListType.COP, cop.holdCityId).OnClick();
+			game.Run("frames 60", "click SourceIcon@City_" + cop.holdCityId + "_Icon OnClickCOP");
+			string show = game.Show();
+			Assert.Contains("Text: Climate conference\n  Text: On the agenda: a ban on Heavy Industry\n  Text: " + cop.countdownTurn + " months left\n  Text: THE BAN FAILS", show);
+			Assert.Contains("Text_no: region 1 no", show);
+
+			// Asia taxes its industry, America builds shelters, then demands American Industry.
+			PlayUntil(game, () => Reaction(WorldReactionType.GOVERNMENT_ACTION) != null);
+			Item(game, NewsListType.GA, 1).OnClick();
+			game.Run("frames 60", "click GovernmentIcon@Government_1_Icon OnClick");
+			Assert.Contains("panelContentText: Asia will tax Asian Industry in 8 months.", game.Show());
+			string seen = PlayUntil(game, () => Reaction(WorldReactionType.REGION_REQUIREMENT) != null);
+			Assert.Contains("TitleText: America builds shelters", seen);
+			Assert.True(WorldManager.Instance.GetRegionDictionary()[2].sourceNodeDictionary.Values.Any(c => c.IsShelterBuilt || c.ShelterCountDown > 0));
+			Assert.Contains("Text_NewsContent: Conference in " + city + " fails", seen);
+			Assert.Equal(WorldReactionData.ResultType.FAIL, cop.result);
+			Item(game, NewsListType.RR, 2).OnClick();
+			game.Run("frames 60", "click RequirementIcon@Requirement_2_Icon OnClick");
+			Assert.Contains("panelContentText: America wants you to invest in American Industry.", game.Show());
+
+			// Investing in what it demands fulfils it: its profit bonus goes to America.
+			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_2201", "click Panel_AbilityMap OnClickActiveButton",
+				"click Panel_AbilityMap OnClickClose");
+			WorldReactionData rr = Reaction(WorldReactionType.REGION_REQUIREMENT);
+			seen += PlayUntil(game, () => Reaction(WorldReactionType.REGION_REQUIREMENT) == null);
+			Assert.Equal(WorldReactionData.ResultType.SUCCESS, rr.result);
+			// The ticker shows one news after another: this one is still to come.
+			Assert.Contains("Asia drops the carbon tax", WorldManager.Instance.newsWaitToShowDic.SelectMany(n => n.Value));
+			Assert.Contains(5, WorldManager.Instance.GetRegionDictionary()[2].comboProfitList);
+		}
+	
+		// A HIGH news shows as soon as its triggers hold; a MUST news (the small news of turn 4) waits for a turn without HIGH news and
+		// SequenceManager.newsIntervalTime turns after the life time of the last MUST or LOW news. A news that may repeat shows again while
+		// its triggers hold.
+		[Theory]
+		[InlineData(2, 0, 1, true)]
+		[InlineData(3, 0, 1, false)]
+		[InlineData(2, 1, 5, false)]
+		public void NewsPriorityHoldsTheOthersBackAndRepeatShowsAgain(int priority, int repeat, int popups, bool smallNews)
+		{
+			using TestGame game = Started();
+			NewsHintStatic first = StaticDataManager.Instance.Get<NewsHintStatic>(1);
+			(first.Priority, first.IsRepeat) = (priority, repeat);
+
+			string seen = PlayUntil(game, () => Turn >= 5);
+			Assert.Equal(popups, seen.Split("TitleText: Business as usual").Length - 1);
+			Assert.Equal(smallNews, seen.Contains("TextNewsTitle: Record profits"));
+		}
+
+		// The five trigger fields all have to hold: the conference needs game time 18 and one ability learnt, the ticker's news the ability.
+		[Theory]
+		[InlineData(new int[0], false)]
+		[InlineData(new[] { 2101 }, true)]
+		public void NewsNeedAllTheirTriggers(int[] abilities, bool learnt)
+		{
+			using TestGame game = Started(abilities);
+			string seen = PlayUntil(game, () => Turn >= 19);
+			Assert.Equal(learnt, Reaction(WorldReactionType.COP_VOTE) != null);
+			Assert.Equal(learnt, seen.Contains("Industry booms"));
+		}
+
+		// A reaction counts down a turn a period and ends once its countdown passes 0: a vote passes when at least half the regions reach its
+		// Complete_Awareness (the conference's ban then bars the group's abilities), a government action when its region does (its tax
+		// raises their price).
+		[Theory]
+		[InlineData(1, 0f, WorldReactionData.ResultType.SUCCESS)]
+		[InlineData(1, 30f, WorldReactionData.ResultType.FAIL)]
+		[InlineData(2, 0f, WorldReactionData.ResultType.SUCCESS)]
+		[InlineData(2, 20f, WorldReactionData.ResultType.FAIL)]
+		public void AReactionEndsAfterItsCountdownWithTheResultAwarenessGives(int id, float awareness, WorldReactionData.ResultType result)
+		{
+			using TestGame game = Started();
+			WorldReactionData reaction = new WorldReactionData { holdCityId = 101 };
+			reaction.initializeStaticProperty(StaticDataManager.Instance.Get<WorldReactionTableStatic>(id));
+			(reaction.completeAwareness, reaction.countdownTurn) = (awareness, 1);
+			WorldManager.Instance.activeReactionList.Add(reaction);
+			int cost = AbilityManager.Instance.GetCost(1101);
+
+			PlayUntil(game, () => reaction.countdownTurn == 0);
+			Assert.Contains(reaction, WorldManager.Instance.activeReactionList);
+			PlayUntil(game, () => !WorldManager.Instance.activeReactionList.Contains(reaction));
+			Assert.Equal(-1, reaction.countdownTurn);
+			Assert.Equal(result, reaction.result);
+			bool passed = result == WorldReactionData.ResultType.SUCCESS;
+			Assert.Equal(passed && id == 1, AbilityManager.Instance.AbilityDictionary[1101].IsBan);
+			Assert.Equal(cost + (passed && id == 2 ? 2 : 0), AbilityManager.Instance.GetCost(1101));
+		}
+	
+		[Fact]
+		public void LeoAppearsPastHisTemperatureGetsReadyAndWorksInACity()
+		{
+			using TestGame game = Started(2101, 2102);
+			CharacterLeo leo = CharacterManager.Instance.Leo;
+			Assert.Equal(0, leo.ActiveState);
+			PlayUntil(game, () => leo.ActiveState == 1);
+			Assert.True(WorldManager.Instance.WorldTemperature > CharacterManager.Instance.LeoPhase1Temp);
+			string city = Text("LOC_City_" + leo.StaySourceId);
+			PlayUntil(game, () => game.Show().Contains("TextHintContent: Leo, the green hero, has appeared in " + city + "."), 2);
+			Item(game, NewsListType.LEO, leo.StaySourceId).OnClick();
+			game.Run("frames 60", "click LeoIcon OnClick");
+			Assert.Contains("panelText: Leo gets ready: he starts work in " + WorldManager.Instance.PM_LeoCurrentDisappearWait + " months.", game.Show());
+
+			// At work he lowers his city's carbon or raises its region's awareness, as his action mode says.
+			SourceNode node = WorldManager.Instance.GetSourceNode(leo.StaySourceId);
+			float awareness = node.BelongedRegion.GetRegionResearchAwarenessPoints();
+			PlayUntil(game, () => leo.ActiveState == 2);
+			PlayUntil(game, () => node.BelongedRegion.GetRegionResearchAwarenessPoints() > awareness || node.LeoDecreasePollutionNumber > 0, 4);
+			int mode = WorldManager.Instance.PM_LeoActionMode;
+			Assert.Equal(mode == 2, node.BelongedRegion.GetRegionResearchAwarenessPoints() > awareness);
+			Assert.Equal(mode == 1, node.LeoDecreasePollutionNumber > 0);
+			game.Run("click LeoIcon OnClick", "click LeoIcon OnClick");
+			Assert.Contains("panelText: Leo " + (mode == 1 ? "plants trees" : "opens people's eyes") + " here: he moves on in", game.Show());
+		}
+	
+		// Leo's phase (the world hotter than LeoPhase1/2/3Temp) decides what he may do: plant trees in a city among the three that emit the
+		// most, open eyes in a city of at least average population, from phase 2 build a lab where CCS research lacks it most; in phase 3
+		// he fights the dark force instead of opening eyes. Below his first temperature he does not come.
+		[Theory]
+		[InlineData(0, new int[0])]
+		[InlineData(1, new[] { 1, 2 })]
+		[InlineData(2, new[] { 1, 2, 3 })]
+		[InlineData(3, new[] { 1, 3, 4 })]
+		public void LeoPicksHisWorkAndItsCityByHisPhase(int phase, int[] modes)
+		{
+			using TestGame game = Started();
+			game.Run("click Panel_InGameHUD OnClickTimePause");
+			(CharacterManager characters, WorldManager world) = (CharacterManager.Instance, WorldManager.Instance);
+			float t = world.WorldTemperature;
+			(characters.LeoPhase1Temp, characters.LeoPhase2Temp, characters.LeoPhase3Temp) = (phase > 0 ? t - 1 : t + 0.01f, phase > 1 ? t - 1 : 99, phase > 2 ? t - 1 : 99);
+			List<SourceNode> cities = world.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values).ToList();
+			HashSet<int> seen = new HashSet<int>();
+			for (int i = 0; i < 30; i++)
+			{
+				characters.HideLeo(0);
+				AIManager.Instance.GetLeoAI().Exec();
+				if (phase == 0)
+				{
+					Assert.Equal(0, characters.Leo.ActiveState);
+					continue;
+				}
+				SourceNode city = world.GetSourceNode(characters.Leo.StaySourceId);
+				int mode = world.PM_LeoActionMode;
+				seen.Add(mode);
+				Assert.Equal(1, characters.Leo.ActiveState);
+				Assert.True(mode != 1 || city.PollutionPoints >= cities.Select(c => c.PollutionPoints).OrderByDescending(p => p).ElementAt(2));
+				Assert.True(mode % 2 == 1 || city.CityHealthPoint >= cities.Average(c => c.CityHealthPoint));
+				Assert.True(mode != 3 || city.m_sourceId == world.PM_GetLabPotentialCity());
+			}
+			Assert.Equal(modes, seen.OrderBy(m => m));
+		}
+
+		// When his work ends Leo builds the lab he was building (each lab adds P<game phase>_Per_Budget_Modify to every region's CCS research),
+		// moves on to his next city while he has moves left, else leaves and comes back LeoLearnInterval<phase> turns later.
+		[Fact]
+		public void LeoBuildsALabThatRaisesTheShieldMovesOnThenLeavesAndComesBack()
+		{
+			using TestGame game = Started();
+			game.Run("click Panel_InGameHUD OnClickTimePause");
+			(CharacterManager characters, WorldManager world, AI_Leo ai) = (CharacterManager.Instance, WorldManager.Instance, AIManager.Instance.GetLeoAI());
+			CharacterLeo leo = characters.Leo;
+			(characters.LeoPhase1Temp, characters.LeoPhase2Temp, characters.LeoLearnInterval2) = (0, 0, 3);
+			ai.Exec();
+			int lab = leo.StaySourceId, moves = leo.MovingTimeLeft;
+			(world.PM_LeoActionMode, leo.ActiveState, world.PM_LeoCurrentActionInterval) = (3, 2, 1);
+			ai.Exec();
+			Assert.Equal(new[] { lab }, world.PM_GetLeoLabList());
+			Assert.NotEqual(lab, leo.StaySourceId);
+			Assert.Equal(moves - 1, leo.MovingTimeLeft);
+			ai.Exec();
+			Assert.Equal(world.GlobalTable.P1PerBudgetModify, world.PM_CCSIncreaseFromLabs);
+			game.Run("click Panel_InGameHUD OnClickTimePlay");
+			PlayUntil(game, () => Turn >= 1);
+			Assert.All(world.GetRegionDictionary().Values, r => Assert.Equal(world.GlobalTable.P1PerBudgetModify, r.ccsFromLab));
+
+			(leo.MovingTimeLeft, world.PM_LeoCurrentActionInterval) = (0, 1);
+			PlayUntil(game, () => leo.ActiveState == 0);
+			int left = Turn;
+			Assert.Contains("Leo returns in 3 months", game.Show());
+			PlayUntil(game, () => leo.ActiveState == 1);
+			Assert.Equal(left + 3, Turn);
+		}
+	
+		[Fact]
+		public void InfoShowsTopNewsGraphsAndTheCityListAndFindsACity()
+		{
+			using TestGame game = Started(2101);
+			PlayUntil(game, () => Reaction(WorldReactionType.COP_VOTE) != null);
+			string city = Text("LOC_City_" + Reaction(WorldReactionType.COP_VOTE).holdCityId);
+			game.Run("click Panel_InGameHUD OnClickInfo", "frames 2");
+			Assert.Equal(TimeManager.EGameState.GAME_PAUSE, TimeManager.Instance.GetGameState());
+			string show = game.Show();
+			Assert.Contains("[InGame_Info] Panel_Info\n  cityLeftToDestroy: Cities left to destroy\n  cityCount: 2\n  Text: Population\n  CityName: New York", show);
+			Assert.Contains("newsTitle: Regional Top news", show);
+
+			// The world tab: its top news, the graphs of the turns so far, the regions' cities.
+			game.Run("click Panel_Info OnClickTab 0", "frames 2", "click Panel_SubInfo2 OnClickCarbonEmission");
+			show = game.Show();
+			Assert.Contains("newsTitle: World Top news\n  Text_blue: Climate conference opens in " + city + "\n  Text: " + TimeManager.Instance.GameTime.ToString("MMM yyyy").ToUpperInvariant(), show);
+			Assert.Contains("text_selected: World carbon emission\n  ico_tick: [drawn]", show);
+			Assert.Contains("cityCount: 11", show);
+			Assert.Equal(Turn + 1, WorldManager.Instance.WorldDataDic.Count);
+			Assert.True(WorldManager.Instance.WorldDataDic.Values.Last().tempIncrease > WorldManager.Instance.WorldDataDic.Values.First().tempIncrease);
+
+			// A city card of a region, then "find": the panel closes and the camera turns to the city.
+			game.Run("click Panel_Info OnClickTab 2", "frames 2", "click Panel_SubInfo3 OnClickCityCard 1", "click Panel_SubInfo3 OnClickFindCity", "wait 5");
+			Assert.DoesNotContain("[InGame_Info]", game.Show());
+			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
+			Vector3 camera = Assets.Script.Cameras.CameraControl.Instance.cameraContainer.transform.position;
+			Assert.Equal(202, WorldManager.Instance.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values)
+				.OrderBy(c => Vector3.Angle(c.transform.position, camera)).First().m_sourceId);
+		}
+	}
+}
