@@ -126,9 +126,29 @@ namespace Host
 					C(sourceIcon, "copContainer/Bars/AwarenessStats_" + r + "/Text_yes:Text").GetComponent<Text>().text = "region " + r + " yes";
 					C(sourceIcon, "copContainer/Bars/AwarenessStats_" + r + "/Text_no:Text").GetComponent<Text>().text = "region " + r + " no";
 				}
-				C(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"), "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
-				C(Link(p, "RequirementIconPrefab", "Samples!/RequirementIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
-				C(Link(p, "GovernmentIconPrefab", "Samples!/GovernmentIcon:CanvasGroup"), "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
+				// The icons' popups: what they show lies in their panelContainer, hidden with it.
+				Component leo = Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup");
+				C(leo, "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
+				Link(leo, "panelContent", "panelContainer/panelContent");
+				foreach (string f in new[] { "panelTitle", "panelText", "panelImage", "panelBarObj" })
+				{
+					Link(leo, f, "panelContainer/panelContent/" + f);
+				}
+				Link(leo, "panelBarProgress", "panelContainer/panelContent/panelBarObj/panelBarProgress");
+				foreach (string icon in new[] { "RequirementIcon", "GovernmentIcon" })
+				{
+					Component c = Link(p, icon + "Prefab", "Samples!/" + icon + ":CanvasGroup");
+					C(c, "iconContainer:Animator,CanvasGroup", "panelContainer:CanvasGroup");
+					Link(c, "panelContent", "panelContainer/panelContent");
+					foreach (string f in new[] { "panelTitle", "panelText", "panelImage", "panelTime", "panelButton" })
+					{
+						Link(c, f, "panelContainer/panelContent/" + f);
+					}
+					Link(c, "panelTitleText", "panelContainer/panelContent/panelTitle/panelTitleText");
+					Link(c, "panelContentText", "panelContainer/panelContent/panelText/panelContentText");
+					Link(c, "panelTimeText", "panelContainer/panelContent/panelTime/panelTimeText");
+					Link(c, "gotoButton", "panelContainer/panelContent/panelButton/gotoButton");
+				}
 				Link(p, "HarborIconPrefab", "Samples!/HarborIcon:CanvasGroup");
 			},
 			[typeof(Panel_SkillMap)] = p =>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Assets.Script.AI;
+using Assets.Script.Cameras;
 using Assets.Script.Data;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
@@ -69,6 +70,21 @@ namespace Game.Tests
 			return NewsList.Instance.GetNewsListItem(type, id);
 		}
 
+		// The city the camera faces.
+		static int Facing()
+		{
+			Vector3 camera = CameraControl.Instance.cameraContainer.transform.position;
+			return WorldManager.Instance.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values)
+				.OrderBy(c => Vector3.Angle(c.transform.position, camera)).First().m_sourceId;
+		}
+
+		// The player turns the globe to that place.
+		static void Look(TestGame game, Vector3 at)
+		{
+			CameraControl.Instance.SetCameraLookAt(at, CameraControl.Instance.MinSize);
+			game.Run("wait 5");
+		}
+
 		[Fact]
 		public void BigNewsStopsTimeUntilOkWhileSmallNewsAndTickerRunOnAndNewsDoNotRepeat()
 		{
@@ -89,11 +105,16 @@ namespace Game.Tests
 			Assert.Equal(turn + 1, Turn);
 			Assert.Contains("[InGame_NewsSmall]", game.Show());
 
-			// Its trigger (game time from 1 on) still holds, but the news does not come again; the COP it started stays in the news list.
+			// Its trigger (game time from 1 on) still holds, but the news does not come again; the conference a news started stays in the
+			// news list, whose item turns the camera to it.
 			string seen = PlayUntil(game, () => Turn >= 20);
 			Assert.DoesNotContain("Business as usual", seen);
 			int city = Reaction(WorldReactionType.COP_VOTE).holdCityId;
-			Assert.Equal("Conference in " + Text("LOC_City_" + city), Item(game, NewsListType.COP, city).newsText.text);
+			NewsListItem item = Item(game, NewsListType.COP, city);
+			Assert.Equal("Conference in " + Text("LOC_City_" + city), item.newsText.text);
+			item.OnClick();
+			game.Run("wait 5");
+			Assert.Equal(city, Facing());
 		}
 	
 		[Fact]
@@ -104,24 +125,24 @@ namespace Game.Tests
 			WorldReactionData cop = Reaction(WorldReactionType.COP_VOTE);
 			string city = Text("LOC_City_" + cop.holdCityId);
 			Assert.Contains("Text_NewsContent: " + city + " hosts a climate conference: in 12 months the nations vote to ban Heavy Industry.", game.Show());
-			Item(game, NewsListType.COP, cop.holdCityId).OnClick();
-			game.Run("frames 60", "click SourceIcon@City_" + cop.holdCityId + "_Icon OnClickCOP");
+			Look(game, WorldManager.Instance.GetSourceNode(cop.holdCityId).transform.position);
+			game.Run("click SourceIcon@City_" + cop.holdCityId + "_Icon OnClickCOP");
 			string show = game.Show();
 			Assert.Contains("Text: Climate conference\n  Text: On the agenda: a ban on Heavy Industry\n  Text: " + cop.countdownTurn + " months left\n  Text: THE BAN FAILS", show);
 			Assert.Contains("Text_no: region 1 no", show);
 
 			// Asia taxes its industry, America builds shelters, then demands American Industry.
 			PlayUntil(game, () => Reaction(WorldReactionType.GOVERNMENT_ACTION) != null);
-			Item(game, NewsListType.GA, 1).OnClick();
-			game.Run("frames 60", "click GovernmentIcon@Government_1_Icon OnClick");
+			Look(game, WorldManager.Instance.GetRegionDictionary()[1].linkPointObject.transform.position);
+			game.Run("click GovernmentIcon@Government_1_Icon OnClick");
 			Assert.Contains("panelContentText: Asia will tax Asian Industry in 8 months.", game.Show());
 			string seen = PlayUntil(game, () => Reaction(WorldReactionType.REGION_REQUIREMENT) != null);
 			Assert.Contains("TitleText: America builds shelters", seen);
 			Assert.True(WorldManager.Instance.GetRegionDictionary()[2].sourceNodeDictionary.Values.Any(c => c.IsShelterBuilt || c.ShelterCountDown > 0));
 			Assert.Contains("Text_NewsContent: Conference in " + city + " fails", seen);
 			Assert.Equal(WorldReactionData.ResultType.FAIL, cop.result);
-			Item(game, NewsListType.RR, 2).OnClick();
-			game.Run("frames 60", "click RequirementIcon@Requirement_2_Icon OnClick");
+			Look(game, WorldManager.Instance.GetRegionDictionary()[2].linkPointObject.transform.position);
+			game.Run("click RequirementIcon@Requirement_2_Icon OnClick");
 			Assert.Contains("panelContentText: America wants you to invest in American Industry.", game.Show());
 
 			// Investing in what it demands fulfils it: its profit bonus goes to America.
@@ -311,9 +332,7 @@ namespace Game.Tests
 			game.Run("click Panel_Info OnClickTab 2", "frames 2", "click Panel_SubInfo3 OnClickCityCard 1", "click Panel_SubInfo3 OnClickFindCity", "wait 5");
 			Assert.DoesNotContain("[InGame_Info]", game.Show());
 			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
-			Vector3 camera = Assets.Script.Cameras.CameraControl.Instance.cameraContainer.transform.position;
-			Assert.Equal(202, WorldManager.Instance.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values)
-				.OrderBy(c => Vector3.Angle(c.transform.position, camera)).First().m_sourceId);
+			Assert.Equal(202, Facing());
 		}
 	}
 }
