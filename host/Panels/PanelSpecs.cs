@@ -60,6 +60,7 @@ namespace Host
 				Link(p, "Text_NewsContent", "News/Mask/Text_NewsContent");
 				Link(p, "Text_NewsContent_2", "News/Mask/Text_NewsContent_2");
 				Link(p, "_uiDisaterCreator", "UIDisasterCreator:Canvas");
+				C(p, "_disasterHintIllegalPlace/Text:Text").GetComponent<Text>().text = "No disaster can strike there.";
 				Link(p, "_darkForcePointScale", "DarkForcePointScale");
 				Link(p, "_darkForcePointFloatManager", "DarkForcePointFloat");
 				Link(p, "_disasterPointFloatManager", "DisasterPointFloat");
@@ -116,7 +117,7 @@ namespace Host
 				Link(sourceIcon, "newSourceIconImg", "CityIcon{0-12}");
 				C(sourceIcon, "{iconContainer,buttonContainer,populationAnim}:CanvasGroup", "copObj:Animator",
 					"buttonContainer2/Button:Button", "buttonContainer2/costText:Text", "hp_bg:Image", "damageVfxContainer", "_shelterObj/shelterVfx",
-					"_shelterObj/shelterImg/Foreground:Image");
+					"_shelterObj/shelterImg/Foreground:Image", "hp_value_damage!");
 				// The COP popup over the conference city: the vote's agenda, each region's yes/no and the months left.
 				string bars = "copContainer/Bars/AwarenessStats_{1-6}";
 				C(sourceIcon, "copContainer:CanvasGroup,Panel_COP", "copContainer/{Title,Subtitle,time}/Text:Text", "copContainer/Result/{Text,Text_Bg}:Text",
@@ -127,14 +128,7 @@ namespace Host
 					C(sourceIcon, "copContainer/Bars/AwarenessStats_" + r + "/Text_no:Text").GetComponent<Text>().text = "region " + r + " no";
 				}
 				// The icons' popups: what they show lies in their panelContainer, hidden with it.
-				Component leo = Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup");
-				C(leo, "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
-				Link(leo, "panelContent", "panelContainer/panelContent");
-				foreach (string f in new[] { "panelTitle", "panelText", "panelImage", "panelBarObj" })
-				{
-					Link(leo, f, "panelContainer/panelContent/" + f);
-				}
-				Link(leo, "panelBarProgress", "panelContainer/panelContent/panelBarObj/panelBarProgress");
+				LeoIconSample(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"));
 				foreach (string icon in new[] { "RequirementIcon", "GovernmentIcon" })
 				{
 					Component c = Link(p, icon + "Prefab", "Samples!/" + icon + ":CanvasGroup");
@@ -150,6 +144,22 @@ namespace Host
 					Link(c, "gotoButton", "panelContainer/panelContent/panelButton/gotoButton");
 				}
 				Link(p, "HarborIconPrefab", "Samples!/HarborIcon:CanvasGroup");
+			},
+			[typeof(Panel_SourceBillboard_Scenario4)] = p =>
+			{
+				Renew(p, "LeoIconPrefab");
+				LeoIconSample(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:LeoIcon_Scenario4,CanvasGroup"));
+				Component follower = Link(p, "LeoFollowerIconPrefab", "Samples!/LeoFollowerIcon");
+				// The popup (panelContainer) holds the texts and the bribe button.
+				C(follower, "{panelContainer,iconContainer}:CanvasGroup");
+				foreach (string field in new[] { "panelContent", "panelContent/panelTitle", "panelContent/titleText", "panelContent/panelText", "panelContent/panelImage",
+					"panelContent/panelButton", "panelContent/panelButton/BrideButton", "panelContent/panelButton/BrideButton/CostObj",
+					"panelContent/panelButton/BrideButton/CostObj/CostText", "panelContent/panelButton/BrideButton/BrideText" })
+				{
+					Link(follower, field.Substring(field.LastIndexOf('/') + 1), "panelContainer/" + field);
+				}
+				C(follower, "panelContainer/panelContent:Image");
+				follower.GetComponent<LeoFollowerIcon>().BrideText.text = "Bribe";
 			},
 			[typeof(Panel_SkillMap)] = p =>
 			{
@@ -341,8 +351,22 @@ namespace Host
 				((Panel_Settings)p).url = "support@studio.example";
 			},
 			[typeof(Panel_LoadingPage)] = p => C(p, ":Animator", "text_progress:LetterSpacing"),
-			[typeof(Panel_DisasterPrecast)] = p => C(p, ":CanvasScaler"),
-			[typeof(Panel_DisasterInfo)] = p => C(p, "_imgBg:InputListener"),
+			[typeof(Panel_DisasterPrecast)] = p =>
+			{
+				// The sight sits where the camera shows the point it looks at (CameraControl tilts it): 0.5965 of the height at the default zoom.
+				C(p, ":CanvasScaler").GetComponent<CanvasScaler>().referenceResolution = new Vector2(800f, 600f);
+				((Panel_DisasterPrecast)p).Image_Foreground.rectTransform.anchoredPosition = new Vector2(0f, 58f);
+			},
+			[typeof(Panel_DisasterInfo)] = p =>
+			{
+				C(p, "_imgBg:InputListener");
+				string[][] labels = { new[] { "_txtFirstTip", "Enhance it to make it last longer." }, new[] { "_txtNormalTip", "At full strength." },
+					new[] { "_txtCostTitle", "Cost" }, new[] { "_btnEnhance/Text", "Enhance" } };
+				foreach (string[] label in labels)
+				{
+					C(p, label[0] + ":Text").GetComponent<Text>().text = label[1];
+				}
+			},
 			[typeof(Panel_DynamicUpdate)] = p =>
 			{
 				C(p, "AskAppUpdate:Text");
@@ -357,6 +381,18 @@ namespace Host
 			[typeof(Panel_Jeep)] = p => C(p, "jeep:Animator"),
 			[typeof(Panel_Objective)] = p => C(p, "ObjectiveIcon:ObjectiveIcon", "ObjectiveIcon/objectiveIcon:CanvasGroup"),
 		};
+
+		// The Leo icon template: its popup's texts and bar in its panelContainer.
+		static void LeoIconSample(Component leo)
+		{
+			C(leo, "LeoPrepare:Animator,CanvasGroup", "{panelContainer,iconContainer}:CanvasGroup");
+			Link(leo, "panelContent", "panelContainer/panelContent");
+			foreach (string f in new[] { "panelTitle", "panelText", "panelImage", "panelBarObj" })
+			{
+				Link(leo, f, "panelContainer/panelContent/" + f);
+			}
+			Link(leo, "panelBarProgress", "panelContainer/panelContent/panelBarObj/panelBarProgress");
+		}
 
 		// The ability icon and line templates the ability maps instantiate.
 		static void AbilitySamples(Component p)
