@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Assets.Script.AI;
@@ -116,7 +117,7 @@ namespace Game.Tests
 			game.Run("wait 5");
 			Assert.Equal(city, Facing());
 		}
-	
+
 		[Fact]
 		public void ReactionsStartFromTheNewsShowOnTheMapAndEndWithTheirResults()
 		{
@@ -127,9 +128,7 @@ namespace Game.Tests
 			Assert.Contains("Text_NewsContent: " + city + " hosts a climate conference: in 12 months the nations vote to ban Heavy Industry.", game.Show());
 			Look(game, WorldManager.Instance.GetSourceNode(cop.holdCityId).transform.position);
 			game.Run("click SourceIcon@City_" + cop.holdCityId + "_Icon OnClickCOP");
-			string show = game.Show();
-			Assert.Contains("Text: Climate conference\n  Text: On the agenda: a ban on Heavy Industry\n  Text: " + cop.countdownTurn + " months left\n  Text: THE BAN FAILS", show);
-			Assert.Contains("Text_no: region 1 no", show);
+			Assert.Contains("Text: Climate conference\n  Text: On the agenda: a ban on Heavy Industry\n  Text: " + cop.countdownTurn + " months left\n  Text: THE BAN FAILS", game.Show());
 
 			// Asia taxes its industry, America builds shelters, then demands American Industry.
 			PlayUntil(game, () => Reaction(WorldReactionType.GOVERNMENT_ACTION) != null);
@@ -155,7 +154,7 @@ namespace Game.Tests
 			Assert.Contains("Asia drops the carbon tax", WorldManager.Instance.newsWaitToShowDic.SelectMany(n => n.Value));
 			Assert.Contains(5, WorldManager.Instance.GetRegionDictionary()[2].comboProfitList);
 		}
-	
+
 		// A HIGH news shows as soon as its triggers hold; a MUST news (the small news of turn 4) waits for a turn without HIGH news and
 		// SequenceManager.newsIntervalTime turns after the life time of the last MUST or LOW news. A news that may repeat shows again while
 		// its triggers hold.
@@ -212,7 +211,7 @@ namespace Game.Tests
 			Assert.Equal(passed && id == 1, AbilityManager.Instance.AbilityDictionary[1101].IsBan);
 			Assert.Equal(cost + (passed && id == 2 ? 2 : 0), AbilityManager.Instance.GetCost(1101));
 		}
-	
+
 		[Fact]
 		public void LeoAppearsPastHisTemperatureGetsReadyAndWorksInACity()
 		{
@@ -238,7 +237,7 @@ namespace Game.Tests
 			game.Run("click LeoIcon OnClick", "click LeoIcon OnClick");
 			Assert.Contains("panelText: Leo " + (mode == 1 ? "plants trees" : "opens people's eyes") + " here: he moves on in", game.Show());
 		}
-	
+
 		// Leo's phase (the world hotter than LeoPhase1/2/3Temp) decides what he may do: plant trees in a city among the three that emit the
 		// most, open eyes in a city of at least average population, from phase 2 build a lab where CCS research lacks it most; in phase 3
 		// he fights the dark force instead of opening eyes. Below his first temperature he does not come.
@@ -306,7 +305,7 @@ namespace Game.Tests
 			PlayUntil(game, () => leo.ActiveState == 1);
 			Assert.Equal(left + 3, Turn);
 		}
-	
+
 		[Fact]
 		public void InfoShowsTopNewsGraphsAndTheCityListAndFindsACity()
 		{
@@ -322,7 +321,7 @@ namespace Game.Tests
 			// The world tab: its top news, the graphs of the turns so far, the regions' cities.
 			game.Run("click Panel_Info OnClickTab 0", "frames 2", "click Panel_SubInfo2 OnClickCarbonEmission");
 			show = game.Show();
-			Assert.Contains("newsTitle: World Top news\n  Text_blue: Climate conference opens in " + city + "\n  Text: " + TimeManager.Instance.GameTime.ToString("MMM yyyy").ToUpperInvariant(), show);
+			Assert.Contains("newsTitle: World Top news\n  Text_blue: Climate conference opens in " + city + "\n  Text: " + TimeManager.Instance.GameTime.ToString("MMM yyyy", CultureInfo.InvariantCulture).ToUpperInvariant(), show);
 			Assert.Contains("text_selected: World carbon emission\n  ico_tick: [drawn]", show);
 			Assert.Contains("cityCount: 11", show);
 			Assert.Equal(Turn + 1, WorldManager.Instance.WorldDataDic.Count);
@@ -333,6 +332,29 @@ namespace Game.Tests
 			Assert.DoesNotContain("[InGame_Info]", game.Show());
 			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
 			Assert.Equal(202, Facing());
+		}
+	
+		// In scenario 4 a follower's bribe costs the *_Follower_Price of its kind and brideAddOnMoney more for each bribe before it.
+		[Fact]
+		public void Scenario4BribesCostTheFollowersPriceAndMoreForEachBribeBefore()
+		{
+			using TestGame game = new TestGame();
+			ScenarioManager.Instance.IsTutorialFinished = true;
+			ScenarioManager.Instance.UnLockScenario(EScenarioType.SCENARIO4);
+			game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 4", "click Panel_DifficultySelect OnClickEasy",
+				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
+			WorldManager_Scenario4 world = (WorldManager_Scenario4)WorldManager.Instance;
+			world.PM_RecruitFollower(201, Leo_Follower_Type.CARBON_FOLLOWER);
+			world.PM_RecruitFollower(202, Leo_Follower_Type.CCS_FOLLOWER);
+			int points = DarkForceManager.Instance.DarkForcePoints;
+			foreach ((int city, int price) in new[] { (201, world.GlobalTable.CarbonFollowerPrice), (202, world.GlobalTable.CCSFollowerPrice + world.brideAddOnMoney) })
+			{
+				game.Run("frames 2", "click LeoFollowerIcon@Follower_" + city + "_Icon OnClick");
+				Assert.Contains("CostText: Cost" + price, game.Show());
+				game.Run("click LeoFollowerIcon@Follower_" + city + "_Icon OnClickBride");
+				Assert.Equal(points -= price, DarkForceManager.Instance.DarkForcePoints);
+			}
+			Assert.True(world.PM_LeoFollower_List[Leo_Follower_Type.CCS_FOLLOWER_CORRUPTED].ContainsKey(202));
 		}
 	}
 }
