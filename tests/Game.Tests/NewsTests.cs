@@ -75,14 +75,23 @@ namespace Game.Tests
 		static int Facing()
 		{
 			Vector3 camera = CameraControl.Instance.cameraContainer.transform.position;
-			return WorldManager.Instance.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values)
-				.OrderBy(c => Vector3.Angle(c.transform.position, camera)).First().m_sourceId;
+			return Cities().OrderBy(c => Vector3.Angle(c.transform.position, camera)).First().m_sourceId;
+		}
+
+		static IEnumerable<SourceNode> Cities()
+		{
+			return WorldManager.Instance.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values);
+		}
+
+		static Region Region(int id)
+		{
+			return WorldManager.Instance.GetRegionDictionary()[id];
 		}
 
 		// The player turns the globe to that place.
-		static void Look(TestGame game, Vector3 at)
+		static void Look(TestGame game, GameObject at)
 		{
-			CameraControl.Instance.SetCameraLookAt(at, CameraControl.Instance.MinSize);
+			CameraControl.Instance.SetCameraLookAt(at.transform.position, CameraControl.Instance.MinSize);
 			game.Run("wait 5");
 		}
 
@@ -94,8 +103,7 @@ namespace Game.Tests
 			Assert.Contains("[InGame_NewsHint] Panel_NewsHint_Scenario1\n  TitleText: Business as usual", game.Show());
 			Assert.Contains("Text_NewsContent: Industry booms: emissions climb worldwide.", game.Show());
 			game.Run("wait 6");
-			Assert.Equal(1, Turn);
-			Assert.Equal(TimeManager.EGameState.GAME_PAUSE, TimeManager.Instance.GetGameState());
+			Assert.Equal((1, TimeManager.EGameState.GAME_PAUSE), (Turn, TimeManager.Instance.GetGameState()));
 
 			game.Run("click Panel_NewsHint_Scenario1 OnClickOk", "frames 2");
 			Assert.DoesNotContain("[InGame_NewsHint]", game.Show());
@@ -126,21 +134,21 @@ namespace Game.Tests
 			WorldReactionData cop = Reaction(WorldReactionType.COP_VOTE);
 			string city = Text("LOC_City_" + cop.holdCityId);
 			Assert.Contains("Text_NewsContent: " + city + " hosts a climate conference: in 12 months the nations vote to ban Heavy Industry.", game.Show());
-			Look(game, WorldManager.Instance.GetSourceNode(cop.holdCityId).transform.position);
+			Look(game, WorldManager.Instance.GetSourceNode(cop.holdCityId).gameObject);
 			game.Run("click SourceIcon@City_" + cop.holdCityId + "_Icon OnClickCOP");
 			Assert.Contains("Text: Climate conference\n  Text: On the agenda: a ban on Heavy Industry\n  Text: " + cop.countdownTurn + " months left\n  Text: THE BAN FAILS", game.Show());
 
 			// Asia taxes its industry, America builds shelters, then demands American Industry.
 			PlayUntil(game, () => Reaction(WorldReactionType.GOVERNMENT_ACTION) != null);
-			Look(game, WorldManager.Instance.GetRegionDictionary()[1].linkPointObject.transform.position);
+			Look(game, Region(1).linkPointObject);
 			game.Run("click GovernmentIcon@Government_1_Icon OnClick");
 			Assert.Contains("panelContentText: Asia will tax Asian Industry in 8 months.", game.Show());
 			string seen = PlayUntil(game, () => Reaction(WorldReactionType.REGION_REQUIREMENT) != null);
 			Assert.Contains("TitleText: America builds shelters", seen);
-			Assert.True(WorldManager.Instance.GetRegionDictionary()[2].sourceNodeDictionary.Values.Any(c => c.IsShelterBuilt || c.ShelterCountDown > 0));
+			Assert.True(Region(2).sourceNodeDictionary.Values.Any(c => c.IsShelterBuilt || c.ShelterCountDown > 0));
 			Assert.Contains("Text_NewsContent: Conference in " + city + " fails", seen);
 			Assert.Equal(WorldReactionData.ResultType.FAIL, cop.result);
-			Look(game, WorldManager.Instance.GetRegionDictionary()[2].linkPointObject.transform.position);
+			Look(game, Region(2).linkPointObject);
 			game.Run("click RequirementIcon@Requirement_2_Icon OnClick");
 			Assert.Contains("panelContentText: America wants you to invest in American Industry.", game.Show());
 
@@ -152,7 +160,7 @@ namespace Game.Tests
 			Assert.Equal(WorldReactionData.ResultType.SUCCESS, rr.result);
 			// The ticker shows one news after another: this one is still to come.
 			Assert.Contains("Asia drops the carbon tax", WorldManager.Instance.newsWaitToShowDic.SelectMany(n => n.Value));
-			Assert.Contains(5, WorldManager.Instance.GetRegionDictionary()[2].comboProfitList);
+			Assert.Contains(5, Region(2).comboProfitList);
 		}
 
 		// A HIGH news shows as soon as its triggers hold; a MUST news (the small news of turn 4) waits for a turn without HIGH news and
@@ -253,7 +261,7 @@ namespace Game.Tests
 			(CharacterManager characters, WorldManager world) = (CharacterManager.Instance, WorldManager.Instance);
 			float t = world.WorldTemperature;
 			(characters.LeoPhase1Temp, characters.LeoPhase2Temp, characters.LeoPhase3Temp) = (phase > 0 ? t - 1 : t + 0.01f, phase > 1 ? t - 1 : 99, phase > 2 ? t - 1 : 99);
-			List<SourceNode> cities = world.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values).ToList();
+			List<SourceNode> cities = Cities().ToList();
 			HashSet<int> seen = new HashSet<int>();
 			for (int i = 0; i < 30; i++)
 			{
