@@ -48,7 +48,24 @@ namespace Host
 				Link(p, "backImages", "NewsPicture{0-15}");
 				Link(p, "expressionImages", "HostExpression{0-5}");
 			},
-			[typeof(Panel_NewsHint_Tutorial)] = p => ((Panel_NewsHint_Tutorial)p).FocusFogCity = FocusFogCities.ToList(),
+			[typeof(Panel_NewsHint_Tutorial)] = p =>
+			{
+				((Panel_NewsHint_Tutorial)p).FocusFogCity = FocusFogCities.ToList();
+				// The hint's and the guide's texts and buttons sit in their panels; the guided steps' panels carry their texts.
+				foreach (string[] part in new[] { new[] { "TextHintContent", "HintPanel" }, new[] { "HintNextButton", "HintPanel" }, new[] { "HintCloseButton", "HintPanel" },
+					new[] { "TextTutorialContent", "TutorialPanel" }, new[] { "continueButton", "TutorialPanel" } })
+				{
+					Link(p, part[0], part[1] + "/" + part[0]);
+				}
+				string[][] texts = { new[] { "ClickLearnPanel!", "Tap Learn: it costs Dark Force points." }, new[] { "QuitAbilitPanel!", "Close the map and watch Asia pollute." },
+					new[] { "DisasterPanel/DisasterPanel_0!", "The sight marks the block the disaster strikes." },
+					new[] { "DisasterPanel/DisasterPanel_1!", "It spreads around: the brighter a block, the harder it is hit." },
+					new[] { "DisasterPanel/DisasterPanel_2!", "Release it on the block." } };
+				foreach (string[] text in texts)
+				{
+					C(Link(p, text[0].Split('/').Last().TrimEnd('!'), text[0]), "Text:Text").GetComponent<Text>().text = text[1];
+				}
+			},
 			[typeof(Panel_NewsSmall)] = p => Link(p, "backImages", "NewsPicture{0-15}"),
 			[typeof(Panel_InGameHUD)] = p =>
 			{
@@ -345,6 +362,18 @@ namespace Host
 			},
 			[typeof(Panel_RatingPanel)] = p => C(p, "ratingPanel/img_star_{1-5}/img_red_star", "confirmPanel_type{1-2}"),
 			[typeof(Panel_TutorialHint)] = p => ((Panel_TutorialHint)p).layoutPath = "UI/TutorialHint",
+			[typeof(Panel_TutorialObject)] = p =>
+			{
+				// The checklist: a goal a line, its tick hidden (alpha 0) until the goal is met; the lines after the first show as the tutorial goes on.
+				Panel_TutorialObject o = (Panel_TutorialObject)p;
+				string[] goals = { "Unlock the disasters", "Warm the world to phase 3", "Destroy every city of Asia", "Learn Asia's rumour ability" };
+				for (int n = 1; n <= 4; n++)
+				{
+					C(p, "Layouts/layout" + n + "/Text:Text").GetComponent<Text>().text = goals[n - 1];
+					Link(p, "layout" + n, "Layouts/layout" + n).gameObject.SetActive(n == 1);
+					((Image)Link(p, "tick" + n, "Layouts/layout" + n + "/tick")).color = new Color(1f, 1f, 1f, 0f);
+				}
+			},
 			[typeof(Panel_Settings)] = p =>
 			{
 				((Panel_Settings)p).mailTo = "mailto:";
