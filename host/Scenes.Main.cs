@@ -428,16 +428,8 @@ namespace Host
 			news.AddComponent<NewsList>().itemPrefab = Prefab("NewsListItem", () =>
 			{
 				GameObject go = new GameObject("NewsListItem", typeof(RectTransform));
-				GameObject icons = go.AddComponent<NewsListItem>().icons;
-				Node(icons, "COP/conferrence", typeof(Animator));
-				Node(icons, "COP/conferrence/progress", typeof(Image));
-				foreach (string icon in new[] { "RR", "GA", "shelter" })
-				{
-					Node(icons, icon + "/IconContainer", typeof(Animator));
-					Node(icons, icon + "/IconContainer/Icon/progress", typeof(Image));
-					Node(icons, icon + "/IconContainer/Icon/Progress", typeof(Image));
-				}
-				Node(icons, "leo");
+				PanelPrefabs.C(go.AddComponent<NewsListItem>().icons.transform, "COP/conferrence:Animator", "COP/conferrence/progress:Image",
+					"{RR,GA,shelter}/IconContainer:Animator", "{RR,GA,shelter}/IconContainer/Icon/{progress,Progress}:Image", "leo");
 				return go;
 			}).GetComponent<NewsListItem>();
 			GameObject events = new GameObject("EventSystem");
@@ -450,7 +442,12 @@ namespace Host
 		/// <summary>The prefab registered at "Scene/<name>" (made and registered on first use).</summary>
 		static GameObject Prefab(string name, Func<GameObject> make)
 		{
-			string path = "Scene/" + name;
+			return Registered("Scene/" + name, make);
+		}
+
+		/// <summary>The asset registered at that Resources path (made and registered on first use).</summary>
+		static GameObject Registered(string path, Func<GameObject> make)
+		{
 			GameObject prefab = Resources.Load<GameObject>(path);
 			if (prefab == null)
 			{
@@ -463,28 +460,19 @@ namespace Host
 			return prefab;
 		}
 
-		/// <summary>The object at that path under root (made where missing), with these components.</summary>
-		static GameObject Node(GameObject root, string path, params Type[] components)
+		/// <summary>The hint layouts Panel_TutorialHint shows (Panel_TutorialHint_layout<n>, n = TutorialLayoutType), each telling its text.</summary>
+		static void HintLayouts(Dictionary<TutorialLayoutType, string> hints)
 		{
-			Transform t = root.transform;
-			foreach (string name in path.Split('/'))
+			foreach (KeyValuePair<TutorialLayoutType, string> hint in hints)
 			{
-				Transform next = t.Find(name);
-				if (next == null)
+				string name = "Panel_TutorialHint_layout" + (int)hint.Key;
+				Registered("UI/TutorialHint/" + name, () =>
 				{
-					next = new GameObject(name, typeof(RectTransform)).transform;
-					next.SetParent(t, false);
-				}
-				t = next;
+					GameObject go = new GameObject(name, typeof(RectTransform));
+					PanelPrefabs.C(go.transform, "Text:Text").GetComponent<Text>().text = hint.Value;
+					return go;
+				});
 			}
-			foreach (Type type in components)
-			{
-				if (t.GetComponent(type) == null)
-				{
-					t.gameObject.AddComponent(type);
-				}
-			}
-			return t.gameObject;
 		}
 
 		static List<Sprite> Sprites(string name, int count)

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Assets.Script.Manager;
 using Assets.Script.UI;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Host
 {
@@ -20,21 +19,7 @@ namespace Host
 
 		static void BuildScenario6()
 		{
-			foreach (KeyValuePair<TutorialLayoutType, string> hint in SurvivorHints)
-			{
-				string path = "UI/TutorialHint/Panel_TutorialHint_layout" + (int)hint.Key;
-				if (Resources.Load<GameObject>(path) == null)
-				{
-					EngineLoop.Deferred(() =>
-					{
-						GameObject go = new GameObject("Panel_TutorialHint_layout" + (int)hint.Key, typeof(RectTransform));
-						GameObject text = new GameObject("Text", typeof(RectTransform));
-						text.transform.SetParent(go.transform, false);
-						text.AddComponent<Text>().text = hint.Value;
-						Resources.Register(path, go);
-					});
-				}
-			}
+			HintLayouts(SurvivorHints);
 			BuildGameScene(new GameScene
 			{
 				ResourcePath = "Common/ScenarioInfo/Scenario6.INFO",

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Script.Manager;
 using Assets.Script.UI;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Host
 {
@@ -13,7 +12,7 @@ namespace Host
 		static readonly List<int> TutorialRegions = new List<int> { 1 }, TutorialDisasterBlocks = new List<int> { 1018 };
 
 		/// <summary>What each tutorial hint layout (Panel_TutorialHint_layout<n>, n = TutorialLayoutType) tells.</summary>
-		static readonly Dictionary<TutorialLayoutType, string> HintLayouts = new Dictionary<TutorialLayoutType, string>
+		static readonly Dictionary<TutorialLayoutType, string> TutorialHints = new Dictionary<TutorialLayoutType, string>
 		{
 			[TutorialLayoutType.FOG] = "Fog: the grey cloud over a region is its people's awareness. Where it spreads, your abilities earn less.",
 			[TutorialLayoutType.BUBBLE] = "CO2 clouds: tap the clouds over the cities to collect them; they fill the disaster gauge.",
@@ -23,21 +22,7 @@ namespace Host
 
 		static void BuildTutorialScene()
 		{
-			foreach (KeyValuePair<TutorialLayoutType, string> layout in HintLayouts)
-			{
-				string path = "UI/TutorialHint/Panel_TutorialHint_layout" + (int)layout.Key;
-				if (Resources.Load<GameObject>(path) == null)
-				{
-					EngineLoop.Deferred(() =>
-					{
-						GameObject go = new GameObject("Panel_TutorialHint_layout" + (int)layout.Key, typeof(RectTransform));
-						GameObject text = new GameObject("Text", typeof(RectTransform));
-						text.transform.SetParent(go.transform, false);
-						text.AddComponent<Text>().text = layout.Value;
-						Resources.Register(path, go);
-					});
-				}
-			}
+			HintLayouts(TutorialHints);
 			BuildGameScene(new GameScene
 			{
 				ResourcePath = "Common/ScenarioInfo/Tutorial.INFO",

@@ -68,7 +68,7 @@ namespace Host
 
 		// The objects at these paths under the component's object, made where missing (with a RectTransform); returns the last.
 		// A path is "a/b!/c:Comp,Comp": '!' leaves that object inactive, the listed components are added; "{1-3}" and "{x,y}" expand.
-		static GameObject C(Component at, params string[] specs)
+		internal static GameObject C(Component at, params string[] specs)
 		{
 			GameObject last = null;
 			foreach (string spec in specs.SelectMany(Expand))
