@@ -42,61 +42,9 @@ namespace Assets.Script.Plugin.Utilities
 				return null;
 			}
 			char c = json[pos];
-			if (c == '{')
+			if (c == '{' || c == '[')
 			{
-				Dictionary<string, object> table = new Dictionary<string, object>();
-				pos++;
-				while (true)
-				{
-					SkipWhite(json, ref pos);
-					if (pos >= json.Length)
-					{
-						return null;
-					}
-					if (json[pos] == ',')
-					{
-						pos++;
-						continue;
-					}
-					if (json[pos] == '}')
-					{
-						pos++;
-						return table;
-					}
-					string key = ParseValue(json, ref pos) as string;
-					SkipWhite(json, ref pos);
-					if (key == null || pos >= json.Length || json[pos] != ':')
-					{
-						pos = json.Length;
-						return null;
-					}
-					pos++;
-					table[key] = ParseValue(json, ref pos);
-				}
-			}
-			if (c == '[')
-			{
-				List<object> array = new List<object>();
-				pos++;
-				while (true)
-				{
-					SkipWhite(json, ref pos);
-					if (pos >= json.Length)
-					{
-						return null;
-					}
-					if (json[pos] == ',')
-					{
-						pos++;
-						continue;
-					}
-					if (json[pos] == ']')
-					{
-						pos++;
-						return array;
-					}
-					array.Add(ParseValue(json, ref pos));
-				}
+				return ParseContainer(json, ref pos, c == '{');
 			}
 			if (c == '"')
 			{
@@ -129,6 +77,47 @@ namespace Assets.Script.Plugin.Utilities
 			}
 			pos = json.Length;	// not JSON: stop, the whole text reads as null
 			return null;
+		}
+
+		// An object (isObject: its "key": value pairs) or an array, from its opening bracket to its closing one; null if the text ends first or a key is wrong.
+		private static object ParseContainer(string json, ref int pos, bool isObject)
+		{
+			Dictionary<string, object> table = isObject ? new Dictionary<string, object>() : null;
+			List<object> array = isObject ? null : new List<object>();
+			char close = isObject ? '}' : ']';
+			pos++;
+			while (true)
+			{
+				SkipWhite(json, ref pos);
+				if (pos >= json.Length)
+				{
+					return null;
+				}
+				if (json[pos] == ',')
+				{
+					pos++;
+					continue;
+				}
+				if (json[pos] == close)
+				{
+					pos++;
+					return isObject ? (object)table : array;
+				}
+				if (!isObject)
+				{
+					array.Add(ParseValue(json, ref pos));
+					continue;
+				}
+				string key = ParseValue(json, ref pos) as string;
+				SkipWhite(json, ref pos);
+				if (key == null || pos >= json.Length || json[pos] != ':')
+				{
+					pos = json.Length;
+					return null;
+				}
+				pos++;
+				table[key] = ParseValue(json, ref pos);
+			}
 		}
 
 		private static string ParseString(string json, ref int pos)
