@@ -17,6 +17,7 @@ public class SoundManager : MonoBehaviour
 	private static SoundManager _instance;
 	public static SoundManager Instance { get { return _instance; } }
 
+	// On the common managers' object, which CommonManager keeps across scene loads; a second one (the first scene loaded again) goes.
 	private void Awake()
 	{
 		if (_instance != null)
@@ -25,7 +26,6 @@ public class SoundManager : MonoBehaviour
 			return;
 		}
 		_instance = this;
-		DontDestroyOnLoad(gameObject);
 		m_music = gameObject.AddComponent<AudioSource>();
 		m_music.loop = true;
 	}

@@ -15,6 +15,7 @@ namespace Assets.Script.UI
 			get { return null; }
 		}
 
+		// On the common managers' object, which CommonManager keeps across scene loads; a second one (the first scene loaded again) goes.
 		private void Awake()
 		{
 			if (Instance != null)
@@ -23,7 +24,6 @@ namespace Assets.Script.UI
 				return;
 			}
 			Instance = this;
-			DontDestroyOnLoad(gameObject);
 		}
 
 		// A new message box (one already shown is closed) with the type's title.

@@ -19,6 +19,7 @@ namespace Assets.Script.Manager.General
 		// Unity's Shader.globalMaximumLOD; the engine stand-in has none, so the value is kept here.
 		private int m_shaderLOD = HIGH_QUALITY_SHADER_LOD;
 
+		// On the common managers' object, which CommonManager keeps across scene loads; a second one (the first scene loaded again) goes.
 		private void Awake()
 		{
 			if (Instance != null)
@@ -27,7 +28,6 @@ namespace Assets.Script.Manager.General
 				return;
 			}
 			Instance = this;
-			DontDestroyOnLoad(gameObject);
 		}
 
 		private void Start()
