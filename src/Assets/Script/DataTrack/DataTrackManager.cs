@@ -1,4 +1,4 @@
-// Analytics: keeps the game's event log and the summary of the game in progress; where the shipped game sent them to Amplitude, it logs a line.
+// Analytics: logs the game's tracked events and keeps the summary of the game in progress; where the shipped game sent them to Amplitude, it logs a line.
 using System;
 using System.Collections.Generic;
 using Assets.Script.Manager;
@@ -12,22 +12,12 @@ namespace DataTrack
 {
 	public class DataTrackManager : Singleton<DataTrackManager>
 	{
-		// One tracked event: its type, its parameters by name and the game time (seconds) it happened at.
-		public class EventLog
-		{
-			public EDataTrackType type;
-			public Dictionary<string, object> parameters;
-			public float time;
-		}
-
 		private enum SaveLoadItem
 		{
 			SUMMARY,
 			PLAYCOUNT,
 			PLAYSECONDS,
 		}
-
-		public readonly List<EventLog> EventLogs = new List<EventLog>();
 
 		// summary .. summaryEnd fields of the game in progress
 		private Dictionary<EDataTrackType, object> m_summary = new Dictionary<EDataTrackType, object>();
@@ -57,9 +47,7 @@ namespace DataTrack
 
 		public void SetEventLog(EDataTrackType eventType, Dictionary<string, object> parameters)
 		{
-			EventLog log = new EventLog { type = eventType, parameters = new Dictionary<string, object>(parameters), time = Time.time };
-			EventLogs.Add(log);
-			Debug.Log(string.Format("DataTrack [{0:F2}] {1} {2}", log.time, eventType, Json.Serialize(parameters)));
+			Debug.Log(string.Format("DataTrack [{0:F2}] {1} {2}", Time.time, eventType, Json.Serialize(parameters)));
 		}
 
 		public void SendLogToDataTrack(string info, EDataTrackType type)
