@@ -74,7 +74,6 @@ namespace UnityEngine
 		public float emissionRate { get; set; } = 10f;
 		public float playbackSpeed { get; set; } = 1f;
 		public bool isPlaying { get { return !m_paused && EngineLoop.s_time < m_end; } }
-		public bool isPaused { get { return m_paused; } }
 		public bool isStopped { get { return !m_paused && EngineLoop.s_time >= m_end; } }
 
 		public void Play()

@@ -51,7 +51,6 @@ namespace UnityEngine
 		internal static int s_frame;
 		internal static float s_timeScale = 1f;
 		internal static bool s_inFixed;
-		internal static string s_activeScene = "";
 
 		// Seconds of one frame (unscaled); default 1/30. Time.deltaTime is this times Time.timeScale.
 		public static float DeltaTime
@@ -62,9 +61,6 @@ namespace UnityEngine
 
 		// Registers the builder that makes the objects of a scene; SceneManager.LoadScene(name) runs it.
 		public static void RegisterScene(string sceneName, Action build) { s_scenes[sceneName] = build; }
-
-		// Loads a scene at once (outside a frame): destroys the objects not kept by DontDestroyOnLoad, then runs its builder.
-		public static void BuildScene(string sceneName) { LoadNow(sceneName); }
 
 		// Runs build with Awake/OnEnable of the components it adds held back until it returns (as a scene's deserialization).
 		public static void Deferred(Action build)
@@ -166,7 +162,6 @@ namespace UnityEngine
 			s_timedDestroys.Clear();
 			s_asyncLoads.Clear();
 			s_pendingScene = null;
-			s_activeScene = "";
 			s_time = s_unscaled = s_levelLoad = s_fixedTime = 0.0;
 			s_frame = 0;
 			s_timeScale = 1f;
@@ -898,7 +893,6 @@ namespace UnityEngine
 				}
 			}
 			s_levelLoad = s_time;
-			s_activeScene = name;
 			Action build;
 			if (!s_scenes.TryGetValue(name, out build))
 			{
@@ -1110,10 +1104,8 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return EngineLoop.DeltaTime; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float time { get { return (float)EngineLoop.s_time; } }
-		public static float unscaledTime { get { return (float)EngineLoop.s_unscaled; } }
 		public static float realtimeSinceStartup { get { return (float)EngineLoop.s_unscaled; } }
 		public static float timeSinceLevelLoad { get { return (float)(EngineLoop.s_time - EngineLoop.s_levelLoad); } }
-		public static int frameCount { get { return EngineLoop.s_frame; } }
 
 		public static float timeScale
 		{
@@ -1125,11 +1117,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get; internal set; }
-	}
-
 	public static class SceneManager
 	{
 		// Applied at the end of the current frame.
@@ -1137,7 +1124,5 @@ namespace UnityEngine.SceneManagement
 
 		// Progress rises over two frames and holds at 0.9 while allowSceneActivation is false; then the scene loads at a frame's end.
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineLoop.RequestLoadAsync(sceneName); }
-
-		public static Scene GetActiveScene() { return new Scene { name = EngineLoop.s_activeScene }; }
 	}
 }

@@ -50,7 +50,6 @@ namespace UnityEngine.Networking
 		public string error { get; private set; }
 		public long responseCode { get; private set; }
 		public bool isNetworkError { get; private set; }
-		public bool isHttpError { get { return responseCode >= 400; } }
 		public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() }; }
@@ -141,8 +140,6 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		internal readonly MultipartFormDataContent m_content = new MultipartFormDataContent();
-
-		public void AddField(string fieldName, string value) { m_content.Add(new StringContent(value), fieldName); }
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
 		{

@@ -186,7 +186,6 @@ namespace UnityEngine
 		}
 
 		List<Transform> Siblings { get { return (object)m_parent != null ? m_parent.m_children : null; } }
-		public int GetSiblingIndex() { return Siblings?.IndexOf(this) ?? 0; }
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
@@ -206,8 +205,6 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
-		Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
 		Vector2 m_sizeDelta = new Vector2(100f, 100f);
 		Vector2 m_pivot = new Vector2(0.5f, 0.5f);
 
@@ -215,8 +212,6 @@ namespace UnityEngine
 		{
 		}
 
-		public Vector2 anchorMin { get { return m_anchorMin; } set { m_anchorMin = value; } }
-		public Vector2 anchorMax { get { return m_anchorMax; } set { m_anchorMax = value; } }
 		public Vector2 sizeDelta { get { return m_sizeDelta; } set { m_sizeDelta = value; } }
 		public Vector2 pivot { get { return m_pivot; } set { m_pivot = value; } }
 
@@ -227,15 +222,10 @@ namespace UnityEngine
 			set { m_localPosition = new Vector3(value.x, value.y, m_localPosition.z); }
 		}
 
+		// Anchored at the parent's middle: the size is sizeDelta.
 		public Rect rect
 		{
-			get
-			{
-				Vector2 ps = m_parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
-				float w = ps.x * (m_anchorMax.x - m_anchorMin.x) + m_sizeDelta.x;
-				float h = ps.y * (m_anchorMax.y - m_anchorMin.y) + m_sizeDelta.y;
-				return new Rect(-m_pivot.x * w, -m_pivot.y * h, w, h);
-			}
+			get { return new Rect(-m_pivot.x * m_sizeDelta.x, -m_pivot.y * m_sizeDelta.y, m_sizeDelta.x, m_sizeDelta.y); }
 		}
 
 		internal void GetWorldCorners(Vector3[] corners)

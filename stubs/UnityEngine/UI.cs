@@ -387,12 +387,8 @@ namespace UnityEngine.UI
 		}
 
 		public RectTransform content { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
 		public bool inertia { get; set; } = true;
 		public Vector2 normalizedPosition { get; set; }
-		public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition = new Vector2(value, normalizedPosition.y); } }
-		public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 	}
 
