@@ -31,21 +31,11 @@ namespace Game.Tests
 			return game.Run("click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
 		}
 
-		// Plays on, answering the news that stop the time, until the condition holds.
-		static void PlayUntil(TestGame game, Func<bool> done)
-		{
-			for (int i = 0; i < 200 && !done(); i++)
-			{
-				game.Run("frames 15").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
-			}
-			Assert.True(done());
-		}
-
 		// Runs the commands, plays until the disaster button shows (the news of turn 6), then aims at the block.
 		static TestGame Aiming(int block, bool wars = false, params string[] first)
 		{
 			TestGame game = Started(wars).Run(first);
-			PlayUntil(game, () => SequenceManager.Instance.IsDisasterButtonShow && TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_ON);
+			game.PlayUntil(() => SequenceManager.Instance.IsDisasterButtonShow && TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_ON);
 			return game.Run("click UIDisasterCreator OnClickDisasterButton", "click UIDisasterCreator OnSelectBlock " + block, "frames 30");
 		}
 
@@ -68,7 +58,7 @@ namespace Game.Tests
 		// Plays until the condition holds, noting the disasters seen on the way as "TYPE@block".
 		static void Watch(TestGame game, HashSet<string> seen, Func<bool> done)
 		{
-			PlayUntil(game, () =>
+			game.PlayUntil(() =>
 			{
 				seen.UnionWith(DisasterManager.Instance.activeDisasterList.Select(d => d.type + "@" + d.affectBlock.blockId));
 				return done();
@@ -98,7 +88,7 @@ namespace Game.Tests
 			int turns = TimeManager.Instance.PassTurns;
 			game.Run("click Panel_AbilityMap OnClickClose", "wait 1.5");
 			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
-			PlayUntil(game, () => TimeManager.Instance.PassTurns > turns);
+			game.PlayUntil(() => TimeManager.Instance.PassTurns > turns);
 			// Coal Power: the region's cities emit Health_Point * 0.01 + 4 more; the region pays its 25 points of profit a point a turn.
 			Assert.Equal(pollution + City(101).CityHealthPoint * 0.01f + 4, City(101).PollutionPoints, 3);
 			Assert.Equal(24, WorldManager.Instance.GetRegionDictionary()[1].GetRegionProfitTotalLeft());
@@ -177,7 +167,7 @@ namespace Game.Tests
 			Assert.Contains("tokenCount: 1", game.Show());
 			Assert.Equal(0.4f, creator.tokenFill.fillAmount, 3);
 			Assert.False(creator.IsButtonActive());
-			PlayUntil(game, () => !DisasterManager.Instance.IsDuringCoolDown && TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_ON);
+			game.PlayUntil(() => !DisasterManager.Instance.IsDuringCoolDown && TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_ON);
 			game.Run("click UIDisasterCreator OnClickDisasterButton");
 			Assert.True(creator.IsButtonActive());
 		}
@@ -210,7 +200,7 @@ namespace Game.Tests
 
 			// At no health the city is destroyed and pays its Destroy_Currency in coins.
 			int points = 0;
-			PlayUntil(game, () =>
+			game.PlayUntil(() =>
 			{
 				points = City(201).GetIsDestroyed() ? points : DarkForceManager.Instance.DarkForcePoints;
 				return City(201).GetIsDestroyed();
@@ -261,7 +251,7 @@ namespace Game.Tests
 		public void ARiotOnAWeakCityCostsTheRiotRowsInteractCost(bool wars)
 		{
 			using TestGame game = Aiming(2001, wars).Run("click UIDisasterCreator OnRelease");
-			PlayUntil(game, () => City(201).CityHealthPoint < City(201).CityVulnerableHealthPoint);
+			game.PlayUntil(() => City(201).CityHealthPoint < City(201).CityVulnerableHealthPoint);
 			game.Run("frames 2");
 			Assert.Equal(wars, game.Get<SourceIcon>("City_201_Icon").IsShowDisasterButton);
 			if (wars)

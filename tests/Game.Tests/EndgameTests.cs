@@ -29,17 +29,6 @@ namespace Game.Tests
 				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
 		}
 
-		// Plays on until done, answering the news popups that stop the time (not the scripted ones, which show no button).
-		static TestGame PlayUntil(TestGame game, Func<bool> done)
-		{
-			for (int i = 0; i < 400 && !done(); i++)
-			{
-				Panel_NewsHint hint = UnityEngine.Object.FindObjectOfType<Panel_NewsHint>();
-				game.Run("frames 15").Run(hint == null || WorldManager.Instance.IsSequenceStart ? "" : "click " + hint.GetType().Name + " OnClickOk");
-			}
-			return game;
-		}
-
 		// The research of a region completes the CCS shield (as turns of research do).
 		static void ShieldDone()
 		{
@@ -54,7 +43,7 @@ namespace Game.Tests
 				city.ApplyDisasterDamage(city.CityHealthPoint * 2, EDisasterType.HURRICANE);
 			}
 			int turn = TimeManager.Instance.PassTurns;
-			return PlayUntil(game, () => TimeManager.Instance.PassTurns > turn);
+			return game.PlayUntil(() => TimeManager.Instance.PassTurns > turn);
 		}
 
 		static TestGame Won(TestGame game)
@@ -65,7 +54,7 @@ namespace Game.Tests
 		// Plays on fast until the CCS shield is complete.
 		static TestGame Lost(TestGame game)
 		{
-			return PlayUntil(game.Run("click Panel_InGameHUD OnClickTimeAccelerate"), () => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END).Run("wait 12");
+			return game.Run("click Panel_InGameHUD OnClickTimeAccelerate").PlayUntil(() => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END).Run("wait 12");
 		}
 
 		static string Text(string key)
@@ -192,7 +181,7 @@ namespace Game.Tests
 			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_3101", "click Panel_AbilityMap OnClickActiveButton",
 				"click Panel_AbilityMap OnSelectAbility AbilityIcon_3102", "click Panel_AbilityMap OnClickActiveButton", "click Panel_AbilityMap OnClickClose",
 				"click Panel_InGameHUD OnClickTimeAccelerate");
-			PlayUntil(game, () => TimeManager.Instance.PassTurns >= 60);
+			game.PlayUntil(() => TimeManager.Instance.PassTurns >= 60);
 			_ = win ? Won(game) : Lost(game);
 			Assert.Equal(earned, Achievements());
 		}
@@ -203,7 +192,7 @@ namespace Game.Tests
 		{
 			using TestGame game = Playing(GameDifficulty.EASY, null, EScenarioType.SCENARIO5);
 			ShieldDone();
-			PlayUntil(game, () => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END).Run("wait 12");
+			game.PlayUntil(() => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END).Run("wait 12");
 			Assert.False(WinLoseManager.Instance.IsWin);
 			Assert.False(((WinLoseManager_Scenario5)WinLoseManager.Instance).LoseBecauseDestroyCity);
 			Assert.Contains("loseDescriptionText: " + Text("LOC_ResultPage_Content_Lose_Scenario4_1"), game.Show());

@@ -35,16 +35,6 @@ namespace Game.Tests
 			return NewGame().Run("click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
 		}
 
-		// Plays on until the condition holds, answering the news popups that stop the time (not the scripted ones, which show no button).
-		static void PlayUntil(TestGame game, Func<bool> done)
-		{
-			for (int i = 0; i < 120 && !done(); i++)
-			{
-				game.Run("frames 15").Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
-			}
-			Assert.True(done());
-		}
-
 		static List<string> Ids(string table)
 		{
 			return File.ReadAllLines(Tables + table).Skip(1).Select(l => l.Split(',')[0]).ToList();
@@ -98,7 +88,7 @@ namespace Game.Tests
 			int points = DarkForceManager.Instance.DarkForcePoints;
 
 			// A month a turn; the learnt product ability makes its region's cities emit more, the world warms, the region pays.
-			PlayUntil(game, () => TimeManager.Instance.PassTurns >= 8 && UnityEngine.Object.FindObjectsOfType<SourceCO2VFX>().Any(v => v.IsBubbleCloudOn)
+			game.PlayUntil(() => TimeManager.Instance.PassTurns >= 8 && UnityEngine.Object.FindObjectsOfType<SourceCO2VFX>().Any(v => v.IsBubbleCloudOn)
 				&& game.Get<CurrencyCoin>() != null);
 			game.Run("click Panel_InGameHUD OnClickTimePause");
 			DateTime begin = TimeManager.Instance.GameBeginTime, now = TimeManager.Instance.GameTime;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using Assets.Script.AI;
 using Assets.Script.Cameras;
@@ -38,14 +39,9 @@ namespace Game.Tests
 		// Plays on (answering the news popups) until the condition holds; the texts `show` printed on the way.
 		static string PlayUntil(TestGame game, Func<bool> done, int turns = 80)
 		{
-			string seen = "";
-			for (int i = 0; i < turns * 4 && !done(); i++)
-			{
-				seen += game.Run("frames 15").Show();
-				game.Run(WorldManager.Instance.IsSequenceStart ? "" : "click Panel_NewsHint_Scenario1 OnClickOk");
-			}
-			Assert.True(done());
-			return seen;
+			StringBuilder seen = new StringBuilder();
+			game.PlayUntil(done, turns * 4, seen);
+			return seen.ToString();
 		}
 
 		static int Turn { get { return TimeManager.Instance.PassTurns; } }
@@ -145,7 +141,7 @@ namespace Game.Tests
 			Assert.Contains("panelContentText: Asia will tax Asian Industry in 8 months.", game.Show());
 			string seen = PlayUntil(game, () => Reaction(WorldReactionType.REGION_REQUIREMENT) != null);
 			Assert.Contains("TitleText: America builds shelters", seen);
-			Assert.True(Region(2).sourceNodeDictionary.Values.Any(c => c.IsShelterBuilt || c.ShelterCountDown > 0));
+			Assert.Contains(Region(2).sourceNodeDictionary.Values, c => c.IsShelterBuilt || c.ShelterCountDown > 0);
 			Assert.Contains("Text_NewsContent: Conference in " + city + " fails", seen);
 			Assert.Equal(WorldReactionData.ResultType.FAIL, cop.result);
 			Look(game, Region(2).linkPointObject);

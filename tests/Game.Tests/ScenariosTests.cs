@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
@@ -37,16 +36,6 @@ namespace Game.Tests
 			return Play(Picked(scenario, out bool powers), powers);
 		}
 
-		// Plays on until the condition holds, answering the news popups that stop the time.
-		static void PlayUntil(TestGame game, Func<bool> done, string newsPanel = "Panel_NewsHint")
-		{
-			for (int i = 0; i < 200 && !done(); i++)
-			{
-				game.Run("frames 15").Run(WorldManager.Instance.IsSequenceStart ? "" : "click " + newsPanel + " OnClickOk");
-			}
-			Assert.True(done());
-		}
-
 		static string Aim(int blockId)
 		{
 			return "click UIDisasterCreator OnSelectBlock " + blockId;
@@ -59,7 +48,7 @@ namespace Game.Tests
 			Assert.False(powers);
 			Play(game, powers);
 			DisasterManager disasters = DisasterManager.Instance;
-			PlayUntil(game, () => SequenceManager.Instance.IsDisasterButtonShow);
+			game.PlayUntil(() => SequenceManager.Instance.IsDisasterButtonShow);
 
 			// Shanghai's block (1001) is a key block: the token is refused there until an unlock-key-block ability opens its group.
 			game.Run("click UIDisasterCreator OnClickDisasterButton", Aim(1001), "click UIDisasterCreator OnRelease");
@@ -86,12 +75,12 @@ namespace Game.Tests
 		public void Scenario3ClimateSummitOpensInACityAndPassesAsAnEarthActionCuttingItsRegionsCarbonGrowth()
 		{
 			using TestGame game = Started(EScenarioType.SCENARIO3);
-			PlayUntil(game, () => WorldManager.Instance.activeReactionList.Any(r => r.type == WorldReactionType.COP_SCENARIO3));
+			game.PlayUntil(() => WorldManager.Instance.activeReactionList.Any(r => r.type == WorldReactionType.COP_SCENARIO3));
 			WorldReactionData summit = WorldManager.Instance.activeReactionList.Single();
 			string city = Assets.Script.Localization.LocalizationManager.Instance.GetText("LOC_City_" + summit.holdCityId);
 			Assert.Contains("The nations meet in " + city + " to cut carbon growth; a treaty is due in 6 months.", game.Show());
 
-			PlayUntil(game, () => WorldManager.Instance.activeReactionList.Count == 0);
+			game.PlayUntil(() => WorldManager.Instance.activeReactionList.Count == 0);
 			Assert.Equal(WorldReactionData.ResultType.SUCCESS, summit.result);
 			Assert.Equal((1, 0), (WorldManager.Instance.EarthActionTotalTimes, WorldManager.Instance.EarthActionFailTimes));
 			Assert.Equal(0.3f, WorldManager.Instance.currentWorldReaction.carbonReducePercentDic[summit.reduceCarbonRegionId]);
@@ -107,10 +96,10 @@ namespace Game.Tests
 			// A product ability warms the world until Leo comes; he recruits a follower in the city where he worked, who can be bribed once he has left.
 			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_2101", "click Panel_AbilityMap OnClickActiveButton",
 				"click Panel_AbilityMap OnClickClose");
-			PlayUntil(game, () => CharacterManager.Instance.Leo.ActiveState == 2, "Panel_NewsHint_Scenario4");
+			game.PlayUntil(() => CharacterManager.Instance.Leo.ActiveState == 2);
 			int city = CharacterManager.Instance.Leo.StaySourceId;
 			game.Run("click LeoIcon_Scenario4 OnClickShortcut");
-			PlayUntil(game, () => world.PM_LeoFollower_RecordList.Contains(city) && CharacterManager.Instance.Leo.StaySourceId != city, "Panel_NewsHint_Scenario4");
+			game.PlayUntil(() => world.PM_LeoFollower_RecordList.Contains(city) && CharacterManager.Instance.Leo.StaySourceId != city);
 			Leo_Follower_Type follower = world.PM_LeoFollower_List.Single(list => list.Value.ContainsKey(city)).Key;
 
 			string icon = "LeoFollowerIcon@Follower_" + city + "_Icon";
@@ -144,7 +133,7 @@ namespace Game.Tests
 					city.ApplyDisasterDamage(1000000000L, EDisasterType.HOTAIR);
 				}
 			}
-			PlayUntil(game, () => game.Get<Panel_ResultPopup>() != null);
+			game.PlayUntil(() => game.Get<Panel_ResultPopup>() != null);
 			Assert.Equal(win, WinLoseManager.Instance.IsWin);
 			game.Run("wait 12");
 			Assert.Contains(result, game.Show());
@@ -155,7 +144,7 @@ namespace Game.Tests
 		{
 			using TestGame game = Started(EScenarioType.SCENARIO5);
 			DisasterManager disasters = DisasterManager.Instance;
-			PlayUntil(game, () => SequenceManager.Instance.IsDisasterButtonShow);
+			game.PlayUntil(() => SequenceManager.Instance.IsDisasterButtonShow);
 			Assert.Equal(1, disasters.disasterPointManager.userAvailableDisasterCount);
 
 			game.Run("click UIDisasterCreator OnClickDisasterButton");

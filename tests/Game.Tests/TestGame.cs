@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Text;
+using Assets.Script.Manager;
+using Assets.Script.UI;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -38,6 +41,26 @@ namespace Game.Tests
 			{
 				Host.Execute(command);
 			}
+			return this;
+		}
+
+		/// <summary>
+		/// Plays on, 15 frames a step (at most that many steps), until done, answering the news popup that stops the time (not a scripted
+		/// one, which shows no button: a frame passes, popup or not); what `show` prints after each step's frames goes to seen, where given.
+		/// </summary>
+		public TestGame PlayUntil(Func<bool> done, int steps = 400, StringBuilder seen = null)
+		{
+			for (int i = 0; i < steps && !done(); i++)
+			{
+				Run("frames 15");
+				seen?.Append(Show());
+				if (!WorldManager.Instance.IsSequenceStart)
+				{
+					Panel_NewsHint hint = UnityEngine.Object.FindObjectOfType<Panel_NewsHint>();
+					Run(hint != null ? "click " + hint.GetType().Name + " OnClickOk" : "frames 1");
+				}
+			}
+			Assert.True(done());
 			return this;
 		}
 
