@@ -19,16 +19,6 @@ namespace Game.Tests
 	{
 		static ScenarioManager Scenario { get { return ScenarioManager.Instance; } }
 
-		// A running game of that scenario (tutorial done, scenario unlocked; these difficulties of it passed before).
-		static TestGame Playing(GameDifficulty difficulty = GameDifficulty.EASY, TestGame game = null, EScenarioType scenario = EScenarioType.SCENARIO1, params GameDifficulty[] passed)
-		{
-			game = game ?? new TestGame();
-			Scenario.IsTutorialFinished = true;
-			Scenario.ScenarioPassRecord[scenario] = passed.Length > 0 ? passed.ToList() : Enumerable.Range(1, (int)difficulty - 1).Cast<GameDifficulty>().ToList();
-			return game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario " + (int)scenario, "click Panel_DifficultySelect OnClickDifficuLty " + difficulty,
-				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
-		}
-
 		// The research of a region completes the CCS shield (as turns of research do).
 		static void ShieldDone()
 		{
@@ -79,7 +69,7 @@ namespace Game.Tests
 		[Fact]
 		public void WinningShowsTheResultDeletesTheSaveGivesTheSlotAndRedPlanetsAndOpensScenarioSelect()
 		{
-			using TestGame game = Playing();
+			using TestGame game = TestGame.Playing();
 			Assert.True(File.Exists(Path.Combine(game.Folder, "game.save")));
 
 			// One city standing: the game goes on; the last one falls: every region is destroyed, the player wins.
@@ -113,7 +103,7 @@ namespace Game.Tests
 		[Fact]
 		public void LosingWhenTheCcsShieldCompletesShowsTheLossAndReturnsWithoutReward()
 		{
-			using TestGame game = Lost(Playing());
+			using TestGame game = Lost(TestGame.Playing());
 
 			Assert.Equal(WorldManager.Instance.MaxBioCCSResearchPoints, WorldManager.Instance.BioCCSResearchPoints);
 			string show = game.Show();
@@ -138,7 +128,7 @@ namespace Game.Tests
 		[InlineData(GameDifficulty.EASY, 1, 0)]
 		public void APassEarnsRedPlanetsAndTheSlotOnlyTheFirstTime(GameDifficulty difficulty, int earned, int slot)
 		{
-			using TestGame game = Won(Playing(difficulty, null, EScenarioType.SCENARIO1, GameDifficulty.EASY));
+			using TestGame game = Won(TestGame.Playing(difficulty, null, EScenarioType.SCENARIO1, GameDifficulty.EASY));
 			game.Run("click Panel_ResultPopup OnClickClose");
 			Assert.Equal(slot > 0, game.Show().Contains("[SlotReward]"));
 			game.Run(slot > 0 ? "click Panel_SlotReward OnClickOk" : "", "wait 8");
@@ -161,7 +151,7 @@ namespace Game.Tests
 			Assert.Empty(Achievements());
 
 			// A win in 2 turns at +2.05°C: the scenario 1 achievements for a win, a short game and a cool one; not the Africa one (no 3101 and 3102).
-			Won(Playing(GameDifficulty.EASY, game));
+			Won(TestGame.Playing(GameDifficulty.EASY, game));
 			Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_01", "YOUR_ACHIEVEMENT_ID_03", "YOUR_ACHIEVEMENT_ID_04" }, Achievements());
 			ILeaderboard board = Social.CreateLeaderboard();
 			board.id = "YOUR_LEADERBOARD_ID_01";
@@ -177,7 +167,7 @@ namespace Game.Tests
 		[InlineData(false, new string[0])]
 		public void AchievementTriggersFollowTheResultTurnsAndAbilities(bool win, string[] earned)
 		{
-			using TestGame game = Playing(GameDifficulty.EASY, SignIn(new TestGame()));
+			using TestGame game = TestGame.Playing(GameDifficulty.EASY, SignIn(new TestGame()));
 			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_3101", "click Panel_AbilityMap OnClickActiveButton",
 				"click Panel_AbilityMap OnSelectAbility AbilityIcon_3102", "click Panel_AbilityMap OnClickActiveButton", "click Panel_AbilityMap OnClickClose",
 				"click Panel_InGameHUD OnClickTimeAccelerate");
@@ -190,7 +180,7 @@ namespace Game.Tests
 		[Fact]
 		public void Scenario5IsLostWhenTheShieldCompletesFirst()
 		{
-			using TestGame game = Playing(GameDifficulty.EASY, null, EScenarioType.SCENARIO5);
+			using TestGame game = TestGame.Playing(GameDifficulty.EASY, null, EScenarioType.SCENARIO5);
 			ShieldDone();
 			game.PlayUntil(() => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END).Run("wait 12");
 			Assert.False(WinLoseManager.Instance.IsWin);
@@ -258,7 +248,7 @@ namespace Game.Tests
 		[Fact]
 		public void ShareAsksToLogInToFacebookThenPostsTheGamesLink()
 		{
-			using TestGame game = Won(Playing());
+			using TestGame game = Won(TestGame.Playing());
 			game.Run("click Panel_ResultPopup OnClickShare");
 			Assert.Contains("[SocialShare]", game.Show());
 
@@ -306,7 +296,7 @@ namespace Game.Tests
 		{
 			using TestGame first = new TestGame();
 			first.Run("click Panel_StartMenu OnClickAllowNotify");
-			using TestGame game = Playing(GameDifficulty.EASY, first.Restart());
+			using TestGame game = TestGame.Playing(GameDifficulty.EASY, first.Restart());
 			File.Delete(Path.Combine(game.Folder, "game.save"));
 			game.Run("pause");
 			Assert.Matches(", 43(199|200)000, Carbon Warfare, " + Text("LOC_Notification_Gamplay_Scenario1") + ", ", game.Log.ToString());

@@ -20,21 +20,6 @@ namespace Game.Tests
 	{
 		static readonly string Tables = Path.Combine(AppContext.BaseDirectory, "StreamingAssets/config.ab/Scenario1/");
 
-		// From the title through scenario select and difficulty into the scene (tutorial done, lower difficulties passed).
-		static TestGame NewGame(GameDifficulty difficulty = GameDifficulty.EASY)
-		{
-			TestGame game = new TestGame();
-			ScenarioManager.Instance.IsTutorialFinished = true;
-			ScenarioManager.Instance.ScenarioPassRecord[EScenarioType.SCENARIO1] = Enumerable.Range(1, (int)difficulty - 1).Cast<GameDifficulty>().ToList();
-			return game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickDifficuLty " + difficulty,
-				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8");
-		}
-
-		static TestGame Started()
-		{
-			return NewGame().Run("click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
-		}
-
 		static List<string> Ids(string table)
 		{
 			return File.ReadAllLines(Tables + table).Skip(1).Select(l => l.Split(',')[0]).ToList();
@@ -46,7 +31,7 @@ namespace Game.Tests
 		[InlineData(GameDifficulty.HARD)]
 		public void NewGameEntersTheSceneWithTheTablesOfItsDifficulty(GameDifficulty difficulty)
 		{
-			using TestGame game = NewGame(difficulty);
+			using TestGame game = TestGame.NewGame(difficulty);
 
 			string show = game.Show();
 			Assert.Contains("[InGame_HUD]", show);
@@ -63,7 +48,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheStartNewsChoosesTheRegionFacingTheCameraAndStartsTime()
 		{
-			using TestGame game = NewGame();
+			using TestGame game = TestGame.NewGame();
 			Assert.Equal(TimeManager.EGameState.GAME_PAUSE, TimeManager.Instance.GetGameState());
 
 			game.Run("click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
@@ -81,7 +66,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheWorldRunsEmitsAndPaysWhileTheHudSetsThePace()
 		{
-			using TestGame game = Started();
+			using TestGame game = TestGame.Playing();
 			float initial = WorldManager.Instance.WorldTemperature;
 			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_2101", "click Panel_AbilityMap OnClickActiveButton",
 				"click Panel_AbilityMap OnClickClose");
@@ -123,7 +108,7 @@ namespace Game.Tests
 		[Fact]
 		public void SaveAndQuitWritesBothSavesAndReturnsToTheTitleWhereNewGameWarns()
 		{
-			using TestGame game = Started();
+			using TestGame game = TestGame.Playing();
 			game.Run("wait 3", "click Panel_InGameHUD OnClickSetting", "click Panel_Settings OnClickSaveAndQuiteGame", "wait 8");
 
 			Assert.Contains("[Start_Menu]", game.Show());
@@ -140,7 +125,7 @@ namespace Game.Tests
 		[Fact]
 		public void ContinueLoadsTheSavedDateRegionPointsAndAbilities()
 		{
-			using (TestGame first = Started())
+			using (TestGame first = TestGame.Playing())
 			{
 				first.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_2101", "click Panel_AbilityMap OnClickActiveButton",
 					"click Panel_AbilityMap OnClickClose", "wait 5", "click Panel_InGameHUD OnClickSetting");

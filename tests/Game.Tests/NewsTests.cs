@@ -24,11 +24,7 @@ namespace Game.Tests
 		// A scenario 1 game on EASY past its start news (tutorial done), with America's product abilities learnt.
 		static TestGame Started(params int[] abilities)
 		{
-			TestGame game = new TestGame();
-			ScenarioManager.Instance.IsTutorialFinished = true;
-			game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickDifficuLty EASY",
-				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk",
-				"click Panel_InGameHUD OnClickAbility");
+			TestGame game = TestGame.Playing().Run("click Panel_InGameHUD OnClickAbility");
 			foreach (int id in abilities)
 			{
 				game.Run("click Panel_AbilityMap OnSelectAbility AbilityIcon_" + id, "click Panel_AbilityMap OnClickActiveButton");

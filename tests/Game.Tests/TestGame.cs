@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Assets.Script.Manager;
+using Assets.Script.Manager.General;
 using Assets.Script.UI;
 using Host;
 using UnityEngine;
@@ -32,6 +34,25 @@ namespace Game.Tests
 			Console.SetOut(Log);
 			Host = new HostGame(Log);
 			Host.Start(bootSeconds);
+		}
+
+		/// <summary>
+		/// A player past the tutorial (these difficulties of the scenario passed; by default those below the one chosen) goes from the
+		/// title through scenario select, difficulty and power select into a new game, at its start news.
+		/// </summary>
+		public static TestGame NewGame(GameDifficulty difficulty = GameDifficulty.EASY, TestGame game = null, EScenarioType scenario = EScenarioType.SCENARIO1, params GameDifficulty[] passed)
+		{
+			game = game ?? new TestGame();
+			ScenarioManager.Instance.IsTutorialFinished = true;
+			ScenarioManager.Instance.ScenarioPassRecord[scenario] = passed.Length > 0 ? passed.ToList() : Enumerable.Range(1, (int)difficulty - 1).Cast<GameDifficulty>().ToList();
+			return game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario " + (int)scenario, "click Panel_DifficultySelect OnClickDifficuLty " + difficulty,
+				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8");
+		}
+
+		/// <summary>The same, the start news read: the game runs.</summary>
+		public static TestGame Playing(GameDifficulty difficulty = GameDifficulty.EASY, TestGame game = null, EScenarioType scenario = EScenarioType.SCENARIO1, params GameDifficulty[] passed)
+		{
+			return NewGame(difficulty, game, scenario, passed).Run("click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
 		}
 
 		/// <summary>Runs the host's commands, one a line.</summary>
