@@ -338,11 +338,7 @@ namespace Game.Tests
 		[Fact]
 		public void Scenario4BribesCostTheFollowersPriceAndMoreForEachBribeBefore()
 		{
-			using TestGame game = new TestGame();
-			ScenarioManager.Instance.IsTutorialFinished = true;
-			ScenarioManager.Instance.UnLockScenario(EScenarioType.SCENARIO4);
-			game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 4", "click Panel_DifficultySelect OnClickEasy",
-				"click Panel_DisasterPowerSelect OnClickPlayButton", "wait 8", "click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk");
+			using TestGame game = ScenariosTests.Started(EScenarioType.SCENARIO4);
 			WorldManager_Scenario4 world = (WorldManager_Scenario4)WorldManager.Instance;
 			world.PM_RecruitFollower(201, Leo_Follower_Type.CARBON_FOLLOWER);
 			world.PM_RecruitFollower(202, Leo_Follower_Type.CCS_FOLLOWER);

@@ -31,7 +31,7 @@ namespace Game.Tests
 				"click Panel_StartNews OnClickNewsButtonOk");
 		}
 
-		static TestGame Started(EScenarioType scenario)
+		internal static TestGame Started(EScenarioType scenario)
 		{
 			return Play(Picked(scenario, out bool powers), powers);
 		}
