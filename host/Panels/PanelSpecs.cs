@@ -80,7 +80,7 @@ namespace Host
 				Link(p, "Text_NewsContent", "News/Mask/Text_NewsContent");
 				Link(p, "Text_NewsContent_2", "News/Mask/Text_NewsContent_2");
 				Link(p, "_uiDisaterCreator", "UIDisasterCreator:Canvas");
-				C(p, "_disasterHintIllegalPlace/Text:Text").GetComponent<Text>().text = "No disaster can strike there.";
+				Labels(p, "_disasterHintIllegalPlace/Text", "No disaster can strike there.");
 				Link(p, "_darkForcePointScale", "DarkForcePointScale");
 				Link(p, "_darkForcePointFloatManager", "DarkForcePointFloat");
 				Link(p, "_disasterPointFloatManager", "DisasterPointFloat");
@@ -151,8 +151,7 @@ namespace Host
 					"copContainer/{BackImg,BackImg_Red_Mask/BackImg_Red}", bars + "/Bar/{FillAmount,FillAmount_condition}:Image", bars + "/Icon/{Foreground,DeadForground}");
 				for (int r = 1; r <= 6; r++)
 				{
-					C(sourceIcon, "copContainer/Bars/AwarenessStats_" + r + "/Text_yes:Text").GetComponent<Text>().text = "region " + r + " yes";
-					C(sourceIcon, "copContainer/Bars/AwarenessStats_" + r + "/Text_no:Text").GetComponent<Text>().text = "region " + r + " no";
+					Labels(sourceIcon, "copContainer/Bars/AwarenessStats_" + r + "/Text_yes", "region " + r + " yes", "copContainer/Bars/AwarenessStats_" + r + "/Text_no", "region " + r + " no");
 				}
 				// The icons' popups: what they show lies in their panelContainer, hidden with it.
 				LeoIconSample(Link(p, "LeoIconPrefab", "Samples!/LeoIcon:CanvasGroup"));
@@ -218,13 +217,9 @@ namespace Host
 				C(p, "bottomBlock/{btn_invest,btn_equip,btn_dequip}:Button");
 				Link(p, "PowerNotEnough", "popup_shop!/PowerNotEnough");
 				Link(p, "Text_CostAll", "Btn_UnLockAll/Text_CostAll");
-				string[][] labels = { new[] { "tipText", "Choose a power." }, new[] { "bottomBlock/bottom_warning", "Equip the Doom Core in another slot first." },
-					new[] { "bottomBlock/bottom_hint_equipped", "Equipped in another slot." }, new[] { "bottomBlock/bottom_hint_unlockPrev", "Buy the powers before it first." },
-					new[] { "bottomBlock/btn_equip/Text", "Equip" }, new[] { "bottomBlock/btn_dequip/Text", "Unequip" }, new[] { "Btn_UnLockAll/Text", "Buy all" } };
-				foreach (string[] label in labels)
-				{
-					C(p, label[0] + ":Text").GetComponent<Text>().text = label[1];
-				}
+				Labels(p, "tipText", "Choose a power.", "bottomBlock/bottom_warning", "Equip the Doom Core in another slot first.",
+					"bottomBlock/bottom_hint_equipped", "Equipped in another slot.", "bottomBlock/bottom_hint_unlockPrev", "Buy the powers before it first.",
+					"bottomBlock/btn_equip/Text", "Equip", "bottomBlock/btn_dequip/Text", "Unequip", "Btn_UnLockAll/Text", "Buy all");
 				Link(p, "equipVFXList", "SkillMapLayout/EquipVFX{1-5}");
 			},
 			[typeof(Panel_SlotReward)] = p =>
@@ -240,14 +235,12 @@ namespace Host
 					"LockSample/Btn_UnlockNow:Button", "UnLockPopup!/{Description,Text_title}:Text", "UnLockPopup/Image:Image");
 				for (int i = 0; i < 8; i++)
 				{
-					C(p, "Scenarios/Scenario" + i + "/Text_title:Text").GetComponent<Text>().text = i == 0 ? "Tutorial" : "Scenario " + i;
-					C(p, "Scenarios/Scenario" + i + "/ComeSoon/Text:Text").GetComponent<Text>().text = "Coming soon";
+					Labels(p, "Scenarios/Scenario" + i + "/Text_title", i == 0 ? "Tutorial" : "Scenario " + i, "Scenarios/Scenario" + i + "/ComeSoon/Text", "Coming soon");
 				}
 				Link(p, "UnLockPopupConsumeBtn", "UnLockPopup/ConsumeBtn");
 				Link(p, "UnLockPopupShopBtn", "UnLockPopup/ShopBtn");
 				Link(p, "UnLockPopupCancelBtn", "UnLockPopup/CancelBtn");
-				C(p, "UnLockPopup/ShopBtn/Text:Text").GetComponent<Text>().text = "Shop";
-				C(p, "UnLockPopup/CancelBtn/Text:Text").GetComponent<Text>().text = "Cancel";
+				Labels(p, "UnLockPopup/ShopBtn/Text", "Shop", "UnLockPopup/CancelBtn/Text", "Cancel");
 				((Panel_ScenarioSelect)p).RPGetEffectSpeed = 2000f;
 			},
 			[typeof(Panel_DifficultySelect)] = p =>
@@ -259,9 +252,7 @@ namespace Host
 			{
 				Link(p, "NodeTrans", "Nodes/Node{1-5}");
 				C(p, "LightSample:Button", "LightSample/icon:Image", "{AddSample,GraySample}:Button,Animator");
-				C(p, "LightSample/slot:Text").GetComponent<Text>().text = "power equipped";
-				C(p, "AddSample/slot:Text").GetComponent<Text>().text = "empty";
-				C(p, "GraySample/slot:Text").GetComponent<Text>().text = "locked";
+				Labels(p, "LightSample/slot", "power equipped", "AddSample/slot", "empty", "GraySample/slot", "locked");
 				Link(p, "UnlockDesc", "UnLockPopup/UnlockDesc");
 				Link(p, "ShopButton", "UnLockPopup/ShopButton");
 				Link(p, "ConfirmButton", "UnLockPopup/ConfirmButton");
@@ -295,10 +286,7 @@ namespace Host
 				Link(s, "regionLabSpeed", "localInfo/regionBar_lab/AwsSpeed");
 				string speeds = "{localInfo/{regionTempSpeed,regionBar_aws/AwsSpeed,regionBar_lab/AwsSpeed},worldInfo/{worldTempSpeed,worldAwsSpeed}}";
 				C(s, speeds + "/Text:Text", speeds + "/TextUnit");
-				foreach (GameObject na in Expand(speeds + "/TextNA:Text").Select(n => C(s, n)))
-				{
-					na.GetComponent<Text>().text = "N/A";
-				}
+				Labels(s, speeds + "/TextNA", "N/A");
 				C(s, "scrollView:ScrollRect", "newsListObj/News{1-7}/{blue,red}", "newsListObj/News{1-7}/{Text_blue,Text_red,Date/Text}:Text", "newsListObj/News{1-7}/Date/Image:Image");
 				Link(s, "newsCards", "newsListObj/News{1-7}");
 				// A top news card's text key by its kind (LOC_TopNews_<kind>), its colour by its news type (A, B good news: blue; C, D bad: red).
@@ -312,10 +300,7 @@ namespace Host
 				string panels = "{typeLocal,typeWorld}/{panelCity/{City Numbers,Populations},panelCCP/{CCP Progress,Awareness,Research},panelTemperature/{Temperature Increase,Carbon Emission},panelProfit/Coin}";
 				C(s, "{typeLocal,typeWorld}/{panelCity,panelCCP,panelTemperature}/Text:Text", panels + "/Selected/text_selected:Text", "axis/{0-11}:Text");
 				// The tick of a drawn graph, after its name.
-				foreach (GameObject tick in Expand(panels + "/ico_tick:Text").Select(n => C(s, n)))
-				{
-					tick.GetComponent<Text>().text = "[drawn]";
-				}
+				Labels(s, panels + "/ico_tick", "[drawn]");
 				Field(s.GetType(), "graphColor").SetValue(s, Enumerable.Repeat(Color.white, Enum.GetValues(typeof(EGraphType)).Length).ToArray());
 			},
 			[typeof(Panel_SubInfo3)] = s =>
@@ -399,19 +384,12 @@ namespace Host
 			[typeof(Panel_DisasterInfo)] = p =>
 			{
 				C(p, "_imgBg:InputListener");
-				string[][] labels = { new[] { "_txtFirstTip", "Enhance it to make it last longer." }, new[] { "_txtNormalTip", "At full strength." },
-					new[] { "_txtCostTitle", "Cost" }, new[] { "_btnEnhance/Text", "Enhance" } };
-				foreach (string[] label in labels)
-				{
-					C(p, label[0] + ":Text").GetComponent<Text>().text = label[1];
-				}
+				Labels(p, "_txtFirstTip", "Enhance it to make it last longer.", "_txtNormalTip", "At full strength.", "_txtCostTitle", "Cost", "_btnEnhance/Text", "Enhance");
 			},
 			[typeof(Panel_DynamicUpdate)] = p =>
 			{
 				C(p, "AskAppUpdate:Text");
-				C(p, "CheckingUpdate:Text").GetComponent<Text>().text = "Checking for updates...";
-				C(p, "Updating:Text").GetComponent<Text>().text = "Downloading...";
-				C(p, "AskRetry:Text").GetComponent<Text>().text = "The update failed. Try again?";
+				Labels(p, "CheckingUpdate", "Checking for updates...", "Updating", "Downloading...", "AskRetry", "The update failed. Try again?");
 				Link(p, "FileSize", "AskUpdate/FileSize");
 				Link(p, "UpdatingProgress", "Updating/UpdatingProgress");
 				Link(p, "UpdatingAmount", "Updating/UpdatingAmount");
@@ -420,6 +398,18 @@ namespace Host
 			[typeof(Panel_Jeep)] = p => C(p, "jeep:Animator"),
 			[typeof(Panel_Objective)] = p => C(p, "ObjectiveIcon:ObjectiveIcon", "ObjectiveIcon/objectiveIcon:CanvasGroup"),
 		};
+
+		// Fixed texts: pairs of a path (made as by C; each object a "{..}" path expands to gets the text) and its text.
+		static void Labels(Component at, params string[] pathsAndTexts)
+		{
+			for (int i = 0; i < pathsAndTexts.Length; i += 2)
+			{
+				foreach (string path in Expand(pathsAndTexts[i]))
+				{
+					C(at, path + ":Text").GetComponent<Text>().text = pathsAndTexts[i + 1];
+				}
+			}
+		}
 
 		// The Leo icon template: its popup's texts and bar in its panelContainer.
 		static void LeoIconSample(Component leo)
