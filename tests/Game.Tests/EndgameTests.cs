@@ -176,18 +176,6 @@ namespace Game.Tests
 			Assert.Equal(earned, Achievements());
 		}
 
-		// Scenario 5: a complete shield loses it, with its own text (its win and its loss by destroyed cities: ScenariosTests).
-		[Fact]
-		public void Scenario5IsLostWhenTheShieldCompletesFirst()
-		{
-			using TestGame game = TestGame.Playing(GameDifficulty.EASY, null, EScenarioType.SCENARIO5);
-			ShieldDone();
-			game.PlayUntil(() => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END).Run("wait 12");
-			Assert.False(WinLoseManager.Instance.IsWin);
-			Assert.False(((WinLoseManager_Scenario5)WinLoseManager.Instance).LoseBecauseDestroyCity);
-			Assert.Contains("loseDescriptionText: " + Text("LOC_ResultPage_Content_Lose_Scenario4_1"), game.Show());
-		}
-
 		// The tutorial's end asks for a rating (never asked before): five stars, rate: the store page; then its closing hint and the title.
 		[Fact]
 		public void AfterTheTutorialTheRatingAsksAndRatingOpensTheStore()

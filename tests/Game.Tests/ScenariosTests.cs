@@ -115,26 +115,33 @@ namespace Game.Tests
 			Assert.Contains("Your bribed follower", game.Show());
 		}
 
+		// Scenario 5 is won at its dark force target; it is lost when every region is destroyed, or when the CCS shield completes first.
 		[Theory]
-		[InlineData(true, "You amassed the dark force you needed: the world is yours to burn.")]
-		[InlineData(false, "Every region is destroyed and there is no one left to pay you.")]
-		public void Scenario5IsWonAtTheDarkForceTargetAndLostWhenEveryRegionIsDestroyed(bool win, string result)
+		[InlineData("target", "You amassed the dark force you needed: the world is yours to burn.")]
+		[InlineData("cities", "Every region is destroyed and there is no one left to pay you.")]
+		[InlineData("shield", "Humanity found a way out before you amassed enough dark force.")]
+		public void Scenario5IsWonAtTheDarkForceTargetAndLostWhenEveryRegionIsDestroyedOrTheShieldCompletesFirst(string end, string result)
 		{
 			using TestGame game = Started(EScenarioType.SCENARIO5);
 			Assert.Contains("scenario4CoinNumber: 30/" + Scenes.Scenario5WinDarkForcePoints, game.Show());
-			if (win)
+			if (end == "target")
 			{
 				DarkForceManager.Instance.IncreaseDFP(Scenes.Scenario5WinDarkForcePoints - 30);
 			}
-			else
+			else if (end == "cities")
 			{
 				foreach (Assets.Script.Data.SourceNode city in WorldManager.Instance.GetRegionDictionary().Values.SelectMany(r => r.sourceNodeDictionary.Values))
 				{
 					city.ApplyDisasterDamage(1000000000L, EDisasterType.HOTAIR);
 				}
 			}
+			else
+			{
+				WorldManager.Instance.GetRegionDictionary()[1].RegionBioResearchPoints = WorldManager.Instance.MaxBioCCSResearchPoints;
+			}
 			game.PlayUntil(() => game.Get<Panel_ResultPopup>() != null);
-			Assert.Equal(win, WinLoseManager.Instance.IsWin);
+			Assert.Equal(end == "target", WinLoseManager.Instance.IsWin);
+			Assert.Equal(end == "cities", ((WinLoseManager_Scenario5)WinLoseManager.Instance).LoseBecauseDestroyCity);
 			game.Run("wait 12");
 			Assert.Contains(result, game.Show());
 		}
