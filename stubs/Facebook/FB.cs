@@ -1,4 +1,5 @@
-// Stands in for Facebook.Unity (Facebook SDK for Unity): no one is signed in unless a test signs in; callbacks are synchronous; FeedShare logs what it would post.
+// Stands in for Facebook.Unity (Facebook SDK for Unity): a log-in signs the local player in with the permissions asked (unless a test
+// makes the player close the dialog); callbacks are synchronous; FeedShare prints the link and text it would post.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -41,9 +42,11 @@ namespace Facebook.Unity
 
 		public string UserId { get; internal set; }
 
+		public List<string> Permissions { get; internal set; }
+
 		public override string ToString()
 		{
-			return "AccessToken(UserId=" + UserId + ")";
+			return "AccessToken(UserId=" + UserId + " Permissions=" + string.Join(",", Permissions) + ")";
 		}
 	}
 
@@ -61,7 +64,6 @@ namespace Facebook.Unity
 
 	public sealed class FB : ScriptableObject
 	{
-		private static string s_TestUserId;
 		private static int s_PostCount;
 
 		public static bool IsInitialized { get; private set; }
@@ -76,11 +78,8 @@ namespace Facebook.Unity
 			get { return "0"; }
 		}
 
-		// Stand-in only: the next logins succeed as this user (null: they are cancelled again).
-		public static void SignInForTests(string userId)
-		{
-			s_TestUserId = userId;
-		}
+		// Stand-in only: while set, the player closes the log-in dialog (the log-ins are cancelled).
+		public static bool LogInRefusedForTests { get; set; }
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
@@ -93,12 +92,12 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			LogIn(callback);
+			LogIn(permissions, callback);
 		}
 
 		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			LogIn(callback);
+			LogIn(permissions, callback);
 		}
 
 		public static void LogOut()
@@ -108,7 +107,7 @@ namespace Facebook.Unity
 
 		public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "", string linkDescription = "", Uri picture = null, string mediaSource = "", FacebookDelegate<IShareResult> callback = null)
 		{
-			Debug.Log("FB.FeedShare link=" + link + " picture=" + picture + " description=" + linkDescription);
+			Debug.Log("FB.FeedShare link=" + link + " picture=" + picture + " text=" + linkDescription);
 			if (callback != null)
 			{
 				callback(Post());
@@ -123,19 +122,19 @@ namespace Facebook.Unity
 			}
 		}
 
-		// The player closes the login dialog (Cancelled) unless a test signed in.
-		private static void LogIn(FacebookDelegate<ILoginResult> callback)
+		// The local player signs in with the permissions asked, unless a test makes the player close the dialog (Cancelled).
+		private static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			FBResult result = new FBResult();
-			if (s_TestUserId == null)
+			if (LogInRefusedForTests)
 			{
 				result.Cancelled = true;
 				result.RawResult = "{\"cancelled\":true}";
 			}
 			else
 			{
-				AccessToken.CurrentAccessToken = new AccessToken { UserId = s_TestUserId };
-				result.RawResult = "{\"user_id\":\"" + s_TestUserId + "\"}";
+				AccessToken.CurrentAccessToken = new AccessToken { UserId = "1", Permissions = new List<string>(permissions ?? new string[0]) };
+				result.RawResult = "{\"user_id\":\"1\",\"granted_permissions\":\"" + string.Join(",", AccessToken.CurrentAccessToken.Permissions) + "\"}";
 			}
 			if (callback != null)
 			{

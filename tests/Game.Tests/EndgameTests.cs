@@ -7,9 +7,7 @@ using Assets.Script.Manager.General;
 using Assets.Script.Skill;
 using Assets.Script.UI;
 using Facebook.Unity;
-using GooglePlayGames;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Game.Tests
@@ -52,18 +50,11 @@ namespace Game.Tests
 			return Assets.Script.Localization.LocalizationManager.Instance.GetText(key);
 		}
 
-		// Signs in to Google Play Games (the test's call) through the start menu's achievements button.
-		static TestGame SignIn(TestGame game)
+		// What the result popup's achievements or leaderboard button shows: the view the sign-in platform prints.
+		static string Reported(TestGame game, string button)
 		{
-			PlayGamesPlatform.SignInForTests();
-			return game.Run("click Panel_StartMenu OnClickAchievement");
-		}
-
-		static string[] Achievements()
-		{
-			string[] ids = null;
-			Social.LoadAchievements(a => ids = a.Select(x => x.id).OrderBy(x => x).ToArray());
-			return ids;
+			game.Run("click Panel_ResultPopup OnClick" + button);
+			return game.Log.ToString().Split(Environment.NewLine).Last(l => l.StartsWith("[Social] "));
 		}
 
 		[Fact]
@@ -137,43 +128,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SignInIsRefusedUntilTheTestSignsInThenAWinReportsAchievementsAndScore()
+		public void AWinReportsItsAchievementsAndTheLeaderboardShowsItsScore()
 		{
-			using TestGame game = new TestGame();
-			game.Run("click Panel_StartMenu OnClickLeaderboard");
-			Assert.Contains(Text("LOC_Facebook_Error"), game.Show());
-			Assert.DoesNotContain("PlayGamesPlatform: leaderboard UI", game.Log.ToString());
-
-			SignIn(game.Run("click Button@_btnOk OnPointerClick")).Run("click Panel_StartMenu OnClickLeaderboard");
-			Assert.Contains("PlayGamesPlatform: achievements UI", game.Log.ToString());
-			Assert.Contains("PlayGamesPlatform: leaderboard UI", game.Log.ToString());
-			Assert.DoesNotContain("[PopUp_MessageBox]", game.Show());
-			Assert.Empty(Achievements());
+			using TestGame game = new TestGame().Run("click Panel_StartMenu OnClickAchievement", "click Panel_StartMenu OnClickLeaderboard");
+			Assert.Contains("[Social] achievements: none reported", game.Log.ToString());
+			Assert.Contains("[Social] leaderboards: none reported", game.Log.ToString());
 
 			// A win in 2 turns at +2.05°C: the scenario 1 achievements for a win, a short game and a cool one; not the Africa one (no 3101 and 3102).
 			Won(TestGame.Playing(GameDifficulty.EASY, game));
-			Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_01", "YOUR_ACHIEVEMENT_ID_03", "YOUR_ACHIEVEMENT_ID_04" }, Achievements());
-			ILeaderboard board = Social.CreateLeaderboard();
-			board.id = "YOUR_LEADERBOARD_ID_01";
-			board.LoadScores(ok => { });
-			Assert.Equal("YOUR_LEADERBOARD_ID_01: " + TimeManager.Instance.PassTurns, board.scores.Single().ToString());
-			game.Run("click Panel_ResultPopup OnClickAchievement", "click Panel_ResultPopup OnClickLeaderboard");
-			Assert.Equal(2, game.Log.ToString().Split("PlayGamesPlatform: leaderboard UI").Length - 1);
+			Assert.Equal("[Social] achievements: YOUR_ACHIEVEMENT_ID_01 100%, YOUR_ACHIEVEMENT_ID_03 100%, YOUR_ACHIEVEMENT_ID_04 100%", Reported(game, "Achievement"));
+			Assert.Equal("[Social] leaderboards: YOUR_LEADERBOARD_ID_01 " + TimeManager.Instance.PassTurns, Reported(game, "Leaderboard"));
 		}
 
 		// The triggers of achievement_list: the Africa one wants 3101 and 3102 learnt, the short one fewer than 60 turns; a loss earns none.
 		[Theory]
-		[InlineData(true, new[] { "YOUR_ACHIEVEMENT_ID_01", "YOUR_ACHIEVEMENT_ID_02", "YOUR_ACHIEVEMENT_ID_04" })]
-		[InlineData(false, new string[0])]
-		public void AchievementTriggersFollowTheResultTurnsAndAbilities(bool win, string[] earned)
+		[InlineData(true, "YOUR_ACHIEVEMENT_ID_01 100%, YOUR_ACHIEVEMENT_ID_02 100%, YOUR_ACHIEVEMENT_ID_04 100%")]
+		[InlineData(false, "none reported")]
+		public void AchievementTriggersFollowTheResultTurnsAndAbilities(bool win, string earned)
 		{
-			using TestGame game = TestGame.Playing(GameDifficulty.EASY, SignIn(new TestGame()));
+			using TestGame game = TestGame.Playing(GameDifficulty.EASY);
 			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_3101", "click Panel_AbilityMap OnClickActiveButton",
 				"click Panel_AbilityMap OnSelectAbility AbilityIcon_3102", "click Panel_AbilityMap OnClickActiveButton", "click Panel_AbilityMap OnClickClose",
 				"click Panel_InGameHUD OnClickTimeAccelerate");
 			game.PlayUntil(() => TimeManager.Instance.PassTurns >= 60);
 			_ = win ? Won(game) : Lost(game);
-			Assert.Equal(earned, Achievements());
+			Assert.Equal("[Social] achievements: " + earned, Reported(game, "Achievement"));
 		}
 
 		// The tutorial's end asks for a rating (never asked before): five stars, rate: the store page; then its closing hint and the title.
@@ -241,11 +220,12 @@ namespace Game.Tests
 			Assert.Contains("[SocialShare]", game.Show());
 
 			// The player closes Facebook's login: nothing is posted.
+			FB.LogInRefusedForTests = true;
 			game.Run("click Panel_share OnClickShare");
 			Assert.DoesNotContain("[SocialShare]", game.Show());
 			Assert.DoesNotContain("FB.FeedShare", game.Log.ToString());
 
-			FB.SignInForTests("player-1");
+			FB.LogInRefusedForTests = false;
 			game.Run("click Panel_ResultPopup OnClickShare", "click Panel_share OnClickShare");
 			string url = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/config.ab/Common/CsvConfig/global_value.csv"))
 				.Single(l => l.StartsWith("facebookUrl,")).Split(',')[1];

@@ -85,7 +85,6 @@ namespace Game.Tests
 			Assert.False(closed.interactable);
 			Assert.True(closed.transform.FindChild("ComeSoon").gameObject.activeSelf);
 
-			PlayGamesPlatform.SignInForTests();
 			game.Run("click Panel_ScenarioSelect OnClickUnLockBtn SCENARIO4");
 			Assert.False(select.UnLockPopupConsumeBtn.gameObject.activeSelf);
 			game.Run("click Panel_ScenarioSelect OnClickPopupShopBtn");
@@ -197,12 +196,10 @@ namespace Game.Tests
 		[Fact]
 		public void RedPlanetShopListsTheTableAndAddsOnlyPaidPurchases()
 		{
-			using TestGame game = new TestGame();
-			PlayGamesPlatform.SignInForTests();
-			game.Run("click Panel_StartMenu OnClickPopupShopBtn");
+			using TestGame game = new TestGame().Run("click Panel_StartMenu OnClickPopupShopBtn");
 			Text[] texts = game.Get<Panel_RedPlanet_Shop>().Grid.GetComponentsInChildren<Text>();
 			string[][] rows = Csv("red_planets_shop");
-			Assert.Equal(rows.SelectMany(r => new[] { r[1] + " Red Planets", "$0.99" }), texts.Select(t => t.text));
+			Assert.Equal(rows.SelectMany(r => new[] { r[1] + " Red Planets", IAPMgr.Instance.GetProductMetadata(r[0]).localizedPriceString }), texts.Select(t => t.text));
 
 			game.Run("click Panel_RedPlanet_Shop OnClickProduct " + rows[1][0]);
 			Assert.Equal(10, Scenario.CurrentRedPlanetsNum);
@@ -218,9 +215,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ShopWithoutSignInSaysSoAndReturnsToThePanelThatOpenedIt()
+		public void ShopWhenTheSignInIsRefusedSaysSoAndReturnsToThePanelThatOpenedIt()
 		{
-			using TestGame game = AtPowerSelect().Run("click Panel_DisasterPowerSelect OnClickShopButton");
+			using TestGame game = AtPowerSelect();
+			PlayGamesPlatform.SignInRefusedForTests = true;
+			game.Run("click Panel_DisasterPowerSelect OnClickShopButton");
 			Assert.Null(game.Get<Panel_RedPlanet_Shop>());
 			Assert.NotNull(game.Get<Panel_DisasterPowerSelect>());
 			Assert.Equal(LocalizationManager.Instance.GetText("LOC_Facebook_Error"), game.Get<Panel_PopUpMessageBox>().message);
