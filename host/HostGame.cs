@@ -16,7 +16,7 @@ namespace Host
 {
 	/// <summary>
 	/// Plays Unity's part for the game's scripts: registers the scene builders, loads the first scene,
-	/// runs the frames and delivers the player's typed commands (click, wait, frames, pause, resume, show, quit).
+	/// runs the frames and delivers the player's typed commands (click, drag, key, wait, frames, pause, resume, show, quit).
 	/// </summary>
 	public class HostGame
 	{
@@ -118,6 +118,19 @@ namespace Host
 				case "resume":
 					// The player leaves the application (home button) or comes back to it.
 					EngineLoop.ApplicationPause(words[0].ToLowerInvariant() == "pause");
+					EngineLoop.Step();
+					break;
+				case "drag":
+					if (words.Length < 4)
+					{
+						m_out.WriteLine("usage: drag <object> <dx> <dy>");
+						break;
+					}
+					Drag(words[1], new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture)));
+					break;
+				case "key":
+					// A key press (Escape: Android's back key), seen by Input.GetKeyDown in the next frame.
+					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 					EngineLoop.Step();
 					break;
 				case "show":
@@ -234,6 +247,69 @@ namespace Host
 				return GameObject.Find(value);
 			}
 			return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// Drags from the object as Unity's event system does: the finger goes down on the object's screen point and moves by (dx, dy)
+		/// in DragSteps moves, a frame after each; the first move begins the drag, each move drags, and the finger lifts after resting a
+		/// frame (end-drag). The events go to the handlers on the object or its nearest parent with an IDragHandler (InputListener, ScrollRect).
+		/// </summary>
+		void Drag(string objectName, Vector2 by)
+		{
+			GameObject pressed = GameObject.Find(objectName);
+			Transform target = pressed != null ? pressed.transform : null;
+			while (target != null && Handlers<IDragHandler>(target.gameObject).Length == 0)
+			{
+				target = target.parent;
+			}
+			if (target == null)
+			{
+				m_out.WriteLine("nothing to drag at " + objectName);
+				return;
+			}
+			// A UI object is seen through its canvas's camera (none on an overlay canvas: its units are pixels), a world object through the scene's.
+			Canvas canvas = pressed.GetComponentInParent<Canvas>();
+			Camera camera = canvas == null ? Camera.main : canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
+			Vector2 start = camera != null ? camera.WorldToScreenPoint(pressed.transform.position) : pressed.transform.position;
+			PointerEventData data = new PointerEventData(EventSystem.current) { pressEventCamera = camera };
+			for (int i = 1; i <= DragSteps; i++)
+			{
+				data.position = start + by * ((float)i / DragSteps);
+				Input.MovePointer(data.position);
+				if (i == 1)
+				{
+					Send<IBeginDragHandler>(target.gameObject, h => h.OnBeginDrag(data));
+				}
+				Send<IDragHandler>(target.gameObject, h => h.OnDrag(data));
+				EngineLoop.Step();
+			}
+			EngineLoop.Step();
+			Send<IEndDragHandler>(target.gameObject, h => h.OnEndDrag(data));
+			EngineLoop.Step();
+		}
+
+		const int DragSteps = 4;
+
+		// The object's enabled handlers of that kind.
+		static T[] Handlers<T>(GameObject go)
+		{
+			return go.GetComponents<Component>().OfType<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+		}
+
+		// Calls the object's handlers of that kind; what one throws is logged, as Unity's event system does.
+		static void Send<T>(GameObject go, Action<T> call)
+		{
+			foreach (T handler in Handlers<T>(go))
+			{
+				try
+				{
+					call(handler);
+				}
+				catch (Exception e)
+				{
+					UnityEngine.Debug.LogException(e);
+				}
+			}
 		}
 
 		static string[] Split(string line)

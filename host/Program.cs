@@ -4,7 +4,7 @@ namespace Host
 {
 	/// <summary>
 	/// `dotnet run --project host`: starts the game and reads the player's commands, one a line:
-	/// click &lt;Component&gt;[@&lt;object&gt;] &lt;method&gt; [args] | wait &lt;seconds&gt; | frames &lt;n&gt; | show | quit.
+	/// click &lt;Component&gt;[@&lt;object&gt;] &lt;method&gt; [args] | drag &lt;object&gt; &lt;dx&gt; &lt;dy&gt; | key &lt;KeyCode&gt; | wait &lt;seconds&gt; | frames &lt;n&gt; | show | quit.
 	/// </summary>
 	public static class Program
 	{

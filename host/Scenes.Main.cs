@@ -244,6 +244,8 @@ namespace Host
 				GameObject earth = new GameObject("Earth");
 				earth.AddComponent<SphereCollider>().radius = EarthRadius;
 				GameObject sea = Child(earth, "Sea", Vector3.zero);
+				// Its collider: a dragged disaster's track follows the points of the sea under the finger.
+				sea.AddComponent<SphereCollider>().radius = EarthRadius;
 				Child(sea, "Ocean", Vector3.zero).AddComponent<MeshRenderer>();
 				GameObject regions = Child(earth, "Regions", Vector3.zero);
 				List<Dictionary<string, string>> blocks = Table(scene, "block_list_table"), cities = Table(scene, "city_list_table");

@@ -6,6 +6,8 @@ using Assets.Script.Data;
 using Assets.Script.Skill;
 using Assets.Script.UI;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -260,13 +262,18 @@ namespace Host
 			[typeof(Panel_Info)] = p =>
 			{
 				Link(p, "btn_tabs", "Tabs/Tab{0-7}:Button");
-				C(p, "Tabs/Tab{0-7}/{Text_selected,Selected_A}", "bottomContainer/{0-3}");
+				// The marks of the pages: the one shown is the container's child page + 1.
+				C(p, "Tabs/Tab{0-7}/{Text_selected,Selected_A}", "bottomContainer/0");
+				Labels(p, "bottomContainer/Page1", "1/3", "bottomContainer/Page2", "2/3", "bottomContainer/Page3", "3/3");
+				Link(p, "contentTran", "ScrollContent/contentTran");
 				for (int n = 1; n <= 3; n++)
 				{
-					Component sub = Link(p, "panel" + n, "contentTran/SubInfo" + n);
+					Component sub = Link(p, "panel" + n, "ScrollContent/contentTran/SubInfo" + n);
 					Field(sub.GetType(), "parentPanel").SetValue(sub, p);
 					Apply(sub);
 				}
+				Panel_Info info = (Panel_Info)p;
+				DragPages(info.contentTran, info.OnStartDrag, info.OnEndDrag);
 			},
 			[typeof(Panel_SubInfo1)] = s =>
 			{
@@ -330,10 +337,13 @@ namespace Host
 			},
 			[typeof(Panel_UserManual)] = p =>
 			{
-				Component page = Link(p, "PageSample", "ContentTran/PageSample");
+				Link(p, "ContentTran", "Pages/ContentTran");
+				Component page = Link(p, "PageSample", "Pages/ContentTran/PageSample");
 				Link(page, "Item_Tran", "Item{1-3}");
 				Link(page, "Item_Icon", "Item{1-3}/Icon:Image");
 				Link(page, "Item_Descrition", "Item{1-3}/Text:Text");
+				Panel_UserManual manual = (Panel_UserManual)p;
+				DragPages(manual.ContentTran, manual.OnStartDrag, manual.OnStopDrag);
 			},
 			[typeof(Panel_Tutorial)] = p => C(p, "Layout{1-6}/ButtonOK:Button", "Layout{1-6}/{ButtonOK/Text,TextContent,TextTitle,NewsText}:Text", "Layout{1-6}/HintImage:Image",
 				"backImage:Image,InputListener"),
@@ -408,6 +418,24 @@ namespace Host
 				{
 					C(at, path + ":Text").GetComponent<Text>().text = pathsAndTexts[i + 1];
 				}
+			}
+		}
+
+		// Pages side by side in the content, which a drag on its parent (the view, a page of 1280 wide) moves: the view's ScrollRect moves
+		// it, its EventTrigger calls the panel's handlers as the drag begins and ends. Both stand at their left edge (pivot x 0), so the
+		// content's x is 0 on the first page, minus a page width on the second, and so on.
+		static void DragPages(RectTransform content, UnityAction begin, UnityAction end)
+		{
+			RectTransform view = (RectTransform)content.parent;
+			view.sizeDelta = content.sizeDelta = new Vector2(1280f, 720f);
+			view.pivot = content.pivot = new Vector2(0f, 0.5f);
+			view.gameObject.AddComponent<ScrollRect>().content = content;
+			EventTrigger trigger = view.gameObject.AddComponent<EventTrigger>();
+			foreach ((EventTriggerType id, UnityAction call) in new[] { (EventTriggerType.BeginDrag, begin), (EventTriggerType.EndDrag, end) })
+			{
+				EventTrigger.Entry entry = new EventTrigger.Entry { eventID = id };
+				entry.callback.AddListener(call);
+				trigger.triggers.Add(entry);
 			}
 		}
 

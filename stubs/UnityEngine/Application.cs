@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Application, Debug, Screen, Input, PlayerPrefs, JsonUtility and Android bridge: an Android player with no device behind it.
+// Stand-in for UnityEngine's Application, Debug, Screen, Input (the pointer and keys the host gives), PlayerPrefs, JsonUtility and Android bridge: an Android player with no device behind it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -106,13 +106,27 @@ namespace UnityEngine
 		Escape = 27
 	}
 
-	// No device: no touches, the mouse at the origin, no key down.
+	// No device: no touches; the pointer is where the host last moved it (the origin at first), a key is down for the frame after the host presses it.
 	public static class Input
 	{
+		internal static Vector3 s_pointer;
+		internal static KeyCode s_key;
+		internal static int s_keyFrame;
+
 		public static int touchCount { get { return 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return s_pointer; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return key == s_key && EngineLoop.s_frame == s_keyFrame; }
+
+		// Stand-in only: the player's finger is at this screen point.
+		public static void MovePointer(Vector2 position) { s_pointer = position; }
+
+		// Stand-in only: the player presses the key; GetKeyDown reports it through the next frame.
+		public static void PressKey(KeyCode key)
+		{
+			s_key = key;
+			s_keyFrame = EngineLoop.s_frame + 1;
+		}
 	}
 
 	// Kept in <persistentDataPath>/PlayerPrefs.json, written on every change.

@@ -165,6 +165,8 @@ namespace UnityEngine
 			s_time = s_unscaled = s_levelLoad = s_fixedTime = 0.0;
 			s_frame = 0;
 			s_timeScale = 1f;
+			Input.s_pointer = Vector3.zero;
+			Input.s_key = KeyCode.None;
 			Resources.Clear();
 			PlayerPrefs.Clear();
 			Random.InitState(20240601);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI, UnityEngine.EventSystems and UnityEngine.Events: widgets hold their values, events call their listeners, a click can be delivered through the pointer handlers; no layout or drawing.
+// Stand-in for UnityEngine.UI, UnityEngine.EventSystems and UnityEngine.Events: widgets hold their values, events call their listeners, a click or a drag can be delivered through the pointer handlers (a ScrollRect's content follows a drag); no layout or drawing.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -148,6 +148,39 @@ namespace UnityEngine.EventSystems
 	public interface IEndDragHandler : IEventSystemHandler
 	{
 		void OnEndDrag(PointerEventData eventData);
+	}
+
+	public enum EventTriggerType
+	{
+		BeginDrag,
+		EndDrag
+	}
+
+	// Calls the listeners of its entries for the drag events its object receives (the prefab sets the entries).
+	public class EventTrigger : MonoBehaviour, IBeginDragHandler, IEndDragHandler
+	{
+		[Serializable]
+		public class Entry
+		{
+			public EventTriggerType eventID;
+			public UnityEvent callback = new UnityEvent();
+		}
+
+		public List<Entry> triggers { get; set; } = new List<Entry>();
+
+		public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag); }
+		public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag); }
+
+		void Execute(EventTriggerType id)
+		{
+			foreach (Entry entry in triggers)
+			{
+				if (entry.eventID == id)
+				{
+					entry.callback.Invoke();
+				}
+			}
+		}
 	}
 
 	// Each frame the input module on the same object processes input, as Unity's.
@@ -379,17 +412,38 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class ScrollRect : UIBehaviour, IRectComponent
+	// A drag moves the content with the pointer as far as the content still covers the view (its own rect); no inertia.
+	public class ScrollRect : UIBehaviour, IRectComponent, IBeginDragHandler, IDragHandler
 	{
-		[Serializable]
-		public class ScrollRectEvent : UnityEvent<Vector2>
-		{
-		}
+		Vector2 m_pointerStart;
+		Vector2 m_contentStart;
 
 		public RectTransform content { get; set; }
 		public bool inertia { get; set; } = true;
-		public Vector2 normalizedPosition { get; set; }
-		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+
+		RectTransform viewRect { get { return (RectTransform)transform; } }
+
+		public virtual void OnBeginDrag(PointerEventData eventData)
+		{
+			m_pointerStart = LocalPointer(eventData);
+			m_contentStart = content.anchoredPosition;
+		}
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			Vector2 position = m_contentStart + LocalPointer(eventData) - m_pointerStart;
+			Rect view = viewRect.rect, rect = content.rect;
+			content.anchoredPosition = new Vector2(Mathf.Clamp(position.x, view.xMax - rect.xMax, view.xMin - rect.xMin),
+				Mathf.Clamp(position.y, view.yMax - rect.yMax, view.yMin - rect.yMin));
+		}
+
+		// The pointer in the view's plane, in its local units.
+		Vector2 LocalPointer(PointerEventData eventData)
+		{
+			Vector3 world;
+			RectTransformUtility.ScreenPointToWorldPointInRectangle(viewRect, eventData.position, eventData.pressEventCamera, out world);
+			return viewRect.InverseTransformPoint(world);
+		}
 	}
 
 	public class CanvasScaler : UIBehaviour, IRectComponent

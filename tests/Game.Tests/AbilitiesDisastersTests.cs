@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Script.Data;
+using Assets.Script.GamePlay.Visual;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
 using Assets.Script.Plugin.Models;
@@ -290,6 +291,20 @@ namespace Game.Tests
 			game.Run("click InputListener@" + fire.name + " OnPointerClick");
 			Assert.Contains("_txtNormalTip: At full strength.", game.Show());
 			Assert.DoesNotContain("_txtCostValue", game.Show());
+		}
+
+		// A cast disaster, tapped and dragged over the sea, gets a track there and moves along it over the next turns (the tap on the globe closes its info).
+		[Fact]
+		public void ACastDisasterDraggedOverTheSeaMovesAlongItsTrack()
+		{
+			using TestGame game = Aiming(2014).Run("click UIDisasterCreator OnRelease");
+			DisasterBase heat = Disasters(EDisasterType.HOTAIR).Single();
+			game.Run("click InputListener@" + heat.name + " OnPointerClick", "drag " + heat.name + " 400 -100", "click Earth@Map02_land_14 OnPointerClick");
+			Vector3 end = UnityEngine.Object.FindObjectsOfType<DisasterTrackLine>().Single(t => t.GetTrackPath().Count > 0).GetTrackPath().Last();
+			float left = Vector3.Distance(heat.transform.position, end);
+			int turn = TimeManager.Instance.PassTurns;
+			game.PlayUntil(() => TimeManager.Instance.PassTurns == turn + 2);
+			Assert.True(Vector3.Distance(heat.transform.position, end) < left - 1f);
 		}
 
 		// Clusters join touching blocks of one landscape (the key block first); aiming highlights the live blocks and shows each cluster's icon on its key block.

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Script.Localization;
 using Assets.Script.Manager;
 using Assets.Script.Manager.General;
@@ -239,6 +240,15 @@ namespace Game.Tests
 			game.Run("click Panel_UserManual OnClickClose");
 			Assert.Null(game.Get<Panel_UserManual>());
 			Assert.NotNull(game.Get<Panel_DifficultySelect>());
+		}
+
+		// A drag of a page width (1280) turns to the next page, past the last it stays, a short one snaps back; the game reports the page shown (from 0).
+		[Fact]
+		public void DraggingTheUserManualTurnsItsPagesAndAShortDragSnapsBack()
+		{
+			using TestGame game = AtScenarioSelect().Run("click Panel_ScenarioSelect OnClickScenario 1", "click Panel_DifficultySelect OnClickUserManual");
+			game.Run("drag Pages -1280 0", "wait 1", "drag Pages -1280 0", "wait 1", "drag Pages -1280 0", "wait 1", "drag Pages 300 0", "wait 1");
+			Assert.Equal(new[] { 0, 1, 2, 2 }, Regex.Matches(game.Log.ToString(), "Help \\{\"PageNumber\":(\\d)\\}").Select(m => int.Parse(m.Groups[1].Value)));
 		}
 	}
 }

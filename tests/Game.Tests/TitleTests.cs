@@ -148,12 +148,12 @@ namespace Game.Tests
 		public void BackKeyAsksToQuitCancelClosesConfirmEnds()
 		{
 			using TestGame game = new TestGame();
-			Assert.Contains("[AskQuit]", game.Run("click ApplicationMgr OnBackKey").Show());
+			Assert.Contains("[AskQuit]", game.Run("key Escape").Show());
 			Assert.DoesNotContain("[AskQuit]", game.Run("click Panel_AskQuit OnClickCancel").Show());
-			Assert.DoesNotContain("[AskQuit]", game.Run("click ApplicationMgr OnBackKey", "click ApplicationMgr OnBackKey").Show());
+			Assert.DoesNotContain("[AskQuit]", game.Run("key Escape", "key Escape").Show());
 			Assert.False(game.Host.HasQuit);
 
-			game.Run("click ApplicationMgr OnBackKey", "click Panel_AskQuit OnClickConfirm");
+			game.Run("key Escape", "click Panel_AskQuit OnClickConfirm");
 			Assert.True(game.Host.HasQuit);
 		}
 	}
