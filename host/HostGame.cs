@@ -183,18 +183,86 @@ namespace Host
 			object[] values = new object[parameters.Length];
 			for (int i = 0, a = 0; i < parameters.Length; i++)
 			{
-				values[i] = pointer(parameters[i]) ? new PointerEventData(EventSystem.current) { pointerPress = tapped, pointerCurrentRaycast = new RaycastResult { gameObject = tapped }, pointerPressRaycast = new RaycastResult { gameObject = tapped } }
-					: Convert(args[a++], parameters[i].ParameterType);
+				values[i] = pointer(parameters[i]) ? Tap(tapped) : Convert(args[a++], parameters[i].ParameterType);
+			}
+			// A handler that buttons carry (their persistent listeners) is reached only through one of them the player can tap.
+			Button[] carriers = component.transform.root.GetComponentsInChildren<Button>(true).Where(b => Carries(b, component, handler, null)).ToArray();
+			Button[] buttons = component is Button self && method == "OnPointerClick" ? new[] { self } : carriers.Where(b => Carries(b, component, handler, values)).ToArray();
+			if (carriers.Length > 0 && buttons.Length == 0)
+			{
+				m_out.WriteLine("no button for " + typeName + "." + method + " " + string.Join(" ", args));
+				return null;
+			}
+			Button button = buttons.FirstOrDefault(b => Refusal(b) == null);
+			if (buttons.Length > 0 && button == null)
+			{
+				m_out.WriteLine("button " + buttons[0].name + " is " + Refusal(buttons[0]));
+				return null;
 			}
 			try
 			{
+				if (button != null)
+				{
+					button.OnPointerClick(Tap(button.gameObject));
+					return null;
+				}
 				return handler.Invoke(component, values);
 			}
-			catch (TargetInvocationException e)
+			catch (Exception e)
 			{
-				UnityEngine.Debug.LogException(e.InnerException);
+				UnityEngine.Debug.LogException(e is TargetInvocationException ? e.InnerException : e);
 				return null;
 			}
+		}
+
+		// The event data of a tap on that object, as the event system gives it.
+		static PointerEventData Tap(GameObject tapped)
+		{
+			return new PointerEventData(EventSystem.current) { pointerPress = tapped, pointerCurrentRaycast = new RaycastResult { gameObject = tapped }, pointerPressRaycast = new RaycastResult { gameObject = tapped } };
+		}
+
+		// Whether the button's listeners call that handler of the component (with these arguments, where given).
+		static bool Carries(Button button, Component component, MethodInfo handler, object[] values)
+		{
+			UnityEngine.Events.UnityEventBase click = button.onClick;
+			if (click.GetListeners().Any(d => d.Target == component && d.Method.Name == handler.Name) && (values == null || values.Length == 0))
+			{
+				return true;
+			}
+			for (int i = 0; i < click.GetPersistentEventCount(); i++)
+			{
+				string argument = click.GetPersistentArgument(i);
+				if (click.GetPersistentTarget(i) == component && click.GetPersistentMethodName(i) == handler.Name && (values == null
+					|| (argument == null ? values.Length == 0 : values.Length == 1 && Equals(Convert(argument, handler.GetParameters()[0].ParameterType), values[0]))))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		// The panels with a full-screen background: a tap on what was shown before one of them lands on that background.
+		static readonly UIPanelType[] Covering = { UIPanelType.InGame_ResultPopup, UIPanelType.PopUp_MessageBox, UIPanelType.PopUp_MessageBoxBlue, UIPanelType.InGame_Settings };
+
+		// Why the player cannot tap the button (hidden, disabled, covered), or null.
+		static string Refusal(Button button)
+		{
+			if (!button.isActiveAndEnabled)
+			{
+				return "hidden";
+			}
+			for (Transform t = button.transform; t != null; t = t.parent)
+			{
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				if (!button.interactable || group != null && (!group.interactable || !group.blocksRaycasts))
+				{
+					return "disabled";
+				}
+			}
+			UIPanelBase own = button.GetComponentInParent<UIPanelBase>();
+			UIPanelBase cover = Object.FindObjectsOfType<UIPanelBase>().FirstOrDefault(p => p != own && p.gameObject.activeInHierarchy && Covering.Contains(p.GetPanelType())
+				&& !button.transform.IsChildOf(p.transform) && (own == null || EngineLoop.ShownOrder(p.gameObject) > EngineLoop.ShownOrder(own.gameObject)));
+			return cover != null ? "covered by " + cover.GetType().Name : null;
 		}
 
 		/// <summary>The active component of that type name (on the object of that name, where given).</summary>
@@ -219,6 +287,10 @@ namespace Host
 					{
 						sb.Append("  ").Append(text.gameObject.name).Append(": ").Append(text.text.Replace("\n", " / ")).AppendLine();
 					}
+				}
+				foreach (Button button in panel.GetComponentsInChildren<Button>().Where(b => Refusal(b) == "disabled"))
+				{
+					sb.Append("  ").Append(button.name).AppendLine(": (disabled)");
 				}
 			}
 			if (sb.Length == 0)

@@ -63,6 +63,10 @@ namespace Host
 				{
 					spec(c);
 				}
+				if (s_buttons.TryGetValue(t, out string[] buttons))
+				{
+					Wire(c, buttons);
+				}
 			}
 		}
 

@@ -49,16 +49,17 @@ namespace Host
 					"DisasterPanel:Canvas", "DisasterPanel/{CenterMask,BackImage}");
 				Link(p, "backImages", "NewsPicture{0-15}");
 				Link(p, "expressionImages", "HostExpression{0-5}");
+				// The hint's and the guide's texts and buttons sit in their panels.
+				foreach (string part in new[] { "HintPanel/TextHintContent", "HintPanel/HintNextButton", "HintPanel/HintCloseButton", "TutorialPanel/TextTutorialContent",
+					"TutorialPanel/continueButton", "TutorialPanel/closeButton" }.Where(f => p.GetType().GetField(f.Split('/')[1]) != null))
+				{
+					Link(p, part.Split('/')[1], part);
+				}
 			},
 			[typeof(Panel_NewsHint_Tutorial)] = p =>
 			{
 				((Panel_NewsHint_Tutorial)p).FocusFogCity = FocusFogCities.ToList();
-				// The hint's and the guide's texts and buttons sit in their panels; the guided steps' panels carry their texts.
-				foreach (string[] part in new[] { new[] { "TextHintContent", "HintPanel" }, new[] { "HintNextButton", "HintPanel" }, new[] { "HintCloseButton", "HintPanel" },
-					new[] { "TextTutorialContent", "TutorialPanel" }, new[] { "continueButton", "TutorialPanel" } })
-				{
-					Link(p, part[0], part[1] + "/" + part[0]);
-				}
+				// The guided steps' panels carry their texts.
 				string[][] texts = { new[] { "ClickLearnPanel!", "Tap Learn: it costs Dark Force points." }, new[] { "QuitAbilitPanel!", "Close the map and watch Asia pollute." },
 					new[] { "DisasterPanel/DisasterPanel_0!", "The sight marks the block the disaster strikes." },
 					new[] { "DisasterPanel/DisasterPanel_1!", "It spreads around: the brighter a block, the harder it is hit." },
@@ -79,6 +80,7 @@ namespace Host
 				// The CCS shield bar starts empty; its reduce animation (hidden, inside the CCS panel: the game start shows the HUD's direct children) plays when the shield loses research.
 				C(p, "_ccsProgressFill:Image").GetComponent<Image>().fillAmount = 0f;
 				Link(p, "ReduceAnimation", "CCS_panel/ReduceAnimation!");
+				Link(p, "LeoCountDownText", "LeoCountDownContainer/LeoCountDownText");
 				Link(p, "Text_NewsContent", "News/Mask/Text_NewsContent");
 				Link(p, "Text_NewsContent_2", "News/Mask/Text_NewsContent_2");
 				Link(p, "_uiDisaterCreator", "UIDisasterCreator:Canvas");
@@ -147,6 +149,7 @@ namespace Host
 				C(sourceIcon, "{iconContainer,buttonContainer,populationAnim}:CanvasGroup", "copObj:Animator",
 					"buttonContainer2/Button:Button", "buttonContainer2/costText:Text", "hp_bg:Image", "damageVfxContainer", "_shelterObj/shelterVfx",
 					"_shelterObj/shelterImg/Foreground:Image", "hp_value_damage!");
+				Wire(sourceIcon, "buttonContainer/Button=OnClickStartButton", "buttonContainer2/Button=OnClickDisasterButton");
 				// The COP popup over the conference city: the vote's agenda, each region's yes/no and the months left.
 				string bars = "copContainer/Bars/AwarenessStats_{1-6}";
 				C(sourceIcon, "copContainer:CanvasGroup,Panel_COP", "copContainer/{Title,Subtitle,time}/Text:Text", "copContainer/Result/{Text,Text_Bg}:Text",
@@ -188,6 +191,7 @@ namespace Host
 				}
 				C(follower, "panelContainer/panelContent:Image");
 				follower.GetComponent<LeoFollowerIcon>().BrideText.text = "Bribe";
+				Wire(follower, "iconContainer=OnClick", "panelContainer/panelContent/panelButton/BrideButton=OnClickBride");
 			},
 			[typeof(Panel_SkillMap)] = p =>
 			{
@@ -454,7 +458,9 @@ namespace Host
 		// The ability icon and line templates the ability maps instantiate.
 		static void AbilitySamples(Component p)
 		{
-			C(Link(p, "PrefabIcon", "Samples!/AbilityIcon:Button"), "iconImg:CanvasGroup", "comboObj:Animation");
+			Component icon = Link(p, "PrefabIcon", "Samples!/AbilityIcon:Button");
+			C(icon, "iconImg:CanvasGroup", "comboObj:Animation");
+			Wire(icon, "=OnClick");
 			C(Link(p, "PrefabLine", "Samples!/AbilityLine"), "line{1-3}:CanvasGroup");
 		}
 	}

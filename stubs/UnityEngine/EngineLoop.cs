@@ -59,6 +59,11 @@ namespace UnityEngine
 			set { s_deltaTime = value > 0f ? value : throw new ArgumentOutOfRangeException(nameof(value)); }
 		}
 
+		internal static long s_shown;
+
+		// The order in which objects were made or last set active: of two panels, the one shown later is drawn over the other.
+		public static long ShownOrder(GameObject go) { return go.m_shownAt; }
+
 		// Registers the builder that makes the objects of a scene; SceneManager.LoadScene(name) runs it.
 		public static void RegisterScene(string sceneName, Action build) { s_scenes[sceneName] = build; }
 

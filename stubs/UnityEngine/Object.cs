@@ -113,6 +113,8 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_dontDestroy;
 		[NonSerialized] internal bool m_asset;
 		[NonSerialized] internal Transform m_transform;
+		// When it was made or last set active (EngineLoop.ShownOrder).
+		[NonSerialized] internal long m_shownAt = ++EngineLoop.s_shown;
 		string m_tag = "Untagged";
 
 		public GameObject() : this("New Game Object")
@@ -173,6 +175,7 @@ namespace UnityEngine
 			if (value)
 			{
 				m_activeSelf = true;
+				m_shownAt = ++EngineLoop.s_shown;
 				if (activeInHierarchy)
 				{
 					EngineLoop.Activate(this);

@@ -14,8 +14,32 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		internal List<Delegate> m_calls = new List<Delegate>();
+		// The calls a prefab sets (persistent listeners): a target's method by name, with its argument; RemoveAllListeners keeps them.
+		List<(Object target, string method, string argument)> m_persistent = new List<(Object, string, string)>();
 
 		public void RemoveAllListeners() { m_calls.Clear(); }
+
+		public int GetPersistentEventCount() { return m_persistent.Count; }
+		public Object GetPersistentTarget(int index) { return m_persistent[index].target; }
+		public string GetPersistentMethodName(int index) { return m_persistent[index].method; }
+
+		// Stand-in only: what a prefab's inspector sets (a method with no parameter, or one whose argument is given as text), and reads.
+		public void AddPersistentListener(Object target, string methodName, string argument = null) { m_persistent.Add((target, methodName, argument)); }
+		public string GetPersistentArgument(int index) { return m_persistent[index].argument; }
+		// Stand-in only: the listeners the code added.
+		public IReadOnlyList<Delegate> GetListeners() { return m_calls; }
+
+		// The persistent calls run first, as Unity's.
+		protected void InvokePersistent()
+		{
+			foreach ((Object target, string method, string argument) in m_persistent.ToArray())
+			{
+				System.Reflection.MethodInfo m = EngineLoop.FindMethod(target.GetType(), method, argument == null ? 0 : 1);
+				Type type = argument == null ? null : m.GetParameters()[0].ParameterType;
+				EngineLoop.Call(m, target, argument == null ? null
+					: new[] { type.IsEnum ? Enum.Parse(type, argument, true) : Convert.ChangeType(argument, type, System.Globalization.CultureInfo.InvariantCulture) });
+			}
+		}
 
 		// For Instantiate: listeners on objects of the copied tree are bound to their copies.
 		internal UnityEventBase CloneFor(Dictionary<object, object> map)
@@ -26,6 +50,7 @@ namespace UnityEngine.Events
 				object target;
 				return d.Target != null && !d.Method.IsStatic && map.TryGetValue(d.Target, out target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
 			});
+			e.m_persistent = m_persistent.ConvertAll(c => (map.TryGetValue(c.target, out object target) ? (Object)target : c.target, c.method, c.argument));
 			return e;
 		}
 	}
@@ -38,6 +63,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (Delegate d in m_calls.ToArray())
 			{
 				((UnityAction)d)();

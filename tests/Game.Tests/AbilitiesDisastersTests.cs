@@ -96,7 +96,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AnAbilityNeedsItsPrerequisiteAndThePointsAndUnlearningRefunds()
+		public void AnAbilityNeedsItsPrerequisiteAndThePointsAndALearntOneStays()
 		{
 			using TestGame game = Started();
 			Panel_AbilityMap map = game.Run("click Panel_InGameHUD OnClickAbility", "wait 1", "click Panel_AbilityMap OnSelectAbility AbilityIcon_1102").Get<Panel_AbilityMap>();
@@ -117,12 +117,12 @@ namespace Game.Tests
 			Assert.True(AbilityManager.Instance.GetCost(1102) > 10);
 			Assert.True(map.ActiveButton.gameObject.activeSelf);
 			Assert.False(map.ActiveButton.interactable);
+			game.Run(Learn);
+			Assert.Equal(10, DarkForceManager.Instance.DarkForcePoints);
 
-			// Unlearning gives DegenerateDFP back and locks what needed it again.
+			// A learnt ability hides the button: it cannot be unlearnt.
 			game.Run("click Panel_AbilityMap OnSelectAbility AbilityIcon_1101", Learn);
-			Assert.Equal(10 + AbilityManager.Instance.DegenerateDFP, DarkForceManager.Instance.DarkForcePoints);
-			Assert.DoesNotContain(1101, AbilityManager.Instance.LearntAbilities);
-			Assert.DoesNotContain(1102, AbilityManager.Instance.UnlockedAbilities);
+			Assert.Contains(1101, AbilityManager.Instance.LearntAbilities);
 		}
 
 		[Fact]

@@ -102,12 +102,12 @@ namespace Game.Tests
 			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
 
 			// The ability map (the scene's) and the settings (a general panel) both stop the time; closing one leaves it stopped.
-			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_InGameHUD OnClickSetting", "click Panel_AbilityMap OnClickClose");
+			game.Run("click Panel_InGameHUD OnClickAbility", "click Panel_InGameHUD OnClickSetting", "click Panel_Settings OnClickClose");
 			int turns = TimeManager.Instance.PassTurns;
 			game.Run("wait 5");
 			Assert.Equal(TimeManager.EGameState.GAME_PAUSE, TimeManager.Instance.GetGameState());
 			Assert.Equal(turns, TimeManager.Instance.PassTurns);
-			game.Run("click Panel_Settings OnClickClose");
+			game.Run("click Panel_AbilityMap OnClickClose");
 			Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
 			game.Run("wait 2.1");
 			Assert.True(TimeManager.Instance.PassTurns > turns);

@@ -220,7 +220,8 @@ namespace Game.Tests
 		{
 			using TestGame game = AtPowerSelect();
 			PlayGamesPlatform.SignInRefusedForTests = true;
-			game.Run("click Panel_DisasterPowerSelect OnClickShopButton");
+			Scenario.CurrentRedPlanetsNum = 2;
+			game.Run("click Panel_DisasterPowerSelect OnClickSlot 2", "click Panel_DisasterPowerSelect OnClickShopButton");
 			Assert.Null(game.Get<Panel_RedPlanet_Shop>());
 			Assert.NotNull(game.Get<Panel_DisasterPowerSelect>());
 			Assert.Equal(LocalizationManager.Instance.GetText("LOC_Facebook_Error"), game.Get<Panel_PopUpMessageBox>().message);

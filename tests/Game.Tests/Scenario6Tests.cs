@@ -16,6 +16,7 @@ namespace Game.Tests
 		{
 			TestGame game = new TestGame();
 			ScenarioManager.Instance.IsTutorialFinished = true;
+			ScenarioManager.Instance.UnLockScenario(EScenarioType.SCENARIO6);
 			return game.Run("click Panel_StartMenu OnClickStart", "click Panel_ScenarioSelect OnClickScenario 6", "click Panel_DifficultySelect OnClickDifficuLty EASY", "wait 8",
 				"click Panel_StartNews OnClickNewsButtonOk", "click Panel_StartNews OnClickNewsButtonOk", "frames 3");
 		}

@@ -113,8 +113,8 @@ namespace Game.Tests
 			PlayUntil(game, () => WorldManager.Instance.maxTutorialLayout == 2);
 			Assert.Contains(Bubble, game.Show());
 
-			// Back (true) to the first, back again round to the last, forward round to the first.
-			foreach ((string backward, string shown, string hidden) in new[] { ("true", Fog, Bubble), ("true", Bubble, Fog), ("false", Fog, Bubble) })
+			// Back (true) to the first, forward to the last.
+			foreach ((string backward, string shown, string hidden) in new[] { ("true", Fog, Bubble), ("false", Bubble, Fog) })
 			{
 				game.Run("click Panel_TutorialHint OnClickNext " + backward);
 				Assert.Contains(shown, game.Show());
@@ -177,7 +177,8 @@ namespace Game.Tests
 		public void SkipTutorialEndsItTheSameWay()
 		{
 			using TestGame game = Started();
-			game.Run("wait 2", "click Panel_InGameHUD OnClickSetting", "click Panel_Settings SkipTutorial");
+			// Its button is hidden (a debug one): the test calls the handler.
+			game.Run("wait 2", "click Panel_InGameHUD OnClickSetting").Get<Panel_Settings>().SkipTutorial();
 			Assert.Equal(LocalizationManager.Instance.GetText("LOC_UI_Tutorial_Skip_Warning"), game.Get<Panel_PopUpMessageBox>().message);
 
 			game.Run(Ok, "wait 8");
