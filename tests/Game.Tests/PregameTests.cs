@@ -77,6 +77,23 @@ namespace Game.Tests
 			Assert.Equal(EScenarioType.SCENARIO2, Scenario.CurrentScenarioType);
 		}
 
+		// A tap reaches a handler only through a button the player can tap: shown, enabled, under no panel shown over it.
+		[Fact]
+		public void ATapReachesOnlyAShownEnabledUncoveredButton()
+		{
+			using TestGame game = AtScenarioSelect().Run("click Panel_ScenarioSelect OnClickScenario 5", "click Panel_ScenarioSelect OnClickAddRP");
+			Assert.Contains("  Scenario5: (disabled)", game.Show());
+			Assert.Contains("button Scenario5 is disabled", game.Log.ToString());
+			Assert.Contains("button BtnDebugAddRP is hidden", game.Log.ToString());
+			Assert.Equal(10, Scenario.CurrentRedPlanetsNum);
+			Assert.Null(game.Get<Panel_DifficultySelect>());
+
+			// The tutorial's question box lies over the scenarios.
+			game.Run("click Panel_ScenarioSelect OnClickScenario 0", "click Panel_ScenarioSelect OnClickScenario 1");
+			Assert.Contains("button Scenario1 is covered by Panel_PopUpMessageBox", game.Log.ToString());
+			Assert.Null(game.Get<Panel_DifficultySelect>());
+		}
+
 		[Fact]
 		public void ScenarioSelectShowsComingSoonSendsShortPlayersToTheShopAndAsksBeforeTheTutorial()
 		{
