@@ -274,30 +274,70 @@ namespace Host
 				.FirstOrDefault(c => objectName == null || c.gameObject.name == objectName);
 		}
 
-		/// <summary>The active panels and the texts they display.</summary>
+		/// <summary>
+		/// What the player sees: the active panels with the texts they display and their disabled buttons, then what is shown outside
+		/// the panels; the globe's shown icons and the news list's items by the name `click …@&lt;name&gt;` takes, with their texts.
+		/// </summary>
 		public static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (UIPanelBase panel in Object.FindObjectsOfType<UIPanelBase>().Where(p => p.gameObject.activeInHierarchy))
 			{
 				sb.Append('[').Append(panel.GetPanelType()).Append("] ").Append(panel.GetType().Name).AppendLine();
-				foreach (Text text in panel.GetComponentsInChildren<Text>())
-				{
-					if (!string.IsNullOrEmpty(text.text))
-					{
-						sb.Append("  ").Append(text.gameObject.name).Append(": ").Append(text.text.Replace("\n", " / ")).AppendLine();
-					}
-				}
-				foreach (Button button in panel.GetComponentsInChildren<Button>().Where(b => Refusal(b) == "disabled"))
-				{
-					sb.Append("  ").Append(button.name).AppendLine(": (disabled)");
-				}
+				Describe(sb, panel.transform, "  ");
+			}
+			StringBuilder outside = new StringBuilder();
+			foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.GetComponent<UIPanelBase>() == null))
+			{
+				Describe(outside, root, "  ");
+			}
+			if (outside.Length > 0)
+			{
+				sb.AppendLine("(outside the panels)").Append(outside);
 			}
 			if (sb.Length == 0)
 			{
 				sb.AppendLine("(no panel shown)");
 			}
 			return sb.ToString();
+		}
+
+		// The shown texts, then the disabled buttons, under an object in the order of its tree; an icon or a news item under its name; other panels apart.
+		static void Describe(StringBuilder sb, Transform root, string indent)
+		{
+			StringBuilder disabled = new StringBuilder();
+			void Walk(Transform t)
+			{
+				foreach (Component c in t.GetComponents<Component>())
+				{
+					if (c is Text text && text.enabled && !string.IsNullOrEmpty(text.text))
+					{
+						sb.Append(indent).Append(t.name).Append(": ").Append(text.text.Replace("\n", " / ")).AppendLine();
+					}
+					else if (c is Button button && Refusal(button) == "disabled")
+					{
+						disabled.Append(indent).Append(t.name).AppendLine(": (disabled)");
+					}
+				}
+				for (int i = 0; i < t.childCount; i++)
+				{
+					Transform child = t.GetChild(i);
+					MonoBehaviour icon = child.GetComponents<MonoBehaviour>().FirstOrDefault(c => c is NewsListItem || c.GetType().GetProperty("isVisible") != null);
+					if (!child.gameObject.activeSelf || child.GetComponent<UIPanelBase>() != null || icon != null && icon.GetType().GetProperty("isVisible")?.GetValue(icon) is false)
+					{
+						continue;
+					}
+					if (icon == null)
+					{
+						Walk(child);
+						continue;
+					}
+					sb.Append(indent).Append('@').Append(child.name).AppendLine();
+					Describe(sb, child, indent + "  ");
+				}
+			}
+			Walk(root);
+			sb.Append(disabled);
 		}
 
 		static object Convert(string value, Type type)

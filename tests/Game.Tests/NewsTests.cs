@@ -128,12 +128,15 @@ namespace Game.Tests
 			Assert.Contains("Text_NewsContent: " + city + " hosts a climate conference: in 12 months the nations vote to ban Heavy Industry.", game.Show());
 			Look(game, WorldManager.Instance.GetSourceNode(cop.holdCityId).gameObject);
 			game.Run("click SourceIcon@City_" + cop.holdCityId + "_Icon OnClickCOP");
-			Assert.Contains("Text: Climate conference\n  Text: On the agenda: a ban on Heavy Industry\n  Text: " + cop.countdownTurn + " months left\n  Text: THE BAN FAILS", game.Show());
+			Assert.Contains("Text: Climate conference\n    Text: On the agenda: a ban on Heavy Industry\n    Text: " + cop.countdownTurn + " months left\n    Text: THE BAN FAILS", game.Show());
 
 			// Asia taxes its industry, America builds shelters, then demands American Industry.
+			// The news list's second item (the conference's is the first) turns the globe to its icon and opens it.
 			PlayUntil(game, () => Reaction(WorldReactionType.GOVERNMENT_ACTION) != null);
-			Look(game, Region(1).linkPointObject);
-			game.Run("click GovernmentIcon@Government_1_Icon OnClick");
+			Item(game, NewsListType.GA, 1);
+			Assert.Contains("  @News_COP_" + cop.holdCityId, game.Show());
+			game.Run("click NewsListItem@News_GA_1 OnClick", "wait 5");
+			Assert.Contains("@Government_1_Icon", game.Show());
 			Assert.Contains("panelContentText: Asia will tax Asian Industry in 8 months.", game.Show());
 			string seen = PlayUntil(game, () => Reaction(WorldReactionType.REGION_REQUIREMENT) != null);
 			Assert.Contains("TitleText: America builds shelters", seen);

@@ -103,6 +103,7 @@ namespace Assets.Script.UI
         private void AddListItem(NewsListType newsType, int belongRegionId)
         {
             NewsListItem item = Instantiate(itemPrefab);
+            item.name = "News_" + newsType + "_" + belongRegionId;
             item.Initialize(newsType, belongRegionId);
             item.transform.SetParent(transform);
             item.transform.localScale = Vector3.one;
