@@ -138,6 +138,9 @@ namespace Game.Tests
 		public void TheChecklistTicksAsItsGoalsAreMet()
 		{
 			using TestGame game = Started();
+			// The guided disaster's step shows outside the news panel.
+			PlayUntil(game, () => game.Get<Panel_NewsHint_Tutorial>()?.DisasterPanel_0.activeInHierarchy == true);
+			Assert.Contains("(outside the panels)\n  Text: The sight marks the block the disaster strikes.", game.Show());
 			PlayUntil(game, () => SequenceManager.Instance.IsDisasterButtonShow && !WorldManager.Instance.IsSequenceStart);
 			game.Run("wait 1.5");
 			Assert.Equal(new[] { true, false, false, false }, Ticks(game));
