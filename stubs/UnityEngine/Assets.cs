@@ -324,6 +324,9 @@ namespace UnityEngine
 
 		public static Shader Find(string name) { return new Shader { name = name }; }
 
+		// The most detailed shader level drawn (nothing is drawn: the value is kept).
+		public static int globalMaximumLOD { get; set; }
+
 		public static int PropertyToID(string name)
 		{
 			int id;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop (stand-in only: EngineLoop), Time and SceneManager: fixed-step frames that run the scripts' lifecycle, coroutines, invokes, destroys and scene loads.
+// Stand-in for Unity's player loop (stand-in only: EngineLoop), Time and SceneManager: fixed-step frames that run the scripts' lifecycle, coroutines, destroys and scene loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,15 +12,6 @@ namespace UnityEngine
 	public static class EngineLoop
 	{
 		enum Msg { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit }
-
-		class InvokeEntry
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public double due;
-			public float rate;
-			public bool cancelled;
-		}
 
 		internal interface IRequest
 		{
@@ -36,7 +27,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> s_objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<Object> s_pendingDestroys = new List<Object>();
 		static readonly List<KeyValuePair<Object, double>> s_timedDestroys = new List<KeyValuePair<Object, double>>();
 		static readonly List<Object> s_deferred = new List<Object>();
@@ -49,10 +39,9 @@ namespace UnityEngine
 
 		internal static double s_time, s_unscaled, s_levelLoad, s_fixedTime;
 		internal static int s_frame;
-		internal static float s_timeScale = 1f;
 		internal static bool s_inFixed;
 
-		// Seconds of one frame (unscaled); default 1/30. Time.deltaTime is this times Time.timeScale.
+		// Seconds of one frame; default 1/30.
 		public static float DeltaTime
 		{
 			get { return s_deltaTime; }
@@ -92,19 +81,19 @@ namespace UnityEngine
 			}
 		}
 
-		// Frames until this many unscaled seconds have passed (Time.timeScale does not change the count).
+		// Frames until this many seconds have passed.
 		public static void RunSeconds(float seconds)
 		{
 			RunFrames((int)Math.Ceiling(seconds / s_deltaTime - 1e-6));
 		}
 
-		// One frame: Start, FixedUpdate, Update, coroutines, invokes, LateUpdate, end-of-frame coroutines, destroys, scene loads.
+		// One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys, scene loads.
 		public static void Step()
 		{
 			PollRequests();
 			s_frame++;
 			s_unscaled += s_deltaTime;
-			s_time += s_deltaTime * s_timeScale;
+			s_time += s_deltaTime;
 			for (int i = 0; i < s_behaviours.Count; i++)
 			{
 				MonoBehaviour b = s_behaviours[i];
@@ -130,7 +119,6 @@ namespace UnityEngine
 			}
 			RunMessage(Msg.Update);
 			RunCoroutines(false);
-			RunInvokes();
 			RunMessage(Msg.LateUpdate);
 			RunCoroutines(true);
 			RunDestroys();
@@ -138,7 +126,6 @@ namespace UnityEngine
 			s_objects.RemoveAll(o => o.m_destroyed);
 			s_behaviours.RemoveAll(b => b.m_destroyed);
 			s_coroutines.RemoveAll(c => c.m_done);
-			s_invokes.RemoveAll(e => e.cancelled);
 		}
 
 		// Destroys every object (DontDestroyOnLoad ones too; only their OnDisable/OnDestroy run) and clears time, pending loads,
@@ -162,14 +149,12 @@ namespace UnityEngine
 			s_objects.Clear();
 			s_behaviours.Clear();
 			s_coroutines.Clear();
-			s_invokes.Clear();
 			s_pendingDestroys.Clear();
 			s_timedDestroys.Clear();
 			s_asyncLoads.Clear();
 			s_pendingScene = null;
 			s_time = s_unscaled = s_levelLoad = s_fixedTime = 0.0;
 			s_frame = 0;
-			s_timeScale = 1f;
 			Input.s_pointer = Vector3.zero;
 			Input.s_key = KeyCode.None;
 			Resources.Clear();
@@ -371,7 +356,6 @@ namespace UnityEngine
 			go.m_transform.SetParent(null, false);
 			foreach (MonoBehaviour b in Behaviours(go, false))
 			{
-				CancelInvoke(b, null);
 				s_deferred.RemoveAll(x => ReferenceEquals(x, b));
 			}
 			s_deferred.RemoveAll(o => o is GameObject g && g.m_transform.IsChildOf(go.m_transform));
@@ -624,7 +608,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in list)
 			{
 				StopCoroutines(b, c => true);
-				CancelInvoke(b, null);
 				if (b.m_live)
 				{
 					b.m_live = false;
@@ -638,11 +621,10 @@ namespace UnityEngine
 					Send(b, Msg.OnDestroy);
 				}
 				StopCoroutines(b, c => true);
-				CancelInvoke(b, null);
 			}
 		}
 
-		// ---- coroutines and invokes ----
+		// ---- coroutines ----
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
 		{
@@ -761,63 +743,6 @@ namespace UnityEngine
 					}
 				}
 				Advance(c);
-			}
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
-		{
-			s_invokes.Add(new InvokeEntry { owner = owner, method = method, due = s_time + time, rate = rate });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			foreach (InvokeEntry e in s_invokes)
-			{
-				if (ReferenceEquals(e.owner, owner) && (method == null || e.method == method))
-				{
-					e.cancelled = true;
-				}
-			}
-		}
-
-		static void RunInvokes()
-		{
-			int n = s_invokes.Count;
-			for (int i = 0; i < n; i++)
-			{
-				InvokeEntry e = s_invokes[i];
-				if (e.cancelled || s_time < e.due - 1e-9)
-				{
-					continue;
-				}
-				if (e.owner.m_destroyed)
-				{
-					e.cancelled = true;
-					continue;
-				}
-				if (e.rate > 0f)
-				{
-					e.due += e.rate;
-				}
-				else
-				{
-					e.cancelled = true;
-				}
-				MethodInfo m = FindMethod(e.owner.GetType(), e.method, 0);
-				if (m == null)
-				{
-					Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");
-					e.cancelled = true;
-					continue;
-				}
-				try
-				{
-					Call(m, e.owner, null);
-				}
-				catch (Exception ex)
-				{
-					Debug.LogException(ex);
-				}
 			}
 		}
 
@@ -1107,18 +1032,12 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime { get { return EngineLoop.s_inFixed ? fixedDeltaTime : EngineLoop.DeltaTime * EngineLoop.s_timeScale; } }
+		public static float deltaTime { get { return EngineLoop.s_inFixed ? fixedDeltaTime : EngineLoop.DeltaTime; } }
 		public static float unscaledDeltaTime { get { return EngineLoop.DeltaTime; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float time { get { return (float)EngineLoop.s_time; } }
 		public static float realtimeSinceStartup { get { return (float)EngineLoop.s_unscaled; } }
 		public static float timeSinceLevelLoad { get { return (float)(EngineLoop.s_time - EngineLoop.s_levelLoad); } }
-
-		public static float timeScale
-		{
-			get { return EngineLoop.s_timeScale; }
-			set { EngineLoop.s_timeScale = Math.Max(0f, value); }
-		}
 	}
 }
 

@@ -48,8 +48,6 @@ namespace UnityEngine.Networking
 		public DownloadHandler downloadHandler { get; set; }
 		public bool isDone { get; private set; }
 		public string error { get; private set; }
-		public long responseCode { get; private set; }
-		public bool isNetworkError { get; private set; }
 		public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() }; }
@@ -103,10 +101,9 @@ namespace UnityEngine.Networking
 			}
 			if (m_response.IsCompletedSuccessfully)
 			{
-				responseCode = (long)m_response.Result.StatusCode;
 				if (!m_response.Result.IsSuccessStatusCode)
 				{
-					error = "HTTP/1.1 " + responseCode + " " + m_response.Result.ReasonPhrase;
+					error = "HTTP/1.1 " + (int)m_response.Result.StatusCode + " " + m_response.Result.ReasonPhrase;
 				}
 			}
 			if (m_body.IsCompletedSuccessfully)
@@ -118,7 +115,6 @@ namespace UnityEngine.Networking
 			}
 			else if (error == null)
 			{
-				isNetworkError = true;
 				error = Describe(m_body.Exception ?? m_response.Exception ?? (Exception)new OperationCanceledException());
 			}
 			isDone = true;

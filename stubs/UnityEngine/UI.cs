@@ -377,68 +377,6 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler
-	{
-		[Serializable]
-		public class ToggleEvent : UnityEvent<bool>
-		{
-		}
-
-		bool m_isOn;
-
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-		public bool isOn
-		{
-			get { return m_isOn; }
-			set
-			{
-				if (m_isOn != value)
-				{
-					m_isOn = value;
-					onValueChanged.Invoke(value);
-				}
-			}
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (isActiveAndEnabled && interactable)
-			{
-				isOn = !isOn;
-			}
-		}
-	}
-
-	public class Slider : Selectable
-	{
-		[Serializable]
-		public class SliderEvent : UnityEvent<float>
-		{
-		}
-
-		float m_value;
-
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-		public float minValue { get; set; }
-		public float maxValue { get; set; } = 1f;
-
-		public float value
-		{
-			get { return m_value; }
-			set
-			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (m_value != v)
-				{
-					m_value = v;
-					onValueChanged.Invoke(v);
-				}
-			}
-		}
-	}
-
-	// A drag moves the content with the pointer as far as the content still covers the view (its own rect); no inertia.
 	public class ScrollRect : UIBehaviour, IRectComponent, IBeginDragHandler, IDragHandler
 	{
 		Vector2 m_pointerStart;

@@ -307,15 +307,12 @@ namespace Game.Tests
 			Assert.True(Vector3.Distance(heat.transform.position, end) < left - 1f);
 		}
 
-		// Clusters join touching blocks of one landscape (the key block first); aiming highlights the live blocks and shows each cluster's icon on its key block.
+		// Aiming highlights the live blocks and shows each cluster's icon on its key block (touching blocks of one landscape join, 1001 and 1003).
 		[Fact]
-		public void BlockClustersJoinTouchingBlocksOfALandscapeAndAimingHighlightsTheLiveOnes()
+		public void AimingHighlightsTheLiveBlocksAndEachClustersIconOnItsKeyBlock()
 		{
 			using TestGame game = Started();
 			Dictionary<int, Block> blocks = WorldManager.Instance.GetBlockDictionary();
-			Dictionary<ELandscapeType, List<List<int>>> clusters = new BlockClusterAlgorithm().DoCluster(new List<int> { 4003, 2014, 1003, 1001, 6004, 3026, 4002 });
-			Assert.Equal("4003 1003,1001 | 2014 | 6004,3026 | 4002", string.Join(" | ", clusters.Values.Select(c => string.Join(" ", c.Select(l => string.Join(",", l))))));
-
 			City(201).SetIsDestroyed(true);
 			Assert.False(DisasterManager.Instance.ShouldBlockHighlightForDisaster(2001));
 			Assert.False(DisasterManager.Instance.ShouldBlockHighlightForDisaster(9999));

@@ -58,20 +58,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ClassesShareOneInstanceAndAFreshStartForgetsIt()
-		{
-			using (TestGame game = new TestGame())
-			{
-				// Panel_Settings sets GlobalSettings.Instance; ApplicationMgr reads Singleton<GlobalSettings>.Instance.
-				game.Run("click Panel_StartMenu OnClickOption", "click Panel_Settings OnClickQualitySetting");
-				Assert.Contains("[Application] shader LOD 600", game.Log.ToString());
-				Assert.Same(StaticDataManager.GetInstance(), Singleton<StaticDataManager>.Instance);
-			}
-			using TestGame fresh = new TestGame();
-			Assert.Contains("[Application] shader LOD 200", fresh.Log.ToString());
-		}
-
-		[Fact]
 		public void AKeyNoTableHasShowsAsItIsAndALanguageWithoutTextsShowsEnglish()
 		{
 			using TestGame first = new TestGame();

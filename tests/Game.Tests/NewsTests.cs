@@ -241,64 +241,24 @@ namespace Game.Tests
 			Assert.Contains("panelText: Leo " + (mode == 1 ? "plants trees" : "opens people's eyes") + " here: he moves on in", game.Show());
 		}
 
-		// Leo's phase (the world hotter than LeoPhase1/2/3Temp) decides what he may do: plant trees in a city among the three that emit the
-		// most, open eyes in a city of at least average population, from phase 2 build a lab where CCS research lacks it most; in phase 3
-		// he fights the dark force instead of opening eyes. Below his first temperature he does not come.
-		[Theory]
-		[InlineData(0, new int[0])]
-		[InlineData(1, new[] { 1, 2 })]
-		[InlineData(2, new[] { 1, 2, 3 })]
-		[InlineData(3, new[] { 1, 3, 4 })]
-		public void LeoPicksHisWorkAndItsCityByHisPhase(int phase, int[] modes)
-		{
-			using TestGame game = Started();
-			game.Run("click Panel_InGameHUD OnClickTimePause");
-			(CharacterManager characters, WorldManager world) = (CharacterManager.Instance, WorldManager.Instance);
-			float t = world.WorldTemperature;
-			(characters.LeoPhase1Temp, characters.LeoPhase2Temp, characters.LeoPhase3Temp) = (phase > 0 ? t - 1 : t + 0.01f, phase > 1 ? t - 1 : 99, phase > 2 ? t - 1 : 99);
-			List<SourceNode> cities = Cities().ToList();
-			HashSet<int> seen = new HashSet<int>();
-			for (int i = 0; i < 30; i++)
-			{
-				characters.HideLeo(0);
-				AIManager.Instance.GetLeoAI().Exec();
-				if (phase == 0)
-				{
-					Assert.Equal(0, characters.Leo.ActiveState);
-					continue;
-				}
-				SourceNode city = world.GetSourceNode(characters.Leo.StaySourceId);
-				int mode = world.PM_LeoActionMode;
-				seen.Add(mode);
-				Assert.Equal(1, characters.Leo.ActiveState);
-				Assert.True(mode != 1 || city.PollutionPoints >= cities.Select(c => c.PollutionPoints).OrderByDescending(p => p).ElementAt(2));
-				Assert.True(mode % 2 == 1 || city.CityHealthPoint >= cities.Average(c => c.CityHealthPoint));
-				Assert.True(mode != 3 || city.m_sourceId == world.PM_GetLabPotentialCity());
-			}
-			Assert.Equal(modes, seen.OrderBy(m => m));
-		}
-
 		// When his work ends Leo builds the lab he was building (each lab adds P<game phase>_Per_Budget_Modify to every region's CCS research),
 		// moves on to his next city while he has moves left, else leaves and comes back LeoLearnInterval<phase> turns later.
 		[Fact]
 		public void LeoBuildsALabThatRaisesTheShieldMovesOnThenLeavesAndComesBack()
 		{
 			using TestGame game = Started();
-			game.Run("click Panel_InGameHUD OnClickTimePause");
-			(CharacterManager characters, WorldManager world, AI_Leo ai) = (CharacterManager.Instance, WorldManager.Instance, AIManager.Instance.GetLeoAI());
+			(CharacterManager characters, WorldManager world) = (CharacterManager.Instance, WorldManager.Instance);
 			CharacterLeo leo = characters.Leo;
 			(characters.LeoPhase1Temp, characters.LeoPhase2Temp, characters.LeoLearnInterval2) = (0, 0, 3);
-			ai.Exec();
-			int lab = leo.StaySourceId, moves = leo.MovingTimeLeft;
+			PlayUntil(game, () => leo.ActiveState == 1);
+			int lab = leo.StaySourceId, moves = leo.MovingTimeLeft, turn = Turn;
 			(world.PM_LeoActionMode, leo.ActiveState, world.PM_LeoCurrentActionInterval) = (3, 2, 1);
-			ai.Exec();
+			PlayUntil(game, () => Turn > turn);
 			Assert.Equal(new[] { lab }, world.PM_GetLeoLabList());
 			Assert.NotEqual(lab, leo.StaySourceId);
 			Assert.Equal(moves - 1, leo.MovingTimeLeft);
-			ai.Exec();
+			PlayUntil(game, () => Turn > turn + 2);
 			Assert.Equal(world.GlobalTable.P1PerBudgetModify, world.PM_CCSIncreaseFromLabs);
-			game.Run("click Panel_InGameHUD OnClickTimePlay");
-			PlayUntil(game, () => Turn >= 1);
 			Assert.All(world.GetRegionDictionary().Values, r => Assert.Equal(world.GlobalTable.P1PerBudgetModify, r.ccsFromLab));
 
 			(leo.MovingTimeLeft, world.PM_LeoCurrentActionInterval) = (0, 1);

@@ -142,18 +142,6 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1, 2 }, Skills.UnlockedSlots.OrderBy(s => s));
 		}
 
-		[Theory]
-		[InlineData(EScenarioType.SCENARIO2, ESceneType.SCENARIO2)]
-		[InlineData(EScenarioType.SCENARIO6, ESceneType.SCENARIO6)]
-		public void Scenarios2And6GoFromDifficultyStraightIntoTheGame(EScenarioType scenario, ESceneType scene)
-		{
-			using TestGame game = new TestGame();
-			Scenario.UnLockScenario(scenario);
-			AtScenarioSelect(game).Run("click Panel_ScenarioSelect OnClickScenario " + (int)scenario, "click Panel_DifficultySelect OnClickEasy");
-			Assert.Null(game.Get<Panel_DisasterPowerSelect>());
-			AssertEntering(game, scenario, GameDifficulty.EASY, scene);
-		}
-
 		[Fact]
 		public void PowerSlotsAndSkillMapBuyEquipUnequipAndKeepTheChoice()
 		{

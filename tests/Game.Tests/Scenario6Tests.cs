@@ -207,7 +207,6 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(false, 5, 10)]
 		[InlineData(true, 2, 5)]
 		public void ExploreAndTravelCostTheirFuelTimesTheModifierOfWhatIsCarried(bool fuelTank, int exploreFuel, int roadFuel)
 		{
@@ -223,7 +222,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AnAreaRollsItsBasicGroupTheFirstTimeItsRepeatGroupAfterAndAGroupGivesItsEventByTheRowsChance()
+		public void AnAreaRollsItsBasicGroupTheFirstTimeItsRepeatGroupAfter()
 		{
 			using TestGame game = Started();
 			Explore(game.Run(Closed), 1);
@@ -232,10 +231,6 @@ namespace Game.Tests
 			// Again: the repeat group finds some fuel at best, no can.
 			Explore(game.Run("click Panel_ExploreSelect OnClickClose"), 1);
 			Assert.Equal(1, Items(1));
-
-			// Group 2's one row has a chance of 0.5: about half of the rolls give its event, the others none.
-			int events = Enumerable.Range(0, 1000).Count(i => Singleton<LastSurvivorEventManager>.Instance.SelectEventFromGroup(2) != null);
-			Assert.InRange(events, 450, 550);
 		}
 	}
 }

@@ -54,6 +54,7 @@ namespace Game.Tests
 			game.Run("click Panel_StartMenu OnClickOption", "click Panel_Settings OnClickBGM", "click Panel_Settings OnClickSFX",
 				"click Panel_Settings OnClickSFX", "click Panel_Settings OnClickQualitySetting");
 			Assert.True(GlobalSettings.Instance.IsUseHighQuality);
+			Assert.Equal(600, Shader.globalMaximumLOD);
 			Assert.Contains("txt_quality: High", game.Show());
 			game.Run("click Panel_Settings OnClickClose");
 			Assert.DoesNotContain("[InGame_Settings]", game.Show());

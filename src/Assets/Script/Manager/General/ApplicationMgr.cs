@@ -16,9 +16,6 @@ namespace Assets.Script.Manager.General
 		// The Android package id (the store page).
 		public string PACKAGE_NAME = "com.studio.carbonwarfare";
 
-		// Unity's Shader.globalMaximumLOD; the engine stand-in has none, so the value is kept here.
-		private int m_shaderLOD = HIGH_QUALITY_SHADER_LOD;
-
 		// On the common managers' object, which CommonManager keeps across scene loads; a second one (the first scene loaded again) goes.
 		private void Awake()
 		{
@@ -60,8 +57,7 @@ namespace Assets.Script.Manager.General
 		// The shader detail of the chosen graphics quality.
 		public void RefreshShaderLOD()
 		{
-			m_shaderLOD = Singleton<GlobalSettings>.Instance.IsUseHighQuality ? HIGH_QUALITY_SHADER_LOD : LOW_QUALITY_SHADER_LOD;
-			Debug.Log("[Application] shader LOD " + m_shaderLOD);
+			Shader.globalMaximumLOD = Singleton<GlobalSettings>.Instance.IsUseHighQuality ? HIGH_QUALITY_SHADER_LOD : LOW_QUALITY_SHADER_LOD;
 		}
 
 		// The Android back key: asks whether to quit (pressed again: closes the question).
