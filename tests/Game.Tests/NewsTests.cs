@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using Assets.Script.AI;
 using Assets.Script.Cameras;
 using Assets.Script.Data;
@@ -52,13 +51,12 @@ namespace Game.Tests
 			return WorldManager.Instance.activeReactionList.FirstOrDefault(r => r.type == type);
 		}
 
-		// The news list's item (it adds one at most every 0.9 s of real time).
+		// The news list's item (it adds one at most every 0.9 s of game time).
 		static NewsListItem Item(TestGame game, NewsListType type, int id)
 		{
 			for (int i = 0; i < 40 && NewsList.Instance.GetNewsListItem(type, id) == null; i++)
 			{
-				Thread.Sleep(100);
-				game.Run("frames 1");
+				game.Run("frames 3");
 			}
 			return NewsList.Instance.GetNewsListItem(type, id);
 		}
@@ -210,6 +208,16 @@ namespace Game.Tests
 			bool passed = result == WorldReactionData.ResultType.SUCCESS;
 			Assert.Equal(passed && id == 1, AbilityManager.Instance.AbilityDictionary[1101].IsBan);
 			Assert.Equal(cost + (passed && id == 2 ? 2 : 0), AbilityManager.Instance.GetCost(1101));
+		}
+
+		// The news list adds an item at most every 0.9 s of game time, so each comes while its reaction lasts: a game played to its end
+		// logs no error.
+		[Fact]
+		public void ALongGameListsEachReactionWhileItLasts()
+		{
+			using TestGame game = Started(2101, 2102, 1101, 1102, 3101, 3102, 4101, 4102);
+			PlayUntil(game, () => TimeManager.Instance.GetGameState() == TimeManager.EGameState.GAME_END, 120);
+			Assert.DoesNotContain("Error:", game.Log.ToString());
 		}
 
 		[Fact]

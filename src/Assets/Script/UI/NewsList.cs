@@ -18,7 +18,7 @@ namespace Assets.Script.UI
         }
 
         private static NewsList _instance;
-        private DateTime LastModifiedTime;
+        private float LastModifiedTime;
         private float yDistance = 50f;
         private float xDistance = 350f;
         private List<NewsListItem> newsItemList = new List<NewsListItem>();
@@ -43,7 +43,7 @@ namespace Assets.Script.UI
         /// </summary>
         private void Update()
         {
-            if ((DateTime.Now - LastModifiedTime).TotalMilliseconds >= interval)
+            if ((Time.time - LastModifiedTime) * 1000 >= interval)
             {
                 if (waitAddList.Count > 0)
                 {
@@ -113,7 +113,7 @@ namespace Assets.Script.UI
             }
             newsItemList.Add(item);
             item.Add();
-            LastModifiedTime = DateTime.Now;
+            LastModifiedTime = Time.time;
         }
         private void RemoveListItem(NewsListItem removeItem)
         {
@@ -124,7 +124,7 @@ namespace Assets.Script.UI
             }
             newsItemList.Remove(removeItem);
             removeItem.Remove();
-            LastModifiedTime = DateTime.Now.AddSeconds(2.1f);
+            LastModifiedTime = Time.time + 2.1f;
         }
         private void MoveUp(NewsListItem moveUpItem)
         {
