@@ -74,9 +74,12 @@ namespace Host
 					"themometerMaskTrans:Image", "RightContainer/AbilityButton:Button", "{Number_DarkForcePoints,breakingNewsObj}:CanvasGroup", "FlashAnimation:Animator",
 					"startRegionObj/{Title,Subtitle,Description}/Text:Text", "startRegionObj/ContentBar/{CarbonEmission,Awareness,Profit}/Text:Text",
 					"startRegionObj/ContentBar/{CarbonEmission,Awareness,Profit}/FillAmount:Image", "News/news_mask_r");
-				// The CCS shield bar starts empty; its reduce animation (hidden, inside the CCS panel: the game start shows the HUD's direct children) plays when the shield loses research.
+				// The CCS shield bar starts empty; its reduce animation (hidden, inside the CCS panel: the game start shows the HUD's direct children) plays when the shield loses research:
+				// its clip empties the lost part in half a second, and the bar follows the shield again.
 				C(p, "_ccsProgressFill:Image").GetComponent<Image>().fillAmount = 0f;
-				Link(p, "ReduceAnimation", "CCS_panel/ReduceAnimation!");
+				Animation reduce = Link(p, "ReduceAnimation", "CCS_panel/ReduceAnimation!").gameObject.AddComponent<Animation>();
+				reduce.clip = new AnimationClip { name = "ReduceAnimation" };
+				reduce.clip.SetCurve("", typeof(Image), "fillAmount", AnimationCurve.Linear(0f, 1f, 0.5f, 0f));
 				Link(p, "Text_NewsContent", "News/Mask/Text_NewsContent");
 				Link(p, "Text_NewsContent_2", "News/Mask/Text_NewsContent_2");
 				Link(p, "_uiDisaterCreator", "UIDisasterCreator:Canvas");

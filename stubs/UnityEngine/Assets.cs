@@ -443,13 +443,63 @@ namespace UnityEngine
 		public float length { get; internal set; }
 	}
 
+	// A clip made by code animates its curves' properties (a component's property on the object at the path) and lasts until its last key.
 	public class AnimationClip : Object
 	{
-		internal AnimationClip()
+		readonly List<(string path, Type type, string property, AnimationCurve curve)> m_curves = new List<(string, Type, string, AnimationCurve)>();
+
+		public AnimationClip()
 		{
 		}
 
 		public float length { get; internal set; }
+
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			m_curves.Add((relativePath, type, propertyName, curve));
+			length = Math.Max(length, curve.m_timeEnd);
+		}
+
+		// Sets what the clip animates on that object to its values at that time.
+		internal void Sample(GameObject root, float time)
+		{
+			foreach ((string path, Type type, string property, AnimationCurve curve) in m_curves)
+			{
+				Transform t = path.Length == 0 ? root.transform : root.transform.Find(path);
+				Component target = t != null ? t.GetComponent(type) : null;
+				if (target != null)
+				{
+					type.GetProperty(property).SetValue(target, curve.Evaluate(time));
+				}
+			}
+		}
+	}
+
+	// A straight line between two keys, held before the first and after the last.
+	public class AnimationCurve
+	{
+		internal float m_timeStart;
+		internal float m_valueStart;
+		internal float m_timeEnd;
+		internal float m_valueEnd;
+
+		internal AnimationCurve()
+		{
+		}
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve { m_timeStart = timeStart, m_valueStart = valueStart, m_timeEnd = timeEnd, m_valueEnd = valueEnd };
+		}
+
+		internal float Evaluate(float time)
+		{
+			if (time >= m_timeEnd)
+			{
+				return m_valueEnd;
+			}
+			return time <= m_timeStart ? m_valueStart : m_valueStart + (m_valueEnd - m_valueStart) * (time - m_timeStart) / (m_timeEnd - m_timeStart);
+		}
 	}
 
 	public class RuntimeAnimatorController : Object

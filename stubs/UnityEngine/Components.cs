@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's built-in components (renderers, camera, animation, particles, audio, colliders and physics raycasts, canvas): they keep their state and draw nothing.
+// Stand-in for UnityEngine's built-in components (renderers, camera, animation, particles, audio, colliders and physics raycasts, canvas): they keep their state and draw nothing; an animation's clip sets what it animates.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -169,11 +169,14 @@ namespace UnityEngine
 		public float time { get; set; }
 	}
 
-	// Play marks the clip playing for its length (blank clips: 0 s) in game time.
-	public class Animation : Behaviour, IEnumerable
+	// Play marks the clip playing for its length (blank clips: 0 s) in game time; after each frame's Update the playing clip moves on
+	// and sets what it animates, to its end values when it ends. The clip plays when the object comes alive (Unity's playAutomatically).
+	// A MonoBehaviour here, so that the frame loop sends it OnEnable and LateUpdate.
+	public class Animation : MonoBehaviour, IEnumerable
 	{
 		readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 		double m_end = -1.0;
+		AnimationState m_current;
 
 		public AnimationClip clip { get; set; }
 		public bool isPlaying { get { return EngineLoop.s_time < m_end; } }
@@ -200,6 +203,7 @@ namespace UnityEngine
 			AnimationState s = this[animation];
 			s.time = 0f;
 			m_end = EngineLoop.s_time + s.length / Math.Max(Math.Abs(s.speed), 0.01f);
+			m_current = s;
 			return true;
 		}
 
@@ -211,6 +215,27 @@ namespace UnityEngine
 		}
 
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_states.Values).GetEnumerator(); }
+
+		void OnEnable()
+		{
+			if (clip != null)
+			{
+				Play();
+			}
+		}
+
+		void LateUpdate()
+		{
+			if (m_current != null)
+			{
+				m_current.time = Math.Min(m_current.time + Time.deltaTime * Math.Abs(m_current.speed), m_current.length);
+				m_current.clip.Sample(gameObject, m_current.time);
+				if (m_current.time >= m_current.length)
+				{
+					m_current = null;
+				}
+			}
+		}
 	}
 
 	public enum CameraClearFlags

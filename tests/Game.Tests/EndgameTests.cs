@@ -122,6 +122,25 @@ namespace Game.Tests
 			Assert.DoesNotContain(2, SkillMapManager.Instance.UnlockedSlots);
 		}
 
+		// The HUD's shield bar follows the shield the game holds after each city falls (the lost part empties as its reduce animation
+		// plays), to the last, whose win shows the same in the result.
+		[Fact]
+		public void TheShieldBarFollowsTheShieldAsCitiesFallToTheResult()
+		{
+			using TestGame game = TestGame.Playing().Run("click Panel_InGameHUD OnClickTimeAccelerate").PlayUntil(() => TimeManager.Instance.PassTurns >= 30);
+			foreach (int city in new[] { 101, 201, 0 })
+			{
+				Strike(game, c => city == 0 || c.m_sourceId == city).Run("wait 12");
+				Assert.Contains("_ccsProgressText: " + Math.Round(Shield() * 100f, 2) + "%", game.Show());
+			}
+			Assert.Contains("Content: " + Mathf.FloorToInt(Shield() * 100) + "%", game.Show());
+		}
+
+		static float Shield()
+		{
+			return WorldManager.Instance.BioCCSResearchPoints / WorldManager.Instance.MaxBioCCSResearchPoints;
+		}
+
 		// A pass earns scenario_red_planets' Earn_… the first time, Repeat_… after; the slot of that scenario and difficulty comes once.
 		[Theory]
 		[InlineData(GameDifficulty.NORMAL, 5, 3)]
