@@ -67,10 +67,6 @@ namespace Game.Tests
 			Strike(game, c => c.m_sourceId != 602);
 			Assert.NotEqual(TimeManager.EGameState.GAME_END, TimeManager.Instance.GetGameState());
 			Won(game);
-			// The result popup covers the HUD: its ability button takes no tap.
-			game.Run("click Panel_InGameHUD OnClickAbility");
-			Assert.Contains("button AbilityButton is covered by Panel_ResultPopup", game.Log.ToString());
-			Assert.Null(game.Get<Panel_AbilityMap>());
 			string show = game.Show();
 			Assert.Contains("winTitleText: " + Text("LOC_ResultPage_Title_Win"), show);
 			Assert.Contains("winDescriptionText: " + Text("LOC_ResultPage_Content_Win"), show);

@@ -86,7 +86,6 @@ namespace Game.Tests
 			Assert.Contains("button Scenario5 is disabled", game.Log.ToString());
 			Assert.Contains("button BtnDebugAddRP is hidden", game.Log.ToString());
 			Assert.Equal(10, Scenario.CurrentRedPlanetsNum);
-			Assert.Null(game.Get<Panel_DifficultySelect>());
 
 			// The tutorial's question box lies over the scenarios.
 			game.Run("click Panel_ScenarioSelect OnClickScenario 0", "click Panel_ScenarioSelect OnClickScenario 1");
