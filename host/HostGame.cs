@@ -225,7 +225,7 @@ namespace Host
 		static bool Carries(Button button, Component component, MethodInfo handler, object[] values)
 		{
 			UnityEngine.Events.UnityEventBase click = button.onClick;
-			if (click.GetListeners().Any(d => d.Target == component && d.Method.Name == handler.Name) && (values == null || values.Length == 0))
+			if (click.GetListeners().Any(d => ReferenceEquals(d.Target, component) && d.Method.Name == handler.Name) && (values == null || values.Length == 0))
 			{
 				return true;
 			}
