@@ -251,10 +251,14 @@ namespace Host
 			{
 				return "hidden";
 			}
+			if (!button.interactable)
+			{
+				return "disabled";
+			}
 			for (Transform t = button.transform; t != null; t = t.parent)
 			{
 				CanvasGroup group = t.GetComponent<CanvasGroup>();
-				if (!button.interactable || group != null && (!group.interactable || !group.blocksRaycasts))
+				if (group != null && (!group.interactable || !group.blocksRaycasts))
 				{
 					return "disabled";
 				}
@@ -322,8 +326,9 @@ namespace Host
 				for (int i = 0; i < t.childCount; i++)
 				{
 					Transform child = t.GetChild(i);
+					// An icon tells whether it is shown (isVisible); a news item is while it is active.
 					MonoBehaviour icon = child.GetComponents<MonoBehaviour>().FirstOrDefault(c => c is NewsListItem || c.GetType().GetProperty("isVisible") != null);
-					if (!child.gameObject.activeSelf || child.GetComponent<UIPanelBase>() != null || icon != null && icon.GetType().GetProperty("isVisible")?.GetValue(icon) is false)
+					if (!child.gameObject.activeSelf || child.GetComponent<UIPanelBase>() != null || icon?.GetType().GetProperty("isVisible")?.GetValue(icon) is false)
 					{
 						continue;
 					}

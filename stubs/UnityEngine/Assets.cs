@@ -497,11 +497,7 @@ namespace UnityEngine
 
 		internal float Evaluate(float time)
 		{
-			if (time >= m_timeEnd)
-			{
-				return m_valueEnd;
-			}
-			return time <= m_timeStart ? m_valueStart : m_valueStart + (m_valueEnd - m_valueStart) * (time - m_timeStart) / (m_timeEnd - m_timeStart);
+			return time >= m_timeEnd ? m_valueEnd : Mathf.Lerp(m_valueStart, m_valueEnd, (time - m_timeStart) / (m_timeEnd - m_timeStart));
 		}
 	}
 
