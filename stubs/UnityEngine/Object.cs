@@ -30,7 +30,8 @@ namespace UnityEngine
 
 		public int GetInstanceID() { return m_id; }
 
-		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
+		// A component made with new has no game object and, as in Unity, compares equal to null.
+		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed || o is Component c && (object)c.m_go == null; }
 
 		public static bool operator ==(Object x, Object y)
 		{
@@ -40,7 +41,7 @@ namespace UnityEngine
 
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
 		public static implicit operator bool(Object exists) { return !IsNull(exists); }
-		public override bool Equals(object other) { return other is Object o ? this == o : other == null && m_destroyed; }
+		public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
 		public override int GetHashCode() { return m_id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 

@@ -307,6 +307,23 @@ namespace Game.Tests
 			Assert.True(Vector3.Distance(heat.transform.position, end) < left - 1f);
 		}
 
+		// Issue 24: the dragged disaster, saved on pause, loads with its track drawn under the track root, goes on along it and ends with no error.
+		[Fact]
+		public void ADraggedDisasterContinuesAlongItsSavedTrackAndEnds()
+		{
+			using TestGame first = Aiming(2014).Run("click UIDisasterCreator OnRelease");
+			DisasterBase heat = Disasters(EDisasterType.HOTAIR).Single();
+			first.Run("click InputListener@" + heat.name + " OnPointerClick", "drag " + heat.name + " 400 -100", "click Earth@Map02_land_14 OnPointerClick", "pause");
+			List<Vector3> path = UnityEngine.Object.FindObjectsOfType<DisasterTrackLine>().Single(t => t.GetTrackPath().Count > 0).GetTrackPath().ToList();
+			using TestGame game = first.Restart().Run("click Panel_StartMenu OnClickLoad", "wait 8");
+			DisasterTrackLine track = UnityEngine.Object.FindObjectsOfType<DisasterTrackLine>().Single(t => t.GetTrackPath().Count > 0);
+			Assert.Equal(DisasterManager.Instance.DisasterTrackRoot, track.transform.parent);
+			Assert.Equal(path.Count, track.GetTrackPath().Count);
+			Assert.Equal(path.Last(), track.GetTrackPath().Last());
+			game.PlayUntil(() => Disasters(EDisasterType.HOTAIR).Count == 0);
+			Assert.DoesNotContain("Exception", game.Log.ToString());
+		}
+
 		// Aiming highlights the live blocks and shows each cluster's icon on its key block (touching blocks of one landscape join, 1001 and 1003).
 		[Fact]
 		public void AimingHighlightsTheLiveBlocksAndEachClustersIconOnItsKeyBlock()

@@ -466,7 +466,7 @@ namespace Assets.Script.Data {
                 object item = trackData[i];
                 Dictionary<string, object> disData = item as Dictionary<string, object>;
                 int disasterUniqueId = Convert.ToInt32(disData["K"]);
-                _trackDictionary.Add(disasterUniqueId, new DisasterTrackLine());
+                CreateDisasterTrackLine(disasterUniqueId);
                 Dictionary<string, object> trackLineData = disData["V"] as Dictionary<string, object>;
                 _trackDictionary[disasterUniqueId].TrackBeginIndex = Convert.ToInt32(trackLineData[T(SaveLoadItem.TRACKBEGININDEX)]);
                 _trackDictionary[disasterUniqueId].TrackIndex = Convert.ToInt32(trackLineData[T(SaveLoadItem.TRACKINDEX)]);

@@ -345,7 +345,7 @@ namespace Assets.Script.UI
                 title.text = btn.transform.FindChild("Text_title").GetComponent<Text>().text;
 
 
-                title      = UnLockPopupConsumeBtn.transform.GetComponentInChildren<Text>();
+                title      = UnLockPopupConsumeBtn.transform.GetComponentInChildren<Text>(true);
                 title.text = nCategoryStarCount.ToString();
 
                 UnLockPopupConsumeBtn.gameObject.SetActive(true);
@@ -362,7 +362,7 @@ namespace Assets.Script.UI
                 Text title = UnLockPopup.transform.FindChild("Text_title").GetComponent<Text>();
                 title.text = btn.transform.FindChild("Text_title").GetComponent<Text>().text;
 
-                title      = UnLockPopupConsumeBtn.transform.GetComponentInChildren<Text>();
+                title      = UnLockPopupConsumeBtn.transform.GetComponentInChildren<Text>(true);
                 string strText = LocalizationManager.Instance.GetText("LOC_IAP_Purchase_Page_Btn_Goto");
                 title.text = strText;
 
