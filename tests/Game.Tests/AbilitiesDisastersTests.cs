@@ -293,33 +293,24 @@ namespace Game.Tests
 			Assert.DoesNotContain("_txtCostValue", game.Show());
 		}
 
-		// A cast disaster, tapped and dragged over the sea, gets a track there and moves along it over the next turns (the tap on the globe closes its info).
+		// A cast disaster, tapped and dragged over the sea, gets a track there and moves along it over the next turns (the tap on the globe
+		// closes its info). Issue 24: saved on pause, it loads with its track drawn under the track root, goes on along it and ends with no error.
 		[Fact]
-		public void ACastDisasterDraggedOverTheSeaMovesAlongItsTrack()
-		{
-			using TestGame game = Aiming(2014).Run("click UIDisasterCreator OnRelease");
-			DisasterBase heat = Disasters(EDisasterType.HOTAIR).Single();
-			game.Run("click InputListener@" + heat.name + " OnPointerClick", "drag " + heat.name + " 400 -100", "click Earth@Map02_land_14 OnPointerClick");
-			Vector3 end = UnityEngine.Object.FindObjectsOfType<DisasterTrackLine>().Single(t => t.GetTrackPath().Count > 0).GetTrackPath().Last();
-			float left = Vector3.Distance(heat.transform.position, end);
-			int turn = TimeManager.Instance.PassTurns;
-			game.PlayUntil(() => TimeManager.Instance.PassTurns == turn + 2);
-			Assert.True(Vector3.Distance(heat.transform.position, end) < left - 1f);
-		}
-
-		// Issue 24: the dragged disaster, saved on pause, loads with its track drawn under the track root, goes on along it and ends with no error.
-		[Fact]
-		public void ADraggedDisasterContinuesAlongItsSavedTrackAndEnds()
+		public void ACastDisasterDraggedOverTheSeaMovesAlongItsTrackThroughContinue()
 		{
 			using TestGame first = Aiming(2014).Run("click UIDisasterCreator OnRelease");
 			DisasterBase heat = Disasters(EDisasterType.HOTAIR).Single();
-			first.Run("click InputListener@" + heat.name + " OnPointerClick", "drag " + heat.name + " 400 -100", "click Earth@Map02_land_14 OnPointerClick", "pause");
-			List<Vector3> path = UnityEngine.Object.FindObjectsOfType<DisasterTrackLine>().Single(t => t.GetTrackPath().Count > 0).GetTrackPath().ToList();
+			first.Run("click InputListener@" + heat.name + " OnPointerClick", "drag " + heat.name + " 400 -100", "click Earth@Map02_land_14 OnPointerClick");
+			List<Vector3> path = UnityEngine.Object.FindObjectsOfType<DisasterTrackLine>().Single(t => t.GetTrackPath().Count > 0).GetTrackPath();
+			float left = Vector3.Distance(heat.transform.position, path.Last());
+			int turn = TimeManager.Instance.PassTurns;
+			first.PlayUntil(() => TimeManager.Instance.PassTurns == turn + 2).Run("pause");
+			Assert.True(Vector3.Distance(heat.transform.position, path.Last()) < left - 1f);
+
 			using TestGame game = first.Restart().Run("click Panel_StartMenu OnClickLoad", "wait 8");
 			DisasterTrackLine track = UnityEngine.Object.FindObjectsOfType<DisasterTrackLine>().Single(t => t.GetTrackPath().Count > 0);
 			Assert.Equal(DisasterManager.Instance.DisasterTrackRoot, track.transform.parent);
-			Assert.Equal(path.Count, track.GetTrackPath().Count);
-			Assert.Equal(path.Last(), track.GetTrackPath().Last());
+			Assert.Equal((path.Count, path.Last()), (track.GetTrackPath().Count, track.GetTrackPath().Last()));
 			game.PlayUntil(() => Disasters(EDisasterType.HOTAIR).Count == 0);
 			Assert.DoesNotContain("Exception", game.Log.ToString());
 		}
