@@ -46,7 +46,7 @@ namespace Assets.Script.Manager
             // Implementation of singleton pattern
             if (_instance != null)
             {
-                Destroy(_instance);
+                Destroy(this);
                 return;
             }
 
@@ -55,7 +55,8 @@ namespace Assets.Script.Manager
 
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
         }
 
         public void Initialize()
