@@ -404,7 +404,7 @@ namespace Assets.Script.UI
             {
                 return;
             }
-            if ((MainPanel.transform.localPosition - PanelPositions [currentIndex - 1]).magnitude < 0.01f) {
+            if (currentIndex > 0 && (MainPanel.transform.localPosition - PanelPositions [currentIndex - 1]).magnitude < 0.01f) {
                 SoundManager.PlaySFX ("ui_ingame_skill");
             }
             
