@@ -215,6 +215,7 @@ namespace Assets.Script.Manager
             REGIONREQUIREMENTTIMES,
             SHELTERBUILDTIMES,
             REQUIREABILITIES,
+            CARBONREDUCEPERCENTDIC,
         };
 
         private string T(SaveLoadItem item) { return ((int)item).ToString(); }
@@ -304,6 +305,16 @@ namespace Assets.Script.Manager
             }
             dict[T(SaveLoadItem.BANABILITYDIC)] = tmp;
 
+            tmp = new List<object>();
+            foreach (var entry in carbonReducePercentDic)
+            {
+                Dictionary<string, object> item = new Dictionary<string, object>();
+                item["k"] = entry.Key;
+                item["v"] = entry.Value;
+                tmp.Add(item);
+            }
+            dict[T(SaveLoadItem.CARBONREDUCEPERCENTDIC)] = tmp;
+
             dict[T(SaveLoadItem.GOVERNMENTACTIONTIMES)] = governmentActionTimes;
             dict[T(SaveLoadItem.COPTIMES)] = copTimes;
             dict[T(SaveLoadItem.REGIONREQUIREMENTTIMES)] = regionRequirementTimes;
@@ -370,6 +381,13 @@ namespace Assets.Script.Manager
             {
                 var item = tmp[i] as Dictionary<string, object>;
                 banAbilityDic.Add(System.Convert.ToInt32(item["k"]), System.Convert.ToBoolean(item["v"]));
+            }
+
+            tmp = data[T(SaveLoadItem.CARBONREDUCEPERCENTDIC)] as List<object>;
+            for (int i = 0; tmp != null && i < tmp.Count; ++i)
+            {
+                var item = tmp[i] as Dictionary<string, object>;
+                carbonReducePercentDic.Add(System.Convert.ToInt32(item["k"]), System.Convert.ToSingle(item["v"]));
             }
 
             requireAbilities.Clear();
