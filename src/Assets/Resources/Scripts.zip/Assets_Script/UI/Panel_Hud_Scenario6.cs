@@ -178,6 +178,9 @@ namespace Assets.Script.UI
 
         public override void OnHidePanel()
         { 
+            LogicResManager.Instance.OnCurResourceChanged -= OnCurResChanged;
+            LogicResManager.Instance.OnMaxResourceChanged -= OnMaxResChanged;
+            ObjectiveManager.Instance.OnUpdateObjective -= UpdateObjective;
         }
 
         public void Initialize()
