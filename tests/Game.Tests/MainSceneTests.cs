@@ -130,6 +130,7 @@ namespace Game.Tests
 				first.Run("click Panel_InGameHUD OnClickAbility", "click Panel_AbilityMap OnSelectAbility AbilityIcon_2101", "click Panel_AbilityMap OnClickActiveButton",
 					"click Panel_AbilityMap OnClickClose", "wait 5", "click Panel_InGameHUD OnClickSetting");
 				(DateTime date, int region, int points) = (TimeManager.Instance.GameTime, WorldManager.Instance.StartRegionId, DarkForceManager.Instance.DarkForcePoints);
+				int broadcast = NewsManager.Instance.ScrollNewsList.Count(n => n.isBroadcasted);
 				first.Run("click Panel_Settings OnClickSaveAndQuiteGame", "wait 8");
 				using TestGame game = first.Restart();
 				game.Run("click Panel_StartMenu OnClickLoad");
@@ -142,6 +143,7 @@ namespace Game.Tests
 				Assert.Equal(region, WorldManager.Instance.StartRegionId);
 				Assert.Equal(points, DarkForceManager.Instance.DarkForcePoints);
 				Assert.Equal(new[] { 2101 }, AbilityManager.Instance.LearntAbilities);
+				Assert.Equal(broadcast, NewsManager.Instance.ScrollNewsList.Count(n => n.isBroadcasted));
 				Assert.Equal(TimeManager.EGameState.GAME_ON, TimeManager.Instance.GetGameState());
 				Assert.Contains("[InGame_HUD]", game.Show());
 			}

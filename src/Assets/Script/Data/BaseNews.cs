@@ -106,6 +106,7 @@ namespace Assets.Script.Data
             contents[T(SaveLoadItem.IMGINDEX)] = imgIndex;
             contents[T(SaveLoadItem.HOSTEXPRESSION)] = hostExpression;
             contents[T(SaveLoadItem.PANELSTYLE)] = panelStyle;
+            contents[T(SaveLoadItem.ISBROADCASTED)] = isBroadcasted;
             
             return contents;
         }
@@ -144,6 +145,7 @@ namespace Assets.Script.Data
             imgIndex = System.Convert.ToInt32(data[T(SaveLoadItem.IMGINDEX)]);
             hostExpression = System.Convert.ToInt32(data[T(SaveLoadItem.HOSTEXPRESSION)]);
             panelStyle = System.Convert.ToInt32(data[T(SaveLoadItem.PANELSTYLE)]);
+            isBroadcasted = System.Convert.ToBoolean(data[T(SaveLoadItem.ISBROADCASTED)]);
         }
     }
 }
