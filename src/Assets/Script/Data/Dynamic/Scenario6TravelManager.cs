@@ -637,7 +637,7 @@ public class TravelManager : MonoBehaviour
     public void Deserialize(SerializationContext context, CWDictionary<string, System.Object> data)
     {
         // CurrentBlock
-        int.TryParse(data[T(SaveLoadItem.eCurrentBlock)].ToString(), out m_nSaveLoadBlockId);
+        int.TryParse(System.Convert.ToString(data[T(SaveLoadItem.eCurrentBlock)]), out m_nSaveLoadBlockId);
 
         // TraveledBlocks
         var arrayBlockId = data[T(SaveLoadItem.eTraveledBlocks)] as List<object>;
