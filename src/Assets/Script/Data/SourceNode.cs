@@ -795,7 +795,7 @@ namespace Assets.Script.Data
 					(WorldManager.Instance as WorldManager_Scenario4).RemoveCityFollower (this.m_sourceId);
 				}
 
-                for (int i = 0; i<this.CityDisasterList.Count; i++)
+                for (int i = this.CityDisasterList.Count - 1; i >= 0; i--)
                 {
                     if (DisasterManager.Instance.GetDisasterByUniqueId(this.CityDisasterList[i]))
                     {
