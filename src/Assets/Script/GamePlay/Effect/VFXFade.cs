@@ -24,7 +24,7 @@ namespace Assets.Script.GamePlay.Visual
                 }
                 else if ((args.current == TimeManager.EGameState.GAME_ON) && (this._animator != null))
                 {
-                    this._animator.speed = 0f;
+                    this._animator.speed = 1f;
                 }
             }
         }
