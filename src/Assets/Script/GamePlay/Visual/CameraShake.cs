@@ -14,6 +14,7 @@ namespace Assets.Script.GamePlay.Visual
 
         private Vector3 originalPos;
         private float shakeCounter = 0;
+        private Vector3 earthShakeOffset = Vector3.zero;
 
         private Transform targetCamera;
 
@@ -91,6 +92,7 @@ namespace Assets.Script.GamePlay.Visual
                 if (isShaking == false)
                 {
                     shakeCounter = 0;
+                    earthShakeOffset = Vector3.zero;
 
                     originalPosDictionary[ECameraType.EARTH] = Cameras.CameraControl.Instance.targetCamera.transform.localPosition;
                     originalPosDictionary[ECameraType.SKY] = Cameras.CameraControl.Instance.skyCamera.transform.localPosition;
@@ -112,16 +114,22 @@ namespace Assets.Script.GamePlay.Visual
 
         private void _OnShake()
         {
+            float restY = Cameras.CameraControl.Instance.targetCamera.transform.localPosition.y - earthShakeOffset.y;
             foreach (KeyValuePair<ECameraType, Transform> kvPair in cameraDictionary)
             {
                 if (kvPair.Key == ECameraType.EARTH || kvPair.Key == ECameraType.SKY)
                 {
                     originalPosDictionary[kvPair.Key] = new Vector3(originalPosDictionary[kvPair.Key].x,
-                        Cameras.CameraControl.Instance.targetCamera.transform.localPosition.y,
+                        restY,
                         originalPosDictionary[kvPair.Key].z);
                 }
 
-                kvPair.Value.localPosition = originalPosDictionary[kvPair.Key] + Random.insideUnitSphere * shakeAmount;
+                Vector3 offset = Random.insideUnitSphere * shakeAmount;
+                if (kvPair.Key == ECameraType.EARTH)
+                {
+                    earthShakeOffset = offset;
+                }
+                kvPair.Value.localPosition = originalPosDictionary[kvPair.Key] + offset;
             }
 
             shakeCounter += TimeManager.Instance.deltaTime * decreaseFactor;
