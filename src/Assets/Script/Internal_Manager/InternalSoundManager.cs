@@ -17,7 +17,7 @@ public class InternalSoundManager : MonoBehaviour
 	{
 		if (_instance != null)
 		{
-			Object.Destroy(_instance);
+			Object.Destroy(this);
 			return;
 		}
 		_instance = this;
@@ -25,7 +25,7 @@ public class InternalSoundManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		_instance = null;
+		if (_instance == this) _instance = null;
 	}
 	#endregion
 
