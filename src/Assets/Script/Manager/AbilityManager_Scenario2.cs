@@ -303,11 +303,17 @@ namespace Assets.Script.Manager
 			if (value.skillType == SkillType.UNLOCK_KEYBLOCK)
 			{
 				LearntUnlockKeyblockLevelList.Remove(value.UnlockBlockGroup);
+				(LearntUnlockBlockAbilities[value.AffectDisasterType] as LearntAbilityDisaster).DamageShow -= value.DamageShow;
+				(LearntUnlockBlockAbilities[value.AffectDisasterType] as LearntAbilityDisaster).SpreadShow -= value.SpreadShow;
+				(LearntUnlockBlockAbilities[value.AffectDisasterType] as LearntAbilityDisaster).AwarenessShow -= value.AwarenessShow;
 			}
 			else if (value.skillType == SkillType.SECONDARY_DISASTER)
 			{
 				(LearntSecondaryDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).TriggerChanceUp -= value.TriggerChanceUp;
 				(LearntSecondaryDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).SpreadInRegion -= value.SpreadInRegion;
+				(LearntSecondaryDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).DamageShow -= value.DamageShow;
+				(LearntSecondaryDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).SpreadShow -= value.SpreadShow;
+				(LearntSecondaryDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).AwarenessShow -= value.AwarenessShow;
 			}
 			else if (value.skillType == SkillType.COMMON_DISASTER)
 			{
@@ -316,11 +322,19 @@ namespace Assets.Script.Manager
 				(LearntCommonDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).IncreaseSpreadRange -= value.IncreaseSpreadRange;
 				(LearntCommonDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).IncreaseCarbon -= value.IncreaseCarbon;
 				(LearntCommonDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).ReduceAwareness -= value.ReduceAwareness;
+				(LearntCommonDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).UnlockReturnToken -= value.UnlockReturnToken;
+				(LearntCommonDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).ReduceCcsProgression -= value.ReduceCcsProgression;
+				(LearntCommonDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).DamageShow -= value.DamageShow;
+				(LearntCommonDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).SpreadShow -= value.SpreadShow;
+				(LearntCommonDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).AwarenessShow -= value.AwarenessShow;
 			}
 			else if (value.skillType == SkillType.WAR)
 			{
 				(LearntWarDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).ReduceWarThreshold -= value.ReduceWarThreshold;
 				(LearntWarDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).UnlockAutoWar -= value.UnlockAutoWar;
+				(LearntWarDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).DamageShow -= value.DamageShow;
+				(LearntWarDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).SpreadShow -= value.SpreadShow;
+				(LearntWarDisasterAbilities[value.AffectDisasterType] as LearntAbilityDisaster).AwarenessShow -= value.AwarenessShow;
 			}
 		}
 
