@@ -81,7 +81,7 @@ namespace Assets.Script.Manager
         {
             if (_instance != null)
             {
-                Destroy(_instance);
+                Destroy(this);
                 return;
             }
             _instance = this;
@@ -89,7 +89,8 @@ namespace Assets.Script.Manager
 
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
         }
 
         public void Initialize()
