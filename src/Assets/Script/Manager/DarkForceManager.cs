@@ -40,7 +40,7 @@ namespace Assets.Script.Manager
 		{
 			if (_instance != null)
 			{
-				Destroy(_instance);
+				Destroy(this);
 				return;
 			}
 			_instance = this;
@@ -48,7 +48,8 @@ namespace Assets.Script.Manager
 
 		void OnDestroy()
 		{
-			_instance = null;
+			if (_instance == this)
+				_instance = null;
 		}
 
 		public int DarkForcePoints { get { return Mathf.FloorToInt(m_DarkForcePoints); } }
