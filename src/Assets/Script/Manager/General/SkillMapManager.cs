@@ -439,7 +439,7 @@ namespace Assets.Script.Manager.General
 					return _skillMapIconDic[skillMapIconData].ModifyValue;
 				}
 			}
-			return 0.0f;
+			return WorldManager.Instance.GlobalTable.DisatserCooldown;
 		}
 
 		/// <summary>
