@@ -87,9 +87,13 @@ namespace Assets.Script.Manager.General
 					tipItemList.AddRange(temp);
 				}
 			}
-			int nRand = UnityEngine.Random.Range(0, tipItemList.Count);
-			string strLoc = tipItemList[nRand].Loc;
-			string tip = LocalizationManager.Instance.GetText(strLoc);
+			string tip = string.Empty;
+			if (tipItemList.Count > 0)
+			{
+				int nRand = UnityEngine.Random.Range(0, tipItemList.Count);
+				string strLoc = tipItemList[nRand].Loc;
+				tip = LocalizationManager.Instance.GetText(strLoc);
+			}
 
 			// Show Background
 			UIGeneralManager.Instance.ShowPanel(UIPanelType.Loading_Page);
