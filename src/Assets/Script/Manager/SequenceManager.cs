@@ -49,7 +49,7 @@ namespace Assets.Script.Manager
         {
             if (_instance != null)
             {
-                Destroy(_instance);
+                Destroy(this);
                 return;
             }
             _instance = this;
@@ -57,7 +57,7 @@ namespace Assets.Script.Manager
 
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this) _instance = null;
         }
 
         public int newsIntervalTime = 40;
@@ -166,6 +166,8 @@ namespace Assets.Script.Manager
             _lastLearnAbility2Time = TimeManager.Instance.gameTime;
             _lastLearnAbility3Time = TimeManager.Instance.gameTime;
             _lastReleaseDisasterTime = TimeManager.Instance.gameTime;
+            _specificDisasterCounts.Clear();
+            newsPopTimeDic.Clear();
             _leoLabs.Clear();
             int count = WorldManager.Instance.PM_GetLeoLabList().Count;
             for (int i = 0;i < count;i++)
@@ -987,7 +989,7 @@ namespace Assets.Script.Manager
                 triggerOneRound.Add(new List<int>() { 10250, 0 });
             }
 
-            if (totalPopulation / totalInitPop <= 0.5f)
+            if (totalPopulation / totalInitPop > 0.5f)
             {
                 triggerOneRound.Add(new List<int>() { 20150, 0 });
             }
@@ -1456,6 +1458,7 @@ namespace Assets.Script.Manager
             }
 
 
+            _specificDisasterCounts.Clear();
             List<object> specificDisasterCounts = data[T(SaveLoadItem.SPECIFICDISASTERCOUNTS)] as List<object>;
             for (int i = 0; specificDisasterCounts != null && i < specificDisasterCounts.Count; i++)
             {
@@ -1466,6 +1469,7 @@ namespace Assets.Script.Manager
                 _specificDisasterCounts[key] = value;
             }
 
+            newsPopTimeDic.Clear();
             List<object> newsPopTimeDics = data[T(SaveLoadItem.NEWSPOPTIMEDIC)] as List<object>;
             for (int i = 0; newsPopTimeDics != null && i < newsPopTimeDics.Count; i++)
             {
