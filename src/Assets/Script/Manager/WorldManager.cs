@@ -1204,7 +1204,7 @@ namespace Assets.Script.Manager
             //设置为单例
             if (_instance != null)
             {
-                GameObject.Destroy(_instance);
+                GameObject.Destroy(this);
                 return;
             }
             else
@@ -1215,8 +1215,13 @@ namespace Assets.Script.Manager
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
+            }
             EventManager.Instance.OnGameSpeedChange -= _OnGameSpeedChange;
+            EventManager.Instance.OnAbilityGenerated -= OnAbilityGenerated;
+            EventManager.Instance.OnAbilityDegenerated -= OnAbilityDegenerated;
         }
         #endregion
 
@@ -2485,17 +2490,17 @@ namespace Assets.Script.Manager
                 {
                     ResetObjAnimationSpeed(child.gameObject);
                 }
-                if (obj.CompareTag(tag_animator))
+                if (child.CompareTag(tag_animator))
                 {
-                    _OnObjectPlaySpeedControl(EObjectTag.TAG_ANIMATOR, obj, 1.0f);
+                    _OnObjectPlaySpeedControl(EObjectTag.TAG_ANIMATOR, child.gameObject, 1.0f);
                 }
-                else if (obj.CompareTag(tag_animation))
+                else if (child.CompareTag(tag_animation))
                 {
-                    _OnObjectPlaySpeedControl(EObjectTag.TAG_ANIMATION, obj, 1.0f);
+                    _OnObjectPlaySpeedControl(EObjectTag.TAG_ANIMATION, child.gameObject, 1.0f);
                 }
-                else if (obj.CompareTag(tag_particle))
+                else if (child.CompareTag(tag_particle))
                 {
-                    _OnObjectPlaySpeedControl(EObjectTag.TAG_PARTICLE, obj, 1.0f);
+                    _OnObjectPlaySpeedControl(EObjectTag.TAG_PARTICLE, child.gameObject, 1.0f);
                 }
             }
         }
