@@ -50,6 +50,7 @@ namespace Assets.Script.Plugin.Models
             this.B3001 = csvReader.GetByte("B3001", nLineNumber);
             this.B3002 = csvReader.GetByte("B3002", nLineNumber);
             this.B3003 = csvReader.GetByte("B3003", nLineNumber);
+            this.B3004 = csvReader.GetByte("B3004", nLineNumber);
             this.B3005 = csvReader.GetByte("B3005", nLineNumber);
             this.B3006 = csvReader.GetByte("B3006", nLineNumber);
             this.B3007 = csvReader.GetByte("B3007", nLineNumber);
