@@ -34,6 +34,7 @@ namespace Assets.Script.Plugin.Models
             this.B4004 = csvReader.GetByte("B4004", nLineNumber);
             this.B4005 = csvReader.GetByte("B4005", nLineNumber);
             this.B4006 = csvReader.GetByte("B4006", nLineNumber);
+            this.B4007 = csvReader.GetByte("B4007", nLineNumber);
             this.B4008 = csvReader.GetByte("B4008", nLineNumber);
             this.B4009 = csvReader.GetByte("B4009", nLineNumber);
             this.B4010 = csvReader.GetByte("B4010", nLineNumber);
