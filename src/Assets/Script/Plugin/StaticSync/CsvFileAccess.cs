@@ -48,7 +48,7 @@ namespace Assets.Script.Plugin.StaticSync
                 int nMaxColumn = 0;
 
                 bool bFiesrt = true;
-                while (!string.IsNullOrEmpty(line = streamReader.ReadLine()))
+                while ((line = streamReader.ReadLine()) != null)
                 {
                     if (line.Contains("\""))
                     {
@@ -96,7 +96,7 @@ namespace Assets.Script.Plugin.StaticSync
                         List<string> line2_NContents = new List<string>();
                         for (int i = 0; i < nMaxColumn; i++)
                         {
-                            line2_NContents.Add(nullsplit[i]);
+                            line2_NContents.Add(i < nullsplit.Length ? nullsplit[i] : string.Empty);
                         }
 
                         data.Add(line2_NContents);
