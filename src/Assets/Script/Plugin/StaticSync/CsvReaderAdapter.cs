@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using LumenWorks.Framework.IO.Csv;
 
@@ -98,7 +99,7 @@ public class CsvReaderAdapter
     {
         string str = GetString(strFieldName, nBodyLineNumber);
         var nRet = 0.0f;
-        float.TryParse(str, out nRet);
+        float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out nRet);
         return nRet;
     }
     public bool GetBool(string strFieldName, int nBodyLineNumber)
