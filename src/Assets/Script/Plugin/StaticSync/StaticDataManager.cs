@@ -177,6 +177,10 @@ namespace Assets.Script.Plugin.StaticSync
         {
             Dictionary<int, OMFBaseStaticModel> staticModelList = GetStaticDataList(type);
             OMFBaseStaticModel model = null;
+            if (staticModelList == null)
+            {
+                return model;
+            }
             foreach (OMFBaseStaticModel v in staticModelList.Values)
             {
                 Type t = v.GetType();
@@ -199,6 +203,10 @@ namespace Assets.Script.Plugin.StaticSync
         {
             List<OMFBaseStaticModel> resultlist = new List<OMFBaseStaticModel>();
             Dictionary<int, OMFBaseStaticModel> staticModelList = GetStaticDataList(type);
+            if (staticModelList == null)
+            {
+                return resultlist;
+            }
             foreach (OMFBaseStaticModel v in staticModelList.Values)
             {
                 Type t = v.GetType();
@@ -206,7 +214,7 @@ namespace Assets.Script.Plugin.StaticSync
                 if (idInfo != null)
                 {
                     object value = idInfo.GetValue(v, null);
-                    if (value.Equals(propertyValue))
+                    if (object.Equals(value, propertyValue))
                     {
                         resultlist.Add(v);
                     }
