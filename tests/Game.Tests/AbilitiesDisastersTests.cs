@@ -133,9 +133,15 @@ namespace Game.Tests
 			Assert.Contains("[Disaster_Precast]", game.Show());
 			Assert.Contains("tokenCount: 1", game.Show());
 			Assert.Equal(new[] { "City_201_Icon", "City_202_Icon", "City_302_Icon" }, Precast());
+			Dictionary<int, Region> regions = WorldManager.Instance.GetRegionDictionary();
+			float[] awareness = { regions[2].GetRegionResearchAwarenessPoints(), regions[3].GetRegionResearchAwarenessPoints() };
 
 			game.Run("click UIDisasterCreator OnRelease");
 			Assert.Equal(2014, Disasters(EDisasterType.HOTAIR).Single().affectBlock.blockId);
+			// the struck block's continent gains the disaster's local awareness, the others its global one
+			float other = regions[3].GetRegionResearchAwarenessPoints() - awareness[1];
+			Assert.True(other > 0f);
+			Assert.Equal(Row(EDisasterType.HOTAIR).IncreaseAwareness / Row(EDisasterType.HOTAIR).IncreaseAwarenessGlobal, (regions[2].GetRegionResearchAwarenessPoints() - awareness[0]) / other, 3);
 			Assert.Contains("tokenCount: 0", game.Show());
 			Assert.DoesNotContain("[Disaster_Precast]", game.Show());
 			Assert.Empty(Precast());

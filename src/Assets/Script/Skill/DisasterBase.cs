@@ -423,7 +423,7 @@ namespace Assets.Script.Skill
                 foreach (var region in WorldManager.Instance.GetRegionDictionary().Values)
                 {
                     float awarenessPointsGain = 0;
-                    if (affectBlock.blockId == region.regionId)
+                    if (affectBlock.regionId == region.regionId)
                     {
                         awarenessPointsGain = DisasterManager.Instance.GetDisasterIncreaseAwareness(_type);
                     }
@@ -665,11 +665,11 @@ namespace Assets.Script.Skill
                     break;
                 case EDisasterType.SEALEVELRISING:
                     SoundManager.PlaySFXOnCap("item_icemelting", "Disasters");
-                    if (affectBlock.blockId == 1006)
+                    if (affectBlock != null && affectBlock.blockId == 1006)
                     {
                         WorldManager.Instance.AddToTopNewsList(0, null, ENewsType.C, ENamePosition.NONE, ELocType.SLR_P3, ENewsArea.WORLD, TimeManager.Instance.GameTime);
                     }
-                    else if(affectBlock.blockId == 6010)
+                    else if(affectBlock != null && affectBlock.blockId == 6010)
                     {
                         WorldManager.Instance.AddToTopNewsList(0, null, ENewsType.C, ENamePosition.NONE, ELocType.SLR_P4, ENewsArea.WORLD, TimeManager.Instance.GameTime);
                     }
