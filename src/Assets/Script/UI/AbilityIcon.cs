@@ -140,14 +140,14 @@ namespace Assets.Script.UI
                 {
                     if (!WorldManager.Instance.unlockRegions.Contains(AbilityDetail.BelongRegion))
                     {
-                        if (((AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_LEO) || AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_SLOWDOWN_LEO) && !Parent.CanShowLeo)
+                        if (((AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_LEO) || AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_SLOWDOWN_LEO) && Parent != null && !Parent.CanShowLeo)
                         {
                             GetComponent<Button>().interactable = false;
                             iconImg.GetComponent<CanvasGroup>().alpha = 0;
                         }
                         else
                         {
-                            if (AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_AWARENESS && !Parent.CanShowAwareness)
+                            if (AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_AWARENESS && Parent != null && !Parent.CanShowAwareness)
                             {
                                 GetComponent<Button>().interactable = false;
                                 iconImg.GetComponent<CanvasGroup>().alpha = 0;
@@ -195,14 +195,14 @@ namespace Assets.Script.UI
                 else
                 {
 
-                    if (((AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_LEO) || AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_SLOWDOWN_LEO) && !Parent.CanShowLeo)
+                    if (((AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_LEO) || AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_SLOWDOWN_LEO) && Parent != null && !Parent.CanShowLeo)
                     {
                         GetComponent<Button>().interactable = false;
                         iconImg.GetComponent<CanvasGroup>().alpha = 0;
                     }
                     else
                     {
-                        if (AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_AWARENESS && !Parent.CanShowAwareness)
+                        if (AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_AWARENESS && Parent != null && !Parent.CanShowAwareness)
                         {
                             GetComponent<Button>().interactable = false;
                             iconImg.GetComponent<CanvasGroup>().alpha = 0;
@@ -238,14 +238,14 @@ namespace Assets.Script.UI
                 else
                 {
 
-                    if (((AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_LEO) || AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_SLOWDOWN_LEO) && !Parent.CanShowLeo)
+                    if (((AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_LEO) || AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_SLOWDOWN_LEO) && Parent != null && !Parent.CanShowLeo)
                     {
                         GetComponent<Button>().interactable = false;
                         iconImg.GetComponent<CanvasGroup>().alpha = 0;
                     }
                     else
                     {
-                        if (AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_AWARENESS && !Parent.CanShowAwareness)
+                        if (AbilityManager.Instance.AbilityDictionary[ID].skillType == SkillType.RUMOR_AWARENESS && Parent != null && !Parent.CanShowAwareness)
                         {
                             GetComponent<Button>().interactable = false;
                             iconImg.GetComponent<CanvasGroup>().alpha = 0;
