@@ -147,7 +147,7 @@ namespace Assets.Script.UI
                     }
                     BgImage.color = gaColor;
                     gaObj.SetActive(true);
-                    currentProgress = gaObj.transform.FindChild("IconContainer/Icon/Progress").GetComponent<Image>();
+                    currentProgress = gaObj.transform.FindChild("IconContainer/Icon/progress").GetComponent<Image>();
                     completeAnim = gaObj.transform.FindChild("IconContainer").GetComponent<Animator>();
                     newsText.text = string.Format(LocalizationManager.Instance.GetText("LOC_NewsList_Title_GA"), LocalizationManager.Instance.GetText("LOC_UI_Ability_Tab_Abbr_" + belongRegionId));
                     newsText.color = blueColor;
