@@ -229,7 +229,8 @@ namespace Assets.Script.UI
                 MediaWarningText.SetActive(true);
                 MediaWarningText.GetComponent<Text>().text = LocalizationManager.Instance.GetText("LOC_WorldReaction_RR_News_Investment_NotUnlock");
             }
-            else if (AbilityManager.Instance.UnlockedAbilities.Contains(_selectedIcon.ID))
+            else if (WorldManager.Instance.GetRegionDictionary().ContainsKey(sd.BelongRegion) &&
+                     WorldManager.Instance.GetRegionDictionary()[sd.BelongRegion].GetRegionDestroyed())
             {
                 if(WorldManager.Instance.GetRegionDictionary().ContainsKey(sd.BelongRegion) &&
                        WorldManager.Instance.GetRegionDictionary()[sd.BelongRegion].GetRegionDestroyed()
