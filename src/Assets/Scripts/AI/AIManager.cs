@@ -28,7 +28,7 @@ namespace Assets.Script.AI
         {  
             if (_instance != null)  
             {  
-                UnityEngine.Object.Destroy(_instance);  
+                UnityEngine.Object.Destroy(this);  
                 return;  
             }  
             _instance = this;  
