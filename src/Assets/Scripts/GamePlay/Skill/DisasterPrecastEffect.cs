@@ -199,7 +199,7 @@ public class DisasterPrecastEffect : MonoBehaviour
                 continue;
             }
 
-            if (!DisasterManager.Instance.ShouldBlockHighlightForDisaster(block.blockId))
+            if (!DisasterManager.Instance.ShouldBlockHighlightForDisaster(currentBlock.blockId))
             {
                 continue;
             }
@@ -260,7 +260,7 @@ public class DisasterPrecastEffect : MonoBehaviour
 
             if (bs.isCityLink)
             {
-                int nCityId = block.GetCityIdOnBlock();
+                int nCityId = currentBlock.GetCityIdOnBlock();
                 if (nCityId > 0)
                 {
                     var LinkCityList = StaticDataManager.GetInstance().Filter<CityLinkTableStatic>(delegate (CityLinkTableStatic obj)
