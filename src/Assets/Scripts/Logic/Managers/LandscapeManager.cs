@@ -23,7 +23,9 @@ namespace Assets.Script.Manager
 		}
 
 		void OnDestroy () { 
-			_instance = null; 
+			if (_instance == this) {
+				_instance = null;
+			}
 		}
 
 		[SerializeField]
