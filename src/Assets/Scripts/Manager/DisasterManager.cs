@@ -916,7 +916,8 @@ namespace Assets.Script.Manager
 
 		void OnDestroy()
 		{
-			_instance = null;
+			if (_instance == this)
+				_instance = null;
 		}
 
 		void Update()
