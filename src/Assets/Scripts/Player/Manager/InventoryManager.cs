@@ -27,7 +27,7 @@ public class InventoryManager : MonoBehaviour {
 	void Awake()
 	{
 		if (_instance != null ) {
-			Destroy(_instance);
+			Destroy(this);
 		} else {
 			_instance = this;
 		}
@@ -256,7 +256,7 @@ public class InventoryManager : MonoBehaviour {
 	public void ConsumeInventory(int slotId)
 	{
 		//not found
-		if (!inventoryDicBySlotId.ContainsKey(slotId))
+		if (!inventoryDicBySlotId.ContainsKey(slotId) || inventoryDicBySlotId[slotId] == null)
 			return;
 		ItemListTableStatic item = inventoryDicBySlotId[slotId];
 		RemoveInventory(slotId);
@@ -341,7 +341,7 @@ public class InventoryManager : MonoBehaviour {
 			break;
 		}
 
-		if (CurrentInventoryCount () != 0) {
+		if (CurrentInventoryCount () != InventorySlotCount) {
 			OnInventoryNEmpty.Invoke( );
 		}
 	}
@@ -381,7 +381,7 @@ public class InventoryManager : MonoBehaviour {
 				}
 			}
 		}
-		if (CurrentInventoryCount() != 0) {
+		if (CurrentInventoryCount() != InventorySlotCount) {
 			OnInventoryNEmpty.Invoke();
 		}
 	}
