@@ -47,14 +47,15 @@ public class LogicResManager : MonoBehaviour
 
 	void Awake () {
 		if(_instance != null) {
-			Destroy(_instance);
+			Destroy(this);
 		} else {
 			_instance = this;
 		}
 	}
 
 	void OnDestroy () { 
-		_instance = null; 
+		if(_instance == this)
+			_instance = null; 
 	}
 
 	private float tempWaterChange;
