@@ -371,14 +371,14 @@ namespace Assets.Script.UI
                 }
                 else if (pagePos <= -2.0)
                 {
-                    m_nCurrentPageNum = (m_nCurrentPageNum + m_nPageNum - 1) % m_nPageNum;
-                    m_fConentTargetPosX = -1 * m_fPageOriginalWidth * m_nPageNum;
+                    m_nCurrentPageNum = (m_nCurrentPageNum + 1) % m_nPageNum;
+                    m_fConentTargetPosX = -1 * m_fPageOriginalWidth * (m_nPageNum - 1);
                     isChange = true;
                 }
                 else if (pagePos >= 0.0)
                 {
-                    m_nCurrentPageNum = (m_nCurrentPageNum + 1) % m_nPageNum;
-                    m_fConentTargetPosX = 1 * m_fPageOriginalWidth * ((m_nPageNum - 1) / 2);
+                    m_nCurrentPageNum = (m_nCurrentPageNum + m_nPageNum - 1) % m_nPageNum;
+                    m_fConentTargetPosX = 0.0f;
                     isChange = true;
                 }
             }
