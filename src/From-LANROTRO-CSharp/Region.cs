@@ -193,10 +193,10 @@ namespace Assets.Script.Data
 
       _showTime             = 0;
       _currencyNotCollect   = 0.0f;
-      _comboCoinCount       = 0;
       _coinCount            = 0;
       comboProfitList.Clear();
       this._ClearCoinContainer();
+      _comboCoinCount       = 0;
 
       // Laborers
       shelterCityList.Clear();
@@ -827,6 +827,7 @@ namespace Assets.Script.Data
 
           // 出金币后，让DFP数值发生变化
           DarkForceManager.Instance.IncreaseDFP((int)WorldManager.Instance.OneCoinValue);
+          SimpleObjectPool.Instance.RecycleObject(harborCoins[ci]);
         }
       }
 
@@ -904,7 +905,7 @@ namespace Assets.Script.Data
 
         if (WorldManager.Instance.harborDatas.ContainsKey(coin.harborId))
         {
-          WorldManager.Instance.harborDatas[coin.harborId].coinCount = 0;
+          WorldManager.Instance.harborDatas[coin.harborId].coinCount = Mathf.Max(WorldManager.Instance.harborDatas[coin.harborId].coinCount, 0);
         }
       }
 
@@ -2053,6 +2054,7 @@ namespace Assets.Script.Data
       }
       if (this.comboProfitList.Count > 0)
       {
+        _comboCoinCount = 0;
         for (int ci = 0; ci < this.comboProfitList.Count; ci++)
         {
           _comboCoinCount++;
