@@ -354,7 +354,10 @@ namespace Assets.Script.Manager
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
+            }
         }
 
 
