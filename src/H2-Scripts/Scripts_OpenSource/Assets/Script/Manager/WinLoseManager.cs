@@ -33,7 +33,7 @@ namespace Assets.Script.Manager
 		{
 			if (_instance != null)
 			{
-				Destroy(_instance);
+				Destroy(this);
 				return;
 			}
             _instance = this;
@@ -41,7 +41,10 @@ namespace Assets.Script.Manager
 
 		void OnDestroy()
 		{
-			_instance = null;
+			if (_instance == this)
+			{
+				_instance = null;
+			}
 		}
 
 		public virtual int GetDFP()
