@@ -2,6 +2,7 @@ namespace Assets.Script.Manager
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using UnityEngine;
 
     public class WorldReactionData
@@ -157,11 +158,11 @@ namespace Assets.Script.Manager
                         switch (modifiedType)
                         {
                             case WorldReactionModifiedType.TOTAL_PROFIT:
-                                this.totalProfitModifier = float.Parse(pair[1]);
+                                this.totalProfitModifier = float.Parse(pair[1], CultureInfo.InvariantCulture);
                                 break;
 
                             case WorldReactionModifiedType.ABILITY_CARBON:
-                                this.carbonModifier = float.Parse(pair[1]);
+                                this.carbonModifier = float.Parse(pair[1], CultureInfo.InvariantCulture);
                                 break;
 
                             case WorldReactionModifiedType.ABILITY_PRICE:
@@ -173,19 +174,19 @@ namespace Assets.Script.Manager
                                 break;
 
                             case WorldReactionModifiedType.ABILITY_AWARENESS:
-                                this.awarenessModifier = float.Parse(pair[1]);
+                                this.awarenessModifier = float.Parse(pair[1], CultureInfo.InvariantCulture);
                                 break;
 
                             case WorldReactionModifiedType.ABILITY_PRICE_PRECENT:
-                                this.pricePercent = float.Parse(pair[1]);
+                                this.pricePercent = float.Parse(pair[1], CultureInfo.InvariantCulture);
                                 break;
 
                             case WorldReactionModifiedType.ABILITY_PROFIT_PRECENT:
-                                this.profitPercent = float.Parse(pair[1]);
+                                this.profitPercent = float.Parse(pair[1], CultureInfo.InvariantCulture);
                                 break;
 
                             case WorldReactionModifiedType.GLOBAL_RESEARCH_BUDGET:
-                                this.globalModifier[modifiedType] = float.Parse(pair[1]);
+                                this.globalModifier[modifiedType] = float.Parse(pair[1], CultureInfo.InvariantCulture);
                                 break;
 
                             case WorldReactionModifiedType.BUILD_SHELTER_NUMBER:
@@ -194,7 +195,7 @@ namespace Assets.Script.Manager
 
                             case WorldReactionModifiedType.REDUCE_REGION_INCREASE:
                             case WorldReactionModifiedType.REDUCE_GLOBAL_CARBON:
-                                this.reduceRegionCarbonIncrease = float.Parse(pair[1]);
+                                this.reduceRegionCarbonIncrease = float.Parse(pair[1], CultureInfo.InvariantCulture);
                                 break;
                         }
                     }
