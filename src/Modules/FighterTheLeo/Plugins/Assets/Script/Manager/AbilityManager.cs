@@ -126,9 +126,9 @@ namespace Assets.Script.Manager
 
         private void Awake()
         {
-            if (AbilityManager._instance != null)
+            if (AbilityManager._instance != null && AbilityManager._instance != this)
             {
-                UnityEngine.Object.Destroy(AbilityManager._instance);
+                UnityEngine.Object.Destroy(this);
             }
             else
             {
@@ -138,7 +138,10 @@ namespace Assets.Script.Manager
 
         private void OnDestroy()
         {
-            AbilityManager._instance = null;
+            if (AbilityManager._instance == this)
+            {
+                AbilityManager._instance = null;
+            }
         }
 
         public virtual void Reset()
@@ -149,6 +152,11 @@ namespace Assets.Script.Manager
             LearntImpExpAbilities.Clear();
             LearntRumorAwarenessAbilities.Clear();
             LearntRumorLeoAbilities.Clear();
+            LearntAwarenessPreventRise.Clear();
+            LearntAwarenessPreventDisaster.Clear();
+            LearntAwarenessReduce.Clear();
+            LearntRumorSlowdownLeo.Clear();
+            LearntShelterModify.Clear();
             LearntAbilityDictionary.Clear();
             GenerateTimeDic.Clear();
             DegenerateTimeDic.Clear();
@@ -618,12 +626,70 @@ namespace Assets.Script.Manager
             {
                 //If we avoid IE, we need to avoid both import region and export region, which need to lookup rather than 
                 //avoid in CalculateCarbon in worldMap, it is the same as RUMOR_LEO
-                LearntImpExpAbilities.Remove(abilityId);
+                LearntImpExpAbilities[ability.ImportRegionId].pollutionIncrease -= ability.pollutionIncrease * (1 + ability.carbonModify);
+                LearntImpExpAbilities[ability.ImportRegionId].pollutionPopulationModifier -= ability.pollutionPopulationModifier * (1 + ability.carbonModify);
+                LearntImpExpAbilities[ability.ImportRegionId].UICarbonShow -= ability.UICarbonShow;
+                LearntImpExpAbilities[ability.ImportRegionId].UIProfitShow -= ability.UIProfitShow;
+                LearntImpExpAbilities[ability.ImportRegionId].UIAwarenessShow -= ability.UIAwarenessShow;
             }
             else if (ability.skillType == SkillType.RUMOR_LEO)
             {
                 LearntRumorLeoAbilities[ability.belongRegionId].leoReduce -= ability.leoReduce;
 
+            }
+            else if (ability.skillType == SkillType.AWARENESS_PREVENT_RISE)
+            {
+                LearntAwarenessPreventRise[ability.belongRegionId].stopAwarenessTurn -= ability.stopAwarenessTurn;
+            }
+            else if (ability.skillType == SkillType.AWARENESS_PREVENT_DISASTER)
+            {
+                LearntAwarenessPreventDisaster[ability.belongRegionId].disasterAwarenessReduce -= ability.disasterAwarenessReduce;
+            }
+            else if (ability.skillType == SkillType.AWARENESS_REDUCE)
+            {
+                LearntAwarenessReduce[ability.belongRegionId].researchAwarenessReduce -= ability.researchAwarenessReduce;
+            }
+            else if (ability.skillType == SkillType.RUMOR_SLOWDOWN_LEO)
+            {
+                LearntAbility slowdown = LearntRumorSlowdownLeo[ability.belongRegionId];
+                slowdown.slowdownLeo -= ability.slowdownLeo;
+                slowdown.slowdownFollower -= ability.slowdownFollower;
+                slowdown.enableCarbonFollower = 0;
+                slowdown.enableAwarenessFollower = 0;
+                slowdown.enableCCSFollower = 0;
+                slowdown.enableSpecialFollower = 0;
+                foreach (int id in LearntAbilities)
+                {
+                    LearntAbility other = AbilityDictionary[id];
+                    if (other.skillType == SkillType.RUMOR_SLOWDOWN_LEO && other.belongRegionId == ability.belongRegionId)
+                    {
+                        if (other.enableCarbonFollower == 1)
+                        {
+                            slowdown.enableCarbonFollower = 1;
+                        }
+                        if (other.enableAwarenessFollower == 1)
+                        {
+                            slowdown.enableAwarenessFollower = 1;
+                        }
+                        if (other.enableCCSFollower == 1)
+                        {
+                            slowdown.enableCCSFollower = 1;
+                        }
+                        if (other.enableSpecialFollower == 1)
+                        {
+                            slowdown.enableSpecialFollower = 1;
+                        }
+                    }
+                }
+            }
+            else if (ability.skillType == SkillType.SHELTER_MODIFY)
+            {
+                LearntShelterModify[ability.belongRegionId].shelterModify -= ability.shelterModify;
+            }
+
+            if (LearntAbilityDictionary.ContainsKey(ability.belongRegionId))
+            {
+                LearntAbilityDictionary[ability.belongRegionId].Remove(abilityId);
             }
         }
 
