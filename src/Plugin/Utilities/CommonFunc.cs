@@ -76,9 +76,13 @@ namespace Assets.Script.Plugin.Utilities
             }
             var fbData = new Dictionary<string, string>();
             var fbDataJson = Json.Deserialize(jsonstr) as Dictionary<string, object>;
+            if (fbDataJson == null)
+            {
+                return fbData;
+            }
             foreach (var keyValuePair in fbDataJson)
             {
-                fbData.Add(keyValuePair.Key, keyValuePair.Value.ToString());
+                fbData.Add(keyValuePair.Key, keyValuePair.Value == null ? null : keyValuePair.Value.ToString());
             }
             return fbData;
         }
