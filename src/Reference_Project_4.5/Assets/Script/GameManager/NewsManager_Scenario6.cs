@@ -22,7 +22,7 @@ public class NewsManager_Scenario6 : MonoBehaviour {
 	{
 		if(_instance != null)
 		{
-			GameObject.Destroy(_instance);
+			GameObject.Destroy(this);
 		}
 		else
 		{
