@@ -840,8 +840,8 @@ namespace Assets.Script.UI
 			int elementCount = this.transform.childCount;
 			for (int i = 0; i < elementCount; i++)
 			{
-				if (this.transform.name.Contains("AirQualityBar")) continue;
-				if (this.transform.name.Contains("StartRegionInfo")) continue;
+				if (this.transform.GetChild(i).name.Contains("AirQualityBar")) continue;
+				if (this.transform.GetChild(i).name.Contains("StartRegionInfo")) continue;
 				if (this.transform.GetChild(i).gameObject == LosingCCSbar) continue;
 
 				this.transform.GetChild(i).gameObject.SetActive(isSHow);
@@ -1174,6 +1174,7 @@ namespace Assets.Script.UI
 				else
 				{
 					_bufferBarIncreaseSpeed = 0;
+					_bufferBarCurrentAmount = _bufferBarTargetFillAmount;
 					bufferImage.fillAmount = _bufferBarTargetFillAmount;
 				}
 			}
