@@ -267,7 +267,7 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public class PointerInputModule : BaseInputModule
+	public class StandaloneInputModule : BaseInputModule
 	{
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace Assets.Script.Cameras
 {
-	public class CWTouchInputModule : PointerInputModule
+	public class CWTouchInputModule : StandaloneInputModule
 	{
 		public bool AvoidEvent { get; set; }
 
