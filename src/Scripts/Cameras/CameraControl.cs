@@ -334,7 +334,8 @@ namespace Assets.Script.Cameras
         /// </summary>
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
         }
 
         /// <summary>
