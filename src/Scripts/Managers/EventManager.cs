@@ -83,7 +83,7 @@ namespace Assets.Script.Manager
 		{
 			if (_instance)
 			{
-				Destroy(_instance);
+				Destroy(this);
 				return;
 			}
 			_instance = this;
@@ -91,7 +91,8 @@ namespace Assets.Script.Manager
 
 		private void OnDestroy()
 		{
-			_instance = null;
+			if (_instance == this)
+				_instance = null;
 		}
 		#endregion
 
