@@ -54,7 +54,8 @@ namespace Assets.Script.Manager
 
 		void OnDestroy()
 		{
-			m_instance = null;
+			if (m_instance == this)
+				m_instance = null;
 		}
 
 		void Update()
