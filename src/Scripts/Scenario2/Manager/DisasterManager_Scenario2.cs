@@ -49,7 +49,7 @@ namespace Assets.Script.Manager
             if (source != null && source.CityHealthPoint > 0)
             {
                 // skill effect: reduce rise war threshold
-                float increaseNum = 0f;
+                float increaseNum = 1f;
                 if (((AbilityManager_Scenario2)(AbilityManager.Instance)).LearntWarDisasterAbilities.ContainsKey(EDisasterType.WAR))
                 {
                     LearntAbilityDisaster learnSkill = (LearntAbilityDisaster)(((AbilityManager_Scenario2)(AbilityManager.Instance)).LearntWarDisasterAbilities[EDisasterType.WAR]);
