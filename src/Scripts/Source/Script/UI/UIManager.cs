@@ -15,7 +15,7 @@ namespace Assets.Script.UI
 
         public override UIPanelType GetPanelType()
         {
-            return UIPanelType.AskTravel;
+            return UIPanelType.ExploreSelect;
         }
 
         public override UITimeType GetTimeType()
