@@ -54,6 +54,8 @@ namespace Assets.Script.Data
         public void Reset()
         {
             _isLandscapeChanged = false;
+            isChangeLandscapeToDesert = false;
+            isCoveredBySea = false;
 
             _affectDisasterType = EDisasterType.NONE;
             _affectDisasterSpreadRange = 0;
