@@ -13,7 +13,7 @@ public class ObjectiveArrivedBlock : ObjectiveBase
     private void OnTraveledBlock(TraveledCallBackArg arg)
     {
         if (arg.BlockId == ObjValue
-            && ObjId == ObjectiveManager.Instance.GetCurrentObjective().ObjId)
+            && ObjId == ObjectiveManager.Instance.GetCurrentObjective()?.ObjId)
         {
             OnFinished();
             TravelManager.Instance.OnTraveledBlockCallBack -= OnTraveledBlock;
