@@ -27,8 +27,8 @@ public class ObjectiveManager : MonoBehaviour
 
     void Awake() 
     {
-        if (_instance != null) {
-            Destroy(_instance);
+        if (_instance != null && _instance != this) {
+            Destroy(this);
         } else {
             _instance = this;
         }
@@ -36,7 +36,8 @@ public class ObjectiveManager : MonoBehaviour
 
     void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+            _instance = null;
     }
 
     // Use this for initialization
@@ -187,5 +188,6 @@ public class ObjectiveManager : MonoBehaviour
     public void Deserialize(SerializationContext context, CWDictionary<string, object> data)
     {
         m_nCurrentObjId = Convert.ToInt32(data[T(SaveLoadItem.CURRENTOBJID)]);
+        m_currentObjective = GetCurrentObjective();
     }
 }
