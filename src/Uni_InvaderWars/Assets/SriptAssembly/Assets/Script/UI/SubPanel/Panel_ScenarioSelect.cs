@@ -441,7 +441,7 @@ namespace Assets.Script.UI
                 float disantce          = Vector3.Distance(RPGetEffectTarget.position, RPGetEffect.position);
                 Vector3 direction       = (RPGetEffectTarget.position - RPGetEffect.position).normalized;
                 Vector3 delta           = direction * Time.deltaTime * RPGetEffectSpeed;
-                float deltaDistance     = delta.sqrMagnitude;
+                float deltaDistance     = delta.magnitude;
                 if (deltaDistance >= disantce)
                 {
                     RPGetEffect.gameObject.SetActive(false);
