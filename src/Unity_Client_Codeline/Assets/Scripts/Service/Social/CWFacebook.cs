@@ -27,11 +27,13 @@ namespace Assets.ServiceSocial
 
 		private Texture2D screenshotTex = null;
 		private string sAppId = "YOUR_FACEBOOK_APP_ID";
-		private int width = Screen.width;
-		private int height = Screen.height;
+		private int width;
+		private int height;
 
 		public void Initialize() 
 		{
+			width = Screen.width;
+			height = Screen.height;
 			screenshotTex = new Texture2D (width, height, TextureFormat.RGB24, false);
 
 			FB.Init(_OnInitComplete, _OnHideUnity, null);
