@@ -110,7 +110,9 @@ namespace Host
 			Manager<TimeManager>(scene);
 			Manager<SequenceManager>(scene);
 			Manager<NewsManager>(scene);
-			Manager<DisasterSequenceManager>(scene);
+			// its inspector's spread effect prefab, which Deserialize instantiates for each saved spread effect
+			typeof(DisasterSequenceManager).GetField("_disasterSpreadVFXPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(Manager<DisasterSequenceManager>(scene), Prefab("DisasterSpreadVFX", () => new GameObject("DisasterSpreadVFX", typeof(VFXDisasterSpread))));
 			Manager<LogicResManager>(scene);
 			Manager<WinLoseManager>(scene);
 			Manager<InternalSoundManager>(scene);

@@ -60,7 +60,8 @@ namespace Assets.Script.Manager
 
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
         }
 
 		public bool IsThereSequencedDisasterInBlock(int blockId)
@@ -396,6 +397,7 @@ namespace Assets.Script.Manager
 				Dictionary<string,object> p = new Dictionary<string, object>();
 				p["K"] = item.Key;
 				p["V"] = item.Value.Serialize(context);
+				spreadVFXList.Add(p);
 			}
 			packet[T(SaveLoadItem.SPREADVFXLIST)] = spreadVFXList;
 
@@ -441,7 +443,7 @@ namespace Assets.Script.Manager
 				
 				int key = Convert.ToInt32(pair["K"]);
 				
-				VFXDisasterSpread value = new VFXDisasterSpread();
+				VFXDisasterSpread value = Instantiate(_disasterSpreadVFXPrefab).GetComponent<VFXDisasterSpread>();
 				CWDictionary<string,object> saveValue = new CWDictionary<string,object>(pair["V"] as Dictionary<string,object>);
 				value.Deserialize(context,saveValue);
 				
