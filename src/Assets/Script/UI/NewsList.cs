@@ -31,7 +31,7 @@ namespace Assets.Script.UI
         {
             if (_instance != null)
             {
-                Destroy(_instance);
+                Destroy(this);
             }
             else
             {

@@ -29,7 +29,8 @@ namespace Assets.Script.Plugin.GameCenter
 
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
         }
 
         public void Initialize()

@@ -27,7 +27,8 @@ namespace Assets.Script.Manager
 
         void OnDestroy()
         {
-            TutorialManagerTemp._instance = null;
+            if (TutorialManagerTemp._instance == this)
+                TutorialManagerTemp._instance = null;
         }
 
         #region Save and Load
