@@ -45,7 +45,7 @@ namespace Assets.Script.UI
 					if (completeAnim != null)
 					{
 						playAnim = true;
-						completeAnim.StartPlayback();
+						completeAnim.StopPlayback();
 						completeAnim.SetTrigger(wData.result == WorldReactionData.ResultType.SUCCESS ? "success" : "fail");
 					}
 					hideIconRoutine = StartCoroutine(HideIconContainer());

@@ -141,7 +141,7 @@ namespace Assets.Script.UI
 					if(this.completeAnim != null)
 					{
 						this.playAnim = true;
-						this.completeAnim.StartPlayback();
+						this.completeAnim.StopPlayback();
 						if (this.wData.result == WorldReactionData.ResultType.SUCCESS)
 						{
 							this.completeAnim.SetTrigger("success");
