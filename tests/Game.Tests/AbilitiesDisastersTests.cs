@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 8, scenario 1: the ability map, disaster tokens and launch, disasters running their course, riots, the disaster info.
+	// Scenario 1: the ability map, disaster tokens and launch, disasters running their course, riots, the disaster info.
 	public class AbilitiesDisastersTests
 	{
 		const string Learn = "click Panel_AbilityMap OnClickActiveButton";
@@ -300,7 +300,7 @@ namespace Game.Tests
 		}
 
 		// A cast disaster, tapped and dragged over the sea, gets a track there and moves along it over the next turns (the tap on the globe
-		// closes its info). Issue 24: saved on pause, it loads with its track drawn under the track root, goes on along it and ends with no error.
+		// closes its info). Saved on pause, it loads with its track drawn under the track root, goes on along it and ends with no error.
 		[Fact]
 		public void ACastDisasterDraggedOverTheSeaMovesAlongItsTrackThroughContinue()
 		{

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 10: end of a game (win and lose, result popup, slot reward, Red Planets; achievements, leaderboards, share; notifications).
+	// End of a game (win and lose, result popup, slot reward, Red Planets; achievements, leaderboards, share; notifications).
 	public class EndgameTests
 	{
 		static ScenarioManager Scenario { get { return ScenarioManager.Instance; } }

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 9: news and hints, world reactions, Leo, statistics (scenario 1).
+	// News and hints, world reactions, Leo, statistics (scenario 1).
 	public class NewsTests
 	{
 		// A scenario 1 game on EASY past its start news (tutorial done), with America's product abilities learnt.

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 6: before a game (scenario select and unlock, difficulty, power slots and skill map, Red Planet shop, user manual).
+	// Before a game (scenario select and unlock, difficulty, power slots and skill map, Red Planet shop, user manual).
 	public class PregameTests
 	{
 		const string Ok = "click Button@_btnOk OnPointerClick";
@@ -65,7 +65,7 @@ namespace Game.Tests
 			Panel_ScenarioSelect select = game.Get<Panel_ScenarioSelect>();
 			Assert.False(select.scenarioButtonList[2].interactable);
 
-			// Issue 25: a scenario too dear opens its popup with the Unlock button hidden; after Cancel, the next popup still finds that button's label.
+			// A scenario too dear opens its popup with the Unlock button hidden; after Cancel, the next popup still finds that button's label.
 			game.Run("click Panel_ScenarioSelect OnClickUnLockBtn SCENARIO4", "click Panel_ScenarioSelect OnClickPopupCancelBtn");
 			game.Run("click Panel_ScenarioSelect OnClickUnLockBtn SCENARIO2", "click Panel_ScenarioSelect OnClickPopupUnLockBtn", "wait 4");
 			Assert.True(select.scenarioButtonList[2].interactable);

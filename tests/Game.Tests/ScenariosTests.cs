@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 12: scenarios 2 to 5, each from the title through scenario select and difficulty to its own rule.
+	// Scenarios 2 to 5, each from the title through scenario select and difficulty to its own rule.
 	public class ScenariosTests
 	{
 		// A player past the tutorial who unlocked the scenario picks it and EASY; true when the difficulty led to the power select.
