@@ -125,7 +125,7 @@ public class InventoryManager : MonoBehaviour {
 	}
 
 	//return # of slots that are free
-	public int CurrentInventoryCount()
+	public int FreeInventorySlotCount()
 	{
 		int ret = 0;
 		for (int i = 0; i < InventorySlotCount; i++) {
@@ -341,7 +341,7 @@ public class InventoryManager : MonoBehaviour {
 			break;
 		}
 
-		if (CurrentInventoryCount () != InventorySlotCount) {
+		if (FreeInventorySlotCount() != InventorySlotCount) {
 			OnInventoryNEmpty.Invoke( );
 		}
 	}
@@ -381,7 +381,7 @@ public class InventoryManager : MonoBehaviour {
 				}
 			}
 		}
-		if (CurrentInventoryCount() != InventorySlotCount) {
+		if (FreeInventorySlotCount() != InventorySlotCount) {
 			OnInventoryNEmpty.Invoke();
 		}
 	}
