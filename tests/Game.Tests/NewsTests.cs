@@ -199,7 +199,7 @@ namespace Game.Tests
 			using TestGame game = Started();
 			WorldReactionData reaction = new WorldReactionData { holdCityId = 101 };
 			reaction.initializeStaticProperty(StaticDataManager.Instance.Get<WorldReactionTableStatic>(id));
-			(reaction.completeAwareness, reaction.countdownTurn) = (awareness, 1);
+			(reaction.completeAwareness, reaction.countdownTurn, reaction.carbonModifier, reaction.awarenessModifier) = (awareness, 1, 0.5f, 2f);
 			WorldManager.Instance.activeReactionList.Add(reaction);
 			int cost = AbilityManager.Instance.GetCost(1101);
 
@@ -211,6 +211,8 @@ namespace Game.Tests
 			bool passed = result == WorldReactionData.ResultType.SUCCESS;
 			Assert.Equal(passed && id == 1, AbilityManager.Instance.AbilityDictionary[1101].IsBan);
 			Assert.Equal(cost + (passed && id == 2 ? 2 : 0), AbilityManager.Instance.GetCost(1101));
+			// A passed reaction's carbon and awareness modifiers each go to their own ability modifier.
+			Assert.Equal(passed ? (0.5f, 2f) : (0f, 0f), (AbilityManager.Instance.AbilityDictionary[1101].carbonModify, AbilityManager.Instance.AbilityDictionary[1101].awarenessModify));
 		}
 
 		// The news list adds an item at most every 0.9 s of game time, so each comes while its reaction lasts: a game played to its end

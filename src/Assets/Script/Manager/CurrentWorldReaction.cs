@@ -79,11 +79,11 @@ namespace Assets.Script.Manager
 
                         if (abilityAwarenessModifierDic.ContainsKey(abilityId))
                         {
-                            abilityAwarenessModifierDic[abilityId] += data.carbonModifier;
+                            abilityAwarenessModifierDic[abilityId] += data.awarenessModifier;
                         }
-                        else if (data.carbonModifier != 0)
+                        else if (data.awarenessModifier != 0)
                         {
-                            abilityAwarenessModifierDic[abilityId] = data.carbonModifier;
+                            abilityAwarenessModifierDic[abilityId] = data.awarenessModifier;
                         }
 
                         if (abilityProfitPercentDic.ContainsKey(abilityId))
