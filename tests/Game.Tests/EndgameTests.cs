@@ -154,8 +154,11 @@ namespace Game.Tests
 			Assert.Contains("[Social] leaderboards: none reported", game.Log.ToString());
 
 			// A win in 2 turns at +2.05°C: the scenario 1 achievements for a win, a short game and a cool one; not the Africa one (no 3101 and 3102).
+			// The win one was earned before: the data track logs only the two that are new.
+			UnityEngine.SocialPlatforms.Social.ReportProgress("YOUR_ACHIEVEMENT_ID_01", 100, null);
 			Won(TestGame.Playing(GameDifficulty.EASY, game));
 			Assert.Equal("[Social] achievements: YOUR_ACHIEVEMENT_ID_01 100%, YOUR_ACHIEVEMENT_ID_03 100%, YOUR_ACHIEVEMENT_ID_04 100%", Reported(game, "Achievement"));
+			Assert.Equal(new[] { "S01_TOOSOON", "S01_DEADBEFORE6" }, game.Log.ToString().Split(Environment.NewLine).Where(l => l.Contains(" Achievement {")).Select(l => l.Split("CW_ACHIEVEMENT_")[1].TrimEnd('"', '}')));
 			Assert.Equal("[Social] leaderboards: YOUR_LEADERBOARD_ID_01 " + TimeManager.Instance.PassTurns, Reported(game, "Leaderboard"));
 		}
 

@@ -1,5 +1,6 @@
 using GooglePlayGames;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Assets.Script.Plugin.Utilities ;
@@ -95,7 +96,7 @@ namespace Assets.ServiceSocial
                                 " " + achievement.percentCompleted +
                                 " " + achievement.completed +
                                 " " + achievement.lastReportedDate + "\n";
-                            achiList.Add(achievement.id);
+                            achiList.AddRange(m_dicAchievementId.Where(pair => pair.Value == achievement.id).Select(pair => pair.Key));
                         }
                     }
                 });                
