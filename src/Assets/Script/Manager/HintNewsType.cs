@@ -65,7 +65,7 @@ namespace Assets.Script.Manager
         INVEST_REGION_COUNT = 531,
 
         LINK_LINE_COUNT = 541,
-        LINK_LINE_BONUS_COUNT = 541,
+        LINK_LINE_BONUS_COUNT = 542,
 
         ABILITY_COUNT = 599,
         ABILITY_COUNT_MORE = 597,
